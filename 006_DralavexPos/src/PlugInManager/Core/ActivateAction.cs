@@ -1,4 +1,3 @@
-using Dralavex.Pos.Interfaces.Unit.Actions;
 using System.Drawing;
 using Dralavex.Pos.UserInterface.Common;
 using Dralavex.Pos.Application.Localization;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Dralavex.Pos.Interfaces.Public;
-using Dralavex.Pos.Interfaces.Unit.Actions;
 
 namespace Dralavex.Pos.PlugInManager.Core
 {

@@ -1,0 +1,4 @@
+namespace Dralavex.Pos.Interfaces.Unit
+{
+    public delegate void InputEventHandler(IUnitInput input);
+}
