@@ -14,7 +14,7 @@ namespace SetupProgramDataDirectories
             {
                 return Environment.GetFolderPath(
                     Environment.SpecialFolder.CommonApplicationData
-                    ) + @"\DRALAVEX POS";
+                    ) + @"\XO POS";
             }
         }
 
