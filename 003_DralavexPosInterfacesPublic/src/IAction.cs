@@ -7,7 +7,9 @@ namespace Dralavex.Pos.Interfaces.Public
     {
         None,
         ContinuousInputsOnly,
-        DiscreteInputsOnly
+        DiscreteInputsOnly,
+        AdcOnly = ContinuousInputsOnly,
+        IncOnly = DiscreteInputsOnly
     }
 
     /// <summary>

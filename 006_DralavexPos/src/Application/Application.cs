@@ -27,8 +27,6 @@ using Dralavex.Pos.Services.UserManagement.Interface;
 using System.Xml.Schema;
 using System.Collections.Generic;
 using Dralavex.Pos.Xo4Unit.Layers;
-using Dralavex.Pos.Color;
-using Dralavex.Pos.Interfaces.Unit.Primitives;
 using Dralavex.Pos.Services.Gui;
 using Dralavex.Pos.UserInterface.Common.Forms;
 using Dralavex.Pos.Services.Settings;

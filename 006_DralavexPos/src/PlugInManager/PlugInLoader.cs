@@ -13,9 +13,6 @@ using Dralavex.Pos.UserInterface.Common;
 
 namespace Dralavex.Pos.PlugInManager
 {
-    // delegate to notify status of loading/unloading process
-    public delegate void PlugInEventHandler();
-
     /// <summary>
     /// Finds plug-in descriptors, loads their assemblies, and creates or shares plug-in instances.
     /// The constructor scans right away, so the plug-in folder must exist before construction.

@@ -19,7 +19,7 @@ namespace Dralavex.Pos.PlugInManager
     {
         #region Fields
 
-        static private Xo4Unit unit;
+        static private Dralavex.Pos.Xo4Unit.Xo4Unit unit;
         static private Form mainForm;
         static private PlugInLoader plugInLoader;
         static private SystemController systemController;
@@ -51,7 +51,7 @@ namespace Dralavex.Pos.PlugInManager
             serviceManager.Expose( posService );
         }
 
-        static public Xo4Unit Unit
+        static public Dralavex.Pos.Xo4Unit.Xo4Unit Unit
         {
             get { return unit; }
             set { unit = value; }

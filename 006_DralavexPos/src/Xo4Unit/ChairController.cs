@@ -1,4 +1,5 @@
 using Dralavex.Pos.Unit.Interfaces;
+using Dralavex.Pos.Xo4Unit.Layers;
 
 namespace Dralavex.Pos.Xo4Unit
 {

@@ -13,4 +13,9 @@ namespace Dralavex.Pos.Xo4Unit
     /// Delegate to be used by plugin manager - plugglable into Layer3.cs - state Chair states
     /// </summary>
     public delegate void ChairStateChanged(bool chairMoving, bool backrestMoving);
+
+    /// <summary>
+    /// Delegate used in Input events
+    /// </summary>
+    public delegate void ScanLayerInputEventHandler(UnitInput input, bool released);
 }

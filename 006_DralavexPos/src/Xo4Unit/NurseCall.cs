@@ -48,12 +48,12 @@ namespace Dralavex.Pos.Xo4Unit
 
         public void BeginNurseCall()
         {
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_ENABLE_CALL);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.CallStart);
         }
 
         public void EndNurseCall()
         {
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_DISABLE_CALL);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.CallStop);
         }
 
         #endregion

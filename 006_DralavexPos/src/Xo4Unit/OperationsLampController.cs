@@ -15,7 +15,7 @@ namespace Dralavex.Pos.Xo4Unit
 
         public void OperationsLampTurnOff()
         {
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_OFF);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampOff);
         }
 
         public void OperationsLampNextLevel()
@@ -66,13 +66,13 @@ namespace Dralavex.Pos.Xo4Unit
             switch (level)
             {
                 case 1:
-                    unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_FIRST);
+                    unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampLevel1);
                     break;
                 case 2:
-                    unit.commLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_SECOND);
+                    unit.commLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampLevel2);
                     break;
                 case 3:
-                    unit.commLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_THIRD);
+                    unit.commLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampLevel3);
                     break;
             }
         }
@@ -81,17 +81,17 @@ namespace Dralavex.Pos.Xo4Unit
         {
             // Sends its own command rather than going through OperationsLampTurnOn, and does not
             // change the stored intensity level.
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_TV);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampLastLevel);
         }
 
         public void OperationsLampContiniousTriggerOn()
         {
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_TRIGGER_ON);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampSwitchOn);
         }
 
         public void OperationsLampContiniousTriggerOff()
         {
-            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Dralavex.Hardware.XoUnitsProtocols.XO4.CommCommand.OUT_OPERATION_LIGHT_TRIGGER_OFF);
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)Layers.UnitCommand.OperationsLampSwitchOff);
         }
 
         #endregion

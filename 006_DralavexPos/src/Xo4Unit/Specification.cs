@@ -6,7 +6,6 @@ using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Interfaces.Unit.Graph.Intermediate;
 using Dralavex.Pos.Interfaces.Unit.References;
 using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
-using Dralavex.Hardware.XoUnitsProtocols.XO4;
 
 namespace Dralavex.Pos.Xo4Unit
 {

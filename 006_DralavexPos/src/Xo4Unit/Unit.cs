@@ -17,7 +17,9 @@ namespace Dralavex.Pos.Xo4Unit
 		SerialPort,
 		SerialPortFTDI,
 		Tcp,
-		TcpBinding
+		TcpBinding,
+		Serial = SerialPort,
+		Ethernet = Tcp
 	}
 
 	/// <summary>

@@ -9,6 +9,7 @@ using Dralavex.Pos.Application.Localization;
 using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
 using Dralavex.Pos.Interfaces.Unit.References;
 using Dralavex.Pos.Unit.Interfaces;
+using Dralavex.Pos.Application.Controls;
 
 namespace Dralavex.Pos.Application.Configuration
 {

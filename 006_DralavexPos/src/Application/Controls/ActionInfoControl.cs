@@ -1,5 +1,6 @@
-using Dralavex.Pos.Controls;
 using System.Windows.Forms;
+using Dralavex.Pos.Interfaces.Public;
+using Dralavex.Pos.UserInterface.Common;
 
 namespace Dralavex.Pos.Application.Controls
 {
@@ -16,15 +17,55 @@ namespace Dralavex.Pos.Application.Controls
         private PictureBox pictureBox1;
         private System.ComponentModel.IContainer components;
 
+        private IAction action;
+        private CellDragContext cellDragContext;
+
 		#endregion
 		#region Construction
 
         public ActionInfoControl()
         {
             InitializeComponent();
+            pictureBox1.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
         }
 
 		#endregion
+
+        #region Properties
+
+        /// <summary>
+        /// The action shown: name, description and image.
+        /// </summary>
+        public IAction Action
+        {
+            get { return action; }
+            set
+            {
+                action = value;
+                plusTextBox1.Text = action.Name;
+                plusTextBox2.Text = action.Description;
+                pictureBox1.Image = action.Image;
+            }
+        }
+
+        /// <summary>
+        /// Once set, the picture can be dragged onto the cells sharing this context.
+        /// </summary>
+        public CellDragContext CellDragContext
+        {
+            get { return cellDragContext; }
+            set { cellDragContext = value; }
+        }
+
+        #endregion
+
+        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left && cellDragContext != null && action != null)
+            {
+                pictureBox1.DoDragDrop(cellDragContext.Register(action), DragDropEffects.Copy);
+            }
+        }
 
         #region Dispose
 

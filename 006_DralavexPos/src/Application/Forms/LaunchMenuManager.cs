@@ -15,9 +15,7 @@ using Dralavex.Utillities.ApplicationBar;
 
 using Dralavex.Pos.Application.Localization;
 using Dralavex.Pos.UserInterface.Common;
-using Dralavex.Pos.UserInterface.Common.Designers.UI.Widgets;
 
-using Dralavex.Pos.Application.Settings;
 
 using Dralavex.Pos.Application.Configuration.General;
 using Dralavex.Pos.Application.Configuration.UserManagement;

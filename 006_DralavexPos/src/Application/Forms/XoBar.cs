@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Dralavex.Pos.Application.Configuration.PluginManager;
 
-using Dralavex.Pos.Services.Localization.Interface;
 using Dralavex.Pos.Services.Gui.Interface;
 using Dralavex.Pos.Application.Configuration;
 using Dralavex.Pos.Application.Configuration.Simple;
@@ -17,23 +16,19 @@ using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
 
 using Dralavex.Pos.Interfaces.Public;
 
-using Dralavex.Pos.Public.Common;
 
 using Dralavex.Pos.UserInterface.Common;
 
 using Dralavex.Pos.PlugInManager;
 using Dralavex.Pos.PlugInManager.PlugInDescriptor;
 using Dralavex.Pos.Application.UI;
-using Dralavex.Pos.Application.Controllers;
-using Dralavex.Pos.Services.SerialCommunication.Interface;
 using Dralavex.Pos.Services.UserManagement.Interface;
 using Dralavex.Pos.Services.PlugInManager.Interface;
 using Dralavex.Pos.Application.Controls;
-using Dralavex.Pos.Application.Controllers.System;
 using Dralavex.Pos.Application.Localization;
 
 using Dralavex.Utillities.ApplicationBar;
-using Dralavex.Pos.Application.PlugInManager.Library;
+using Dralavex.Pos.Application.Library;
 
 namespace Dralavex.Pos.Application.Forms
 {

@@ -94,7 +94,7 @@ namespace Dralavex.Pos.Application.Persistence
 			}
 		}
 
-		public Object Load(string file, ref bool conversionSucceeded)
+		public Object Load(string file, out bool conversionSucceeded)
 		{
             Object obj = null;
             conversionSucceeded = false;

@@ -7,7 +7,7 @@ using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.Application.Localization;
 using Dralavex.Pos.Application.Configurations;
-using Dralavex.Pos.Application.PlugInManager.Library;
+using Dralavex.Pos.Application.Library;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Interfaces.Unit.References;
 using Dralavex.Pos.Interfaces.Unit.Graph;

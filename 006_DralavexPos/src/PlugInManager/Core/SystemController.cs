@@ -7,7 +7,7 @@ using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.Interfaces.Unit.Graph;
 using Dralavex.Pos.Interfaces.Unit.Graph.Context;
 using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
-using Dralavex.Pos.Application.PlugInManager.Library;
+using Dralavex.Pos.Application.Library;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.UserInterface.Common;
 

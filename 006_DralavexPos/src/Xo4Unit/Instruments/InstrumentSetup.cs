@@ -433,6 +433,18 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
             unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)ButtonCommand.ChipBlow);
         }
 
+        private bool softstartOn;
+
+        /// <summary>
+        /// Queues the unit's softstart toggle and returns whether softstart is now on.
+        /// </summary>
+        public bool ToggleSoftstartOnOff()
+        {
+            softstartOn = !softstartOn;
+            unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.ToggleSoftstart);
+            return softstartOn;
+        }
+
 
         /// <summary>
         /// Builds the mode byte: left active is bit 7 (0x80), left reverse is bit 6 (0x40), right

@@ -1,4 +1,3 @@
-using Dralavex.Pos.Shared.Utils;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.UserInterface.Common;
 

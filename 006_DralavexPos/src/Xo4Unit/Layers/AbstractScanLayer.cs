@@ -19,7 +19,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             get;
         }
 
-        public event InputEventHandler OnInput;
+        public event ScanLayerInputEventHandler OnInput;
         public event InstrumentStateChangedEventHandler OnInstrumentStateChanged;
 
 		public event ChairStateChanged OnChairStateChanged;

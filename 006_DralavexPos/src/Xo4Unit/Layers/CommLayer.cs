@@ -475,7 +475,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 						actOnTimeOut = false;
 						incommingPacketsQueue.EventEnabled = false;
 
-						RaiseConnectionEvent(ConnectionEvent.ConnectionLost);
+						RaiseConnectionEvent(Dralavex.Pos.Xo4Unit.Layers.ConnectionEvent.ConnectionLost);
 
 						bool firstTry = true;
 
@@ -528,7 +528,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
 							if (acknowledged)
 							{
-								RaiseConnectionEvent(ConnectionEvent.ConnectionReady);
+								RaiseConnectionEvent(Dralavex.Pos.Xo4Unit.Layers.ConnectionEvent.ConnectionReady);
 								Console.WriteLine("Connection ready, waiting for all instruments to be laid back.");
 
 								// now wait for all instruments to be laid back
@@ -546,7 +546,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 										Console.WriteLine("All instruments laid back, re-establishing connection ...");
 										incommingPacketsQueue.Clear();
 										incommingPacketsQueue.EventEnabled = true;
-										RaiseConnectionEvent(ConnectionEvent.ConnectionReestablished);
+										RaiseConnectionEvent(Dralavex.Pos.Xo4Unit.Layers.ConnectionEvent.ConnectionReestablished);
 										instrumentsLaidBack = true;
 										break;
 									}
@@ -563,7 +563,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 									break;
 								}
 
-								RaiseConnectionEvent(ConnectionEvent.ConnectionLost);
+								RaiseConnectionEvent(Dralavex.Pos.Xo4Unit.Layers.ConnectionEvent.ConnectionLost);
 								Console.WriteLine("Connection lost");
 							}
 						}

@@ -1,19 +1,3 @@
-using Dralavex.Pos.DeviceCommunication;
-using Dralavex.Pos.DeviceCommunication.Settings;
-using Dralavex.Pos.Laundry.Entities.Enum;
-using Dralavex.Pos.Xo4Unit.Layers.XoRa;
-using Dralavex.Pos.Xo4Unit.Packets;
-using Dralavex.Pos.Xo4Unit.Packets.AckPackets;
-using Dralavex.Pos.Xo4Unit.Packets.CommandPackets;
-using Dralavex.Pos.Xo4Unit.Packets.CommandPackets.Solution;
-using Dralavex.Pos.Xo4Unit.Packets.DataPackets;
-using Dralavex.Pos.Xo4Unit.Packets.InstrumentEventPackets;
-using Dralavex.Pos.Xo4Unit.Packets.TrayPackets;
-using XoUtils.GlobalExceptionHandling;
-using XoUtils.Log;
-using XoUtils.SerialCommunication.Communication.SerialCommunication.Stream;
-using XoUtils.SerialCommunication.SerialPortCommunication;
-
 namespace Dralavex.Pos.Xo4Unit.Layers
 {
     public class StandaloneCommLayer : AbstractCommLayer
@@ -112,7 +96,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         }
 
         #region implemented abstract members of HardwareLayer
-        public override bool Connect(Dralavex.Pos.DeviceCommunication.Settings.ConnectionSettings settings, ref Xo4UnitPacket initialPacket)
+        public override bool Connect(ConnectionSettings settings, ref Xo4UnitPacket initialPacket)
         {
             // Builds a fixed 200-byte start-up packet, all zeros except bytes 7 to 11, so callers
             // get the same initial status on every connect.

@@ -395,5 +395,17 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         /// ChairStop command - disable
         /// </summary>
         DisableChairStopDown = 0x830D,
+
+        /// <summary>
+        /// Names the chair controller uses for the chair words above.
+        /// </summary>
+        SetAutomaticFlush = EnableChairTurnCuspidorFlushOn,
+        ClearAutomaticFlush = DisableChairTurnCurpidorFlushOn,
+        SetAutomaticLamp = EnableChairAutoTurnLampOn,
+        ClearAutomaticLamp = DisableChairAutoTurnLampOn,
+        StopChair = ChairStop,
+        RinseActivationOn = ChairToPosition,
+        ChairToKneelingStance = ChairToLastPosition,
+        EmptyLumbar = LumbarDeflate,
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Dralavex.Pos.ServiceLocator;
 using Dralavex.Pos.Xo4Unit;
 
 namespace Dralavex.Pos.Xo4Unit.UI

@@ -9,6 +9,7 @@ using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.Interfaces.Unit.Graph.Intermediate;
 using Dralavex.Pos.Interfaces.Unit.References;
 using Dralavex.Pos.Interfaces.Public;
+using Dralavex.Pos.Application.Controls;
 
 namespace Dralavex.Pos.Application.Configuration.Simple
 {

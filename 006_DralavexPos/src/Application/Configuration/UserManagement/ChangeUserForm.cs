@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Dralavex.Pos.Services.UserManagement.Interface.Custom;
 using Dralavex.Pos.Services.UserManagement.Interface;
 using Dralavex.Pos.Application.Localization;
 

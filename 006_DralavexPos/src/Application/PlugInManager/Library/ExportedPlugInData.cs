@@ -8,7 +8,7 @@ using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.PlugInManager;
 using Dralavex.Pos.PlugInManager.PlugInDescriptor;
 
-namespace Dralavex.Pos.Application.PlugInManager.Library
+namespace Dralavex.Pos.Application.Library
 {
     public class ExportedPlugInData
     {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Dralavex.Pos.Application.PlugInManager.Library;
+using Dralavex.Pos.Application.Library;
 
-namespace Dralavex.Pos.Application.PlugInManager.Library
+namespace Dralavex.Pos.Application.Library
 {
     public class Library
     {
@@ -11,7 +11,7 @@ namespace Dralavex.Pos.Application.PlugInManager.Library
 	{
 	    get
 	    {
-		string folder = Dralavex.Pos.GuiServices.Application.Instance.DataDirectory + "\\" + "Library";
+		string folder = Dralavex.Pos.Application.Application.Instance.DataDirectory + "\\" + "Library";
 
 		if (Directory.Exists(folder) == false)
 		{

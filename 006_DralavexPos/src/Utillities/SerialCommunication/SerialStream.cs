@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Threading.Tasks;
+
+namespace Dralavex.Utillities.SerialCommunication
+{
+    /// <summary>
+    /// A serial port as a stream. Reads block until at least one byte has arrived.
+    /// </summary>
+    public class SerialStream : Stream
+    {
+        private const string DEVICE_PREFIX = @"\\.\";
+
+        /// <summary>
+        /// The values are those of System.IO.Ports.Handshake.
+        /// </summary>
+        public enum FlowControl
+        {
+            None = 0
+        }
+
+        /// <summary>
+        /// The values are those of System.IO.Ports.Parity.
+        /// </summary>
+        public enum Parity
+        {
+            None = 0
+        }
+
+        /// <summary>
+        /// The values are those of System.IO.Ports.StopBits.
+        /// </summary>
+        public enum StopBits
+        {
+            One = 1
+        }
+
+        private SerialPort port;
+
+        /// <summary>
+        /// Opens the port; the name may carry the Win32 device prefix, as in "\\.\COM3". Throws when
+        /// the port cannot be opened.
+        /// </summary>
+        public SerialStream(string portName)
+        {
+            if (portName.StartsWith(DEVICE_PREFIX))
+            {
+                portName = portName.Substring(DEVICE_PREFIX.Length);
+            }
+            port = new SerialPort(portName);
+            port.Open();
+        }
+
+        public void SetPortSettings(uint baudRate, FlowControl flowControl, Parity parity, int dataBits, StopBits stopBits)
+        {
+            port.BaudRate = (int)baudRate;
+            port.Handshake = (Handshake)flowControl;
+            port.Parity = (System.IO.Ports.Parity)parity;
+            port.DataBits = dataBits;
+            port.StopBits = (System.IO.Ports.StopBits)stopBits;
+        }
+
+        /// <summary>
+        /// Starts filling the whole buffer in the background. The result's AsyncWaitHandle is
+        /// signalled when the buffer is full, or when the read failed because the port was closed.
+        /// </summary>
+        public IAsyncResult BeginRead(byte[] buffer)
+        {
+            return Task.Factory.StartNew(() =>
+            {
+                int offset = 0;
+                while (offset < buffer.Length)
+                {
+                    offset += port.Read(buffer, offset, buffer.Length - offset);
+                }
+            }, TaskCreationOptions.LongRunning);
+        }
+
+        /// <summary>
+        /// Ends pending reads by closing the port.
+        /// </summary>
+        public void CancelAll()
+        {
+            port.Close();
+        }
+
+        public override bool CanRead
+        {
+            get { return port.IsOpen; }
+        }
+
+        public override bool CanSeek
+        {
+            get { return false; }
+        }
+
+        public override bool CanWrite
+        {
+            get { return port.IsOpen; }
+        }
+
+        public override long Length
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        public override long Position
+        {
+            get { throw new NotSupportedException(); }
+            set { throw new NotSupportedException(); }
+        }
+
+        /// <summary>
+        /// Discards the input received so far, so the next read sees only fresh data.
+        /// </summary>
+        public override void Flush()
+        {
+            port.DiscardInBuffer();
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            return port.Read(buffer, offset, count);
+        }
+
+        public override void Write(byte[] buffer, int offset, int count)
+        {
+            port.Write(buffer, offset, count);
+        }
+
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void SetLength(long value)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                port.Close();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}

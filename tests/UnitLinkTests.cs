@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Net;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using Dralavex.Pos.Unit.Interfaces;
+using Dralavex.Pos.Xo4Unit;
+using Dralavex.Pos.Xo4Unit.Layers;
+using Stubs;
+using Xunit;
+
+namespace Dralavex.Tests
+{
+    /// <summary>
+    /// The link jobs through the program's CommLayer and ScanLayer, joined as Xo4Unit.Initialize joins
+    /// them, against the unit stand-in (stubs/UnitStandIn) on 127.0.0.1 and a free port.
+    /// </summary>
+    [Collection("Application.Instance")]
+    public class UnitLinkTests : IDisposable
+    {
+        private readonly UnitStandIn standIn = new UnitStandIn(0);
+        private readonly CommLayer commLayer = new CommLayer();
+        private readonly ScanLayer scanLayer;
+
+        public UnitLinkTests()
+        {
+            SetApplicationConfiguration();
+            standIn.Start();
+            scanLayer = new ScanLayer(commLayer);
+        }
+
+        public void Dispose()
+        {
+            commLayer.Disconnect();
+            standIn.Dispose();
+        }
+
+        [Fact]
+        public void ConnectHandsOverFirmwareVersionAndSerialNumber()
+        {
+            standIn.SetFirmwareVersion(352);
+            standIn.SetSerialNumber(20123456);
+
+            Xo4UnitPacket packet = Connect(5500);
+
+            Assert.Equal(352, CallInternal(packet, "GetSoftwareVersion"));
+            // Xo4Unit.Connect keeps both serial arrays; its SerialNumber formats them for the licence.
+            object[] extended = { null };
+            object serialNumber = CallInternal(packet, "GetSerialNumber", extended);
+            Xo4Unit unit = new Xo4Unit();
+            SetField(unit, "serialNumber", serialNumber);
+            SetField(unit, "serialNumberExtended", extended[0]);
+            Assert.Equal("20123456", unit.SerialNumber);
+            Assert.Equal(new ushort[] { 0x0000 }, standIn.Commands);
+        }
+
+        [Fact]
+        public void PedalAndInstrumentForwardArriveAsInputs()
+        {
+            ConcurrentQueue<KeyValuePair<UnitInput, bool>> inputs = new ConcurrentQueue<KeyValuePair<UnitInput, bool>>();
+            ConcurrentQueue<KeyValuePair<InstrumentState, int>> states = new ConcurrentQueue<KeyValuePair<InstrumentState, int>>();
+            scanLayer.OnInput += (input, released) => inputs.Enqueue(Pair(input, released));
+            scanLayer.OnInstrumentStateChanged += (state, position) => states.Enqueue(Pair(state, position));
+            Connect(5500);
+            // ScanLayer compares packets only once its ring of the last 10 is full.
+            WaitUntil(() => commLayer.PacketsReceived > 20);
+
+            standIn.SetPedal("DownRight", true);
+            WaitUntil(() => inputs.Count == 1);
+            standIn.SetPedal("DownRight", false);
+            WaitUntil(() => inputs.Count == 2);
+            // Position 3 holds the osseo motor (code 9) in the stand-in's start set.
+            standIn.SetForward(3);
+            WaitUntil(() => states.Count == 2);
+            standIn.SetForward(0);
+            WaitUntil(() => states.Count == 3);
+
+            Assert.Equal(new[] { Pair(UnitInput.DownRight, false), Pair(UnitInput.DownRight, true) }, inputs.ToArray());
+            // Xo4Unit.ContextChanged reads the second value as the holder position 1..5.
+            Assert.Equal(new[]
+                {
+                    Pair(InstrumentState.RESTING, 0),
+                    Pair(InstrumentState.MOTOR_OSSEO_FORWARD, 3),
+                    Pair(InstrumentState.RESTING, 0)
+                }, states.ToArray());
+        }
+
+        [Fact]
+        public void NurseCallSoundAndProgramArriveAsEncoded()
+        {
+            Connect(5500);
+            Xo4Unit unit = new Xo4Unit();
+            unit.commLayer = commLayer;
+
+            new NurseCall(unit).BeginNurseCall();
+            unit.PlaySound(1);
+            commLayer.OutgoingProgramQueue.Enqueue(new ClearProgramRequest(Instrument.Motor, 2));
+            WaitUntil(() => standIn.Commands.Count == 3 && standIn.ProgramPackets.Count == 1);
+
+            // PING of the connect, call light on, sound 1.
+            Assert.Equal(new ushort[] { 0x0000, 0x0061, 0x0071 }, standIn.Commands);
+            byte[] program = standIn.ProgramPackets[0];
+            // Program opcode, instrument code of a motor, program number.
+            Assert.Equal(new byte[] { 0x04, 1, 2 }, new[] { program[2], program[3], program[4] });
+        }
+
+        [Fact]
+        public void SilentUnitIsLostAndThenReestablished()
+        {
+            ConcurrentQueue<ConnectionEvent> events = new ConcurrentQueue<ConnectionEvent>();
+            commLayer.ConnectionEvent += (sender, e) => events.Enqueue(e.Event);
+            Connect(1000);
+
+            standIn.FallSilent();
+            WaitUntil(() => events.Count == 1);
+            standIn.Resume();
+            WaitUntil(() => events.Count == 3);
+
+            Assert.Equal(new[]
+                {
+                    ConnectionEvent.ConnectionLost,
+                    ConnectionEvent.ConnectionReady,
+                    ConnectionEvent.ConnectionReestablished
+                }, events.ToArray());
+            // The first try after a loss resets the unit.
+            Assert.Contains((ushort)0x0072, standIn.Commands);
+        }
+
+        private Xo4UnitPacket Connect(int msBeforeCommLoss)
+        {
+            ConnectionSettings settings = new ConnectionSettings();
+            settings.ConnectionType = ConnectionType.Tcp;
+            settings.EthernetAddress = IPAddress.Loopback;
+            settings.EthernetPort = standIn.Port;
+            settings.MsBeforeCommLoss = msBeforeCommLoss;
+
+            Xo4UnitPacket initialPacket = null;
+            Assert.True(commLayer.Connect(settings, ref initialPacket));
+            return initialPacket;
+        }
+
+        /// <summary>
+        /// CommLayer's timeout thread reads Application.Instance.ApplicationConfiguration (culture, auto
+        /// reconnect). The Application constructor runs the whole program, so both objects are set bare.
+        /// </summary>
+        private static void SetApplicationConfiguration()
+        {
+            Type applicationType = typeof(Dralavex.Pos.Application.Application);
+            object application = FormatterServices.GetUninitializedObject(applicationType);
+            FieldInfo configurationField = applicationType.GetField("applicationConfiguration", BindingFlags.Instance | BindingFlags.NonPublic);
+            object configuration = FormatterServices.GetUninitializedObject(configurationField.FieldType);
+            configurationField.FieldType.GetProperty("CurrentCulture").SetValue(configuration, CultureInfo.InvariantCulture);
+            configurationField.FieldType.GetProperty("AutoReconnectEnabled").SetValue(configuration, true);
+            configurationField.SetValue(application, configuration);
+            applicationType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, application);
+        }
+
+        private static object CallInternal(object target, string method, params object[] arguments)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, arguments);
+        }
+
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static KeyValuePair<TKey, TValue> Pair<TKey, TValue>(TKey key, TValue value)
+        {
+            return new KeyValuePair<TKey, TValue>(key, value);
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 10000, "timed out waiting for the link");
+                Thread.Sleep(20);
+            }
+        }
+    }
+}
