@@ -205,7 +205,7 @@ namespace Dralavex.Pos.PlugInManager
         /// </summary>
         public IPlugIn Load( PlugInDescriptor.PlugInDescriptor _pid )
         {
-            FileInfo fi = new FileInfo( Assembly.GetExecutingAssembly().CodeBase.Substring( 8 ) );
+            FileInfo fi = new FileInfo( Assembly.GetExecutingAssembly().Location );
 
             string workDir = fi.Directory.ToString();
 

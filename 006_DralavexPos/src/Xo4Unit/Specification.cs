@@ -278,6 +278,28 @@ namespace Dralavex.Pos.Xo4Unit
             return specification;
         }
 
+        /// <summary>
+        /// The context graph a new user starts from (the build stores it in DefaultUsers\Default.posuser.cfg):
+        /// the specification's graph with a navigation state in every context and, of the plug-ins laid
+        /// out for the resting state, the Timing plug-in, the only one shipped with the program.
+        /// </summary>
+        public static Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextGraph GetDefaultUserContextGraph()
+        {
+            Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextGraph cg = (Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextGraph)GetSpecification().ContextGraph.Clone();
+            foreach (Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextState cs in cg.States)
+            {
+                Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState ims = GetDefaultIntermediateState(cs.IntermediateGraph);
+                cs.IntermediateGraph.AddState(ims);
+                if (cs.Name == "All instruments resting")
+                {
+                    PlugInGraph timingPlugIn = GetTimingPlugInGraph(unit);
+                    cs.PlugIns.Add(timingPlugIn);
+                    ims.AddTransition(Xo4UnitInputSet.A, ims).Action = new IntermediateActionReference(timingPlugIn.PlugIn);
+                }
+            }
+            return cg;
+        }
+
         static Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph GetTimingPlugInGraph(Dralavex.Pos.Interfaces.Unit.References.UnitReference unit)
         {
             PlugInInstanceReference pi = new PlugInInstanceReference("Dralavex.Pos.PlugIns.Timing.TimingPlugIn", 0, 0);

@@ -141,7 +141,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
         void RaiseOnInstrumentStateChanged(Xo4UnitPacket packet)
         {
-            // Only the low five bits are passed on, one per instrument position 1 to 5.
+            // The low five bits hold one bit per instrument position 1 to 5; the set bit gives the position.
             byte forwardShaftsMask = (byte)(packet.Get8(UnitPacketPosition.INSTRUMENTS_FORWARD) & 0x1f);
             byte activeInstrumentBits = packet.Get8(UnitPacketPosition.ACTIVE_INSTRUMENT);
             InstrumentState s;
@@ -160,7 +160,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
                 default: s = InstrumentState.Running; break;
             }
             System.Console.WriteLine("-> " + s);
-            RaiseOnInstrumentStateChanged(s, forwardShaftsMask);
+            RaiseOnInstrumentStateChanged(s, Array.IndexOf(new byte[] { 1, 2, 4, 8, 16 }, forwardShaftsMask) + 1);
         }
 
         void ScanInstrumentState(Xo4UnitPacket packet, int index)

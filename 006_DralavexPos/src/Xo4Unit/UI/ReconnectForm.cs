@@ -40,7 +40,6 @@ namespace Dralavex.Pos.Xo4Unit.UI
             //
             // ReconnectForm
             //
-            this.ClientSize = new Size(292, 95);
             this.ControlBox = false;
             this.Controls.Add(this.lblText);
             this.Controls.Add(this.btnAbort);
@@ -50,6 +49,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = Dralavex.Pos.Application.Localization.Strings.STR_DISCONNECTED;
             this.TopMost = true;
+            this.ClientSize = new Size(292, 95);
             this.ResumeLayout(false);
         }
 

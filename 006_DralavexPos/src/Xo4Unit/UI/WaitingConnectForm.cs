@@ -26,7 +26,6 @@ namespace Dralavex.Pos.Xo4Unit.UI
             //
             // WaitingConnectForm
             //
-            this.ClientSize = new Size(240, 60);
             this.ControlBox = false;
             this.Controls.Add(this.lblText);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -34,6 +33,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             this.TopMost = true;
+            this.ClientSize = new Size(240, 60);
             this.ResumeLayout(false);
         }
 

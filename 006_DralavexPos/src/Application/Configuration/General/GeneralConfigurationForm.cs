@@ -40,7 +40,7 @@ namespace Dralavex.Pos.Application.Configuration.General
         public GeneralConfigurationForm()
         {
             InitializeComponent();
-            this.Text = Dralavex.Pos.Application.Localization.Strings.STR_LAUNCH_MENU_GENERAL_CONFIGURATION;
+            this.Text = Dralavex.Pos.Application.Localization.Strings.STR_LAUNCH_MENU_GENERAL_CONFIGURATION.TrimEnd('.');
             btnOk.Text = Dralavex.Pos.Application.Localization.Strings.STR_FORM_BTN_OK;
             btnCancel.Text = Dralavex.Pos.Application.Localization.Strings.STR_FORM_BTN_CANCEL;
             // Index 0 is Green and 1 is Grey (an aliased enum value would not show one fixed name).
@@ -100,17 +100,8 @@ namespace Dralavex.Pos.Application.Configuration.General
 
         protected override void OnLoad(EventArgs e)
         {
-            // The start-up task lives in the Windows Task Scheduler; where that is not
-            // available the option cannot be changed.
-            try
-            {
-                autoStartUpEnabled = AutoStartUp.IsEnabled;
-                checkAutoStartUp.Checked = autoStartUpEnabled;
-            }
-            catch (Exception)
-            {
-                checkAutoStartUp.Enabled = false;
-            }
+            autoStartUpEnabled = AutoStartUp.IsEnabled;
+            checkAutoStartUp.Checked = autoStartUpEnabled;
 
             if (xo4Unit != null && xo4Unit.CommLayer != null)
             {
@@ -139,7 +130,8 @@ namespace Dralavex.Pos.Application.Configuration.General
             applicationConfiguration.ShowTipRememberToRestartToSaveChanges = checkShowTips.Checked;
             applicationConfiguration.SuppressDescriptorXmlErrors = checkSuppressDescriptorXmlErrors.Checked;
 
-            if (checkAutoStartUp.Enabled && checkAutoStartUp.Checked != autoStartUpEnabled)
+            // The start-up task is a system setting, not part of the configuration.
+            if (checkAutoStartUp.Checked != autoStartUpEnabled)
             {
                 if (checkAutoStartUp.Checked)
                 {

@@ -23,7 +23,7 @@ namespace Dralavex.Pos.Application.Configuration.PluginManager
         public AddPlugInForm()
         {
             InitializeComponent();
-            this.Text = Dralavex.Pos.Application.Localization.Strings.STR_ADD_PLUGIN;
+            this.Text = Dralavex.Pos.Application.Localization.Strings.STR_ADD_PLUGIN.TrimEnd('.');
             btnOk.Text = Dralavex.Pos.Application.Localization.Strings.STR_FORM_BTN_OK;
             btnCancel.Text = Dralavex.Pos.Application.Localization.Strings.STR_FORM_BTN_CANCEL;
         }
