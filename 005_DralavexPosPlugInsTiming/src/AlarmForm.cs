@@ -1,0 +1,179 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Text;
+using System.Windows.Forms;
+using Dralavex.Pos.UserInterface.Common;
+using Dralavex.Pos.Unit.Interfaces;
+using Dralavex.Pos.PlugIns.Timing.Localization;
+
+namespace Dralavex.Pos.PlugIns.Timing
+{
+	/// <summary>
+	/// The countdown window of one timer button. It counts down from the set seconds on the
+	/// TickGenerator's ticks and, at zero, sounds on the unit or on the PC, makes the assistance
+	/// call and closes itself, as its AlarmSettings say.
+	/// </summary>
+	public class AlarmForm : XoForm
+	{
+		// PC sounds for SoundNumber 0 to 3, in the Sounds folder beside the plug-in.
+		private static readonly string[] soundFiles = new string[] { "Sound1.wav", "Sound2.wav", "Sound3.wav", "Sound4.wav" };
+		private const int NurseCallDuration = 3000;
+
+		private System.Windows.Forms.Label label1;
+		private IXo4Unit xo4Unit;
+		private AlarmSettings settings;
+		private int number;
+		private int screenIndex;
+		private int remainingSeconds;
+		private bool running;
+
+		public IXo4Unit Xo4Unit
+		{
+			get { return xo4Unit; }
+			set { xo4Unit = value; }
+		}
+
+		public AlarmForm(int number, int screenIndex)
+		{
+			this.number = number;
+			this.screenIndex = screenIndex;
+			this.ShowInTaskbar = false;
+			this.InitializeComponent();
+			this.Text = Strings.STR_STARTSTOP_ALARM + " " + (number + 1).ToString();
+			// TickGenerator has no unregister, so the form registers once and ignores ticks while
+			// it is not running.
+			TickGenerator.Register(new EventHandler(TickGenerator_Tick));
+		}
+
+		/// <summary>
+		/// Shows the window and counts down from settings.Seconds.
+		/// </summary>
+		public void Start(AlarmSettings settings)
+		{
+			this.settings = settings;
+			this.remainingSeconds = settings.Seconds;
+			ShowTime();
+			this.running = true;
+			Show();
+		}
+
+		/// <summary>
+		/// A window without a position yet (0, 0) is placed on load, when its size is known: at the
+		/// right edge of its screen, left of the stopwatch, timer 1 nearest to it.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			if (Location == Point.Empty)
+			{
+				Screen screen = Screen.AllScreens[screenIndex < Screen.AllScreens.Length ? screenIndex : 0];
+				Location = new Point(screen.WorkingArea.Right - (number + 2) * (Width + 1),
+					screen.WorkingArea.Bottom - Height - 88 - 2 - 213 - 50);
+			}
+			base.OnLoad(e);
+		}
+
+		public void Stop()
+		{
+			this.running = false;
+			Hide();
+		}
+
+		private void ShowTime()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendFormat(" {0,2:00}:{1,2:00} ", this.remainingSeconds / 60, this.remainingSeconds % 60);
+			this.label1.Text = stringBuilder.ToString();
+		}
+
+		private void TickGenerator_Tick(object sender, EventArgs e)
+		{
+			if (!this.running)
+			{
+				return;
+			}
+
+			this.remainingSeconds--;
+			ShowTime();
+
+			if (this.remainingSeconds <= 0)
+			{
+				this.running = false;
+
+				// The unit knows sounds 1 to 6; SoundNumber runs from 0.
+				if (settings.PlaySoundOnUnit)
+				{
+					xo4Unit.PlaySound(settings.SoundNumber + 1);
+				}
+				else
+				{
+					Sound.PlaySound(Strings.SOUNDS_FOLDER + soundFiles[settings.SoundNumber]);
+				}
+
+				if (settings.MakeCall)
+				{
+					xo4Unit.NurseCall.MakeNurseCall(NurseCallDuration);
+				}
+
+				if (settings.AutoCloseWindow)
+				{
+					Hide();
+				}
+			}
+		}
+
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			// Closing only stops and hides the window, so the next start can show it again.
+			e.Cancel = true;
+			Stop();
+
+			base.OnClosing(e);
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			if (this.label1 != null)
+			{
+				this.label1.Height = 30;
+				this.label1.Width = 130;
+				this.label1.Left = (this.Width - 130) / 2;
+				this.label1.Top = 20 + (this.Height - 20 - 30) / 2;
+			}
+
+			base.OnResize(e);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Graphics g = e.Graphics;
+			g.FillRectangle(new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBackgroundColor), 0, 0, this.Width, this.Height);
+			g.FillRectangle(new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBoxBackgroundColor), (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
+			g.DrawRectangle(new Pen(SkinLoader.CurrentSkinResources.InstrumentWindowBorderColor, 2), (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
+			base.OnPaint(e);
+		}
+
+		private void InitializeComponent()
+		{
+			this.label1 = new System.Windows.Forms.Label();
+			this.SuspendLayout();
+			this.label1.BackColor = System.Drawing.Color.White;
+			this.label1.Font = new Font("Microsoft Sans Serif", 18, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.label1.Location = new System.Drawing.Point(2, 22);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(156, 36);
+			this.label1.Text = "00:00";
+			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(156, 88);
+			this.CloseButton = true;
+			this.Controls.Add(this.label1);
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "AlarmForm";
+			this.Padding = new System.Windows.Forms.Padding(2, 22, 2, 2);
+			this.TopMost = true;
+			this.ResumeLayout(false);
+		}
+	}
+}
