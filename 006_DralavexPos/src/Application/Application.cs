@@ -9,6 +9,7 @@ using Dralavex.Pos.Interfaces.Unit.Graph;
 using Dralavex.Pos.Interfaces.Unit.Graph.Context;
 using Dralavex.Pos.PlugInManager;
 using Dralavex.Pos.PlugInManager.Core;
+using Dralavex.Pos.PlugIns.Timing;
 using Dralavex.Pos.Services.Settings;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.UserInterface.Common;
