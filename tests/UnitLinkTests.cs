@@ -7,9 +7,11 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Windows.Forms;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Xo4Unit;
 using Dralavex.Pos.Xo4Unit.Layers;
+using Dralavex.Pos.Xo4Unit.UI;
 using Stubs;
 using Xunit;
 
@@ -37,6 +39,57 @@ namespace Dralavex.Tests
         {
             commLayer.Disconnect();
             standIn.Dispose();
+        }
+
+        [Fact]
+        public void SetupFormConnectsAndTheKeptSettingsConnectAgain()
+        {
+            ConnectionSettings settings = new ConnectionSettings();
+            settings.ConnectionType = ConnectionType.Ethernet;
+            settings.EthernetAddress = IPAddress.Parse("127.0.0.1");
+            settings.EthernetPort = FreePort();
+            ConnectionSetupForm form = new ConnectionSetupForm();
+            form.ConnectionSettings = settings;
+            form.CommLayer = commLayer;
+            form.Show();
+
+            // Nothing listens on the first port: the failure status, Continue stays off.
+            Click(form, "connectButton");
+            Assert.False(form.Connected || Field<Button>(form, "continueButton").Enabled);
+            Field<TextBox>(form, "ethernetPort").Text = standIn.Port.ToString();
+            Click(form, "connectButton");
+            Assert.True(form.Connected && form.InitialPacket != null);
+            Click(form, "continueButton");
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+            form.Dispose();
+
+            // Xo4Unit.Connect keeps the form's settings as bytes; the next start connects with them.
+            ConnectionSettings kept = ConnectionSettings.Deserialize(ConnectionSettings.Serialize(settings));
+            commLayer.Disconnect();
+            Assert.Equal(IPAddress.Loopback, kept.EthernetAddress);
+            Xo4UnitPacket packet = null;
+            Assert.True(commLayer.Connect(kept, ref packet));
+            Assert.Equal(new ushort[] { 0x0000, 0x0000 }, standIn.Commands);
+        }
+
+        [Fact]
+        public void SerialPortReachesTheUnitAndReconnects()
+        {
+            using (UnitStandIn serialUnit = new UnitStandIn(0))
+            {
+                ConnectionSettings settings = new ConnectionSettings();
+                settings.ConnectionString = serialUnit.StartSerial();
+                Xo4UnitPacket packet = null;
+
+                Assert.True(commLayer.Connect(settings, ref packet));
+                commLayer.Disconnect();
+                // The unit streams on (Mono's failed SerialPort.Open leaves the pty open) until its
+                // queue is full; SerialPortConnection.Open flushes that stale input.
+                Thread.Sleep(2000);
+                Assert.True(commLayer.Connect(settings, ref packet));
+                commLayer.Disconnect();
+                Assert.Equal(new ushort[] { 0x0000, 0x0000 }, serialUnit.Commands);
+            }
         }
 
         [Fact]
@@ -73,20 +126,21 @@ namespace Dralavex.Tests
             WaitUntil(() => inputs.Count == 1);
             standIn.SetPedal("DownRight", false);
             WaitUntil(() => inputs.Count == 2);
+            standIn.SetPedal("RightJoystickBack", true);
+            WaitUntil(() => inputs.Count == 3);
+            standIn.SetPedal("RightJoystickBack", false);
+            WaitUntil(() => inputs.Count == 4);
             // Position 3 holds the osseo motor (code 9) in the stand-in's start set.
             standIn.SetForward(3);
             WaitUntil(() => states.Count == 2);
             standIn.SetForward(0);
             WaitUntil(() => states.Count == 3);
 
-            Assert.Equal(new[] { Pair(UnitInput.DownRight, false), Pair(UnitInput.DownRight, true) }, inputs.ToArray());
+            Assert.Equal(new[] { Pair(UnitInput.DownRight, false), Pair(UnitInput.DownRight, true),
+                Pair(UnitInput.RightJoystickBack, false), Pair(UnitInput.RightJoystickBack, true) }, inputs.ToArray());
             // Xo4Unit.ContextChanged reads the second value as the holder position 1..5.
-            Assert.Equal(new[]
-                {
-                    Pair(InstrumentState.RESTING, 0),
-                    Pair(InstrumentState.MOTOR_OSSEO_FORWARD, 3),
-                    Pair(InstrumentState.RESTING, 0)
-                }, states.ToArray());
+            Assert.Equal(new[] { Pair(InstrumentState.RESTING, 0), Pair(InstrumentState.MOTOR_OSSEO_FORWARD, 3),
+                Pair(InstrumentState.RESTING, 0) }, states.ToArray());
         }
 
         [Fact]
@@ -120,12 +174,8 @@ namespace Dralavex.Tests
             standIn.Resume();
             WaitUntil(() => events.Count == 3);
 
-            Assert.Equal(new[]
-                {
-                    ConnectionEvent.ConnectionLost,
-                    ConnectionEvent.ConnectionReady,
-                    ConnectionEvent.ConnectionReestablished
-                }, events.ToArray());
+            Assert.Equal(new[] { ConnectionEvent.ConnectionLost, ConnectionEvent.ConnectionReady,
+                ConnectionEvent.ConnectionReestablished }, events.ToArray());
             // The first try after a loss resets the unit.
             Assert.Contains((ushort)0x0072, standIn.Commands);
         }
@@ -158,6 +208,22 @@ namespace Dralavex.Tests
             configurationField.SetValue(application, configuration);
             applicationType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, application);
         }
+
+        private static int FreePort()
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static T Field<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static void Click(Form form, string button) { Field<Button>(form, button).PerformClick(); }
 
         private static object CallInternal(object target, string method, params object[] arguments)
         {

@@ -1,5 +1,5 @@
-// Stand-in for the treatment unit: console front end of UnitStandIn (port on the command line, state
-// changes and a lost link typed on stdin).
+// Stand-in for the treatment unit: console front end of UnitStandIn (port or "serial" on the command
+// line, state changes and a lost link typed on stdin).
 using System;
 
 namespace Stubs
@@ -7,19 +7,29 @@ namespace Stubs
     public static class Program
     {
         private const string Usage =
-            "commands: pedal NAME down|up, forward POSITION (0 = all back), instrument POSITION CODE, " +
+            "commands: pedal NAME down|up (foot control, or RightJoystickForward/Right/Left/Back), " +
+            "forward POSITION (0 = all back), instrument POSITION CODE, " +
             "firmware VERSION, serial NUMBER, silent, resume, quit";
 
         /// <summary>
         /// UnitStandIn.exe [port] - listens on 127.0.0.1; without a port a free one is taken and shown.
+        /// UnitStandIn.exe serial - serves a new pty instead and shows its path (the serial port).
         /// </summary>
         public static int Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : 0;
+            bool serial = args.Length > 0 && args[0] == "serial";
+            int port = args.Length > 0 && !serial ? int.Parse(args[0]) : 0;
             using (UnitStandIn unit = new UnitStandIn(port))
             {
-                unit.Start();
-                Console.WriteLine("unit: listening on 127.0.0.1:{0}", unit.Port);
+                if (serial)
+                {
+                    Console.WriteLine("unit: serial port {0}", unit.StartSerial());
+                }
+                else
+                {
+                    unit.Start();
+                    Console.WriteLine("unit: listening on 127.0.0.1:{0}", unit.Port);
+                }
                 Console.WriteLine(Usage);
 
                 string line;

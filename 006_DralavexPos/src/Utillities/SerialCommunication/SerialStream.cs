@@ -1,12 +1,15 @@
 using System;
 using System.IO;
 using System.IO.Ports;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
 namespace Dralavex.Utillities.SerialCommunication
 {
     /// <summary>
-    /// A serial port as a stream. Reads block until at least one byte has arrived.
+    /// A serial port as a stream. Reads block until at least one byte has arrived. A device node
+    /// that takes no serial-line settings (a pty, as Mono's SerialPort cannot open one) is read and
+    /// written as a plain file.
     /// </summary>
     public class SerialStream : Stream
     {
@@ -36,7 +39,11 @@ namespace Dralavex.Utillities.SerialCommunication
             One = 1
         }
 
+        private const int TCIFLUSH = 0;
+
         private SerialPort port;
+        private Stream reader;
+        private Stream writer;
 
         /// <summary>
         /// Opens the port; the name may carry the Win32 device prefix, as in "\\.\COM3". Throws when
@@ -48,12 +55,25 @@ namespace Dralavex.Utillities.SerialCommunication
             {
                 portName = portName.Substring(DEVICE_PREFIX.Length);
             }
-            port = new SerialPort(portName);
-            port.Open();
+            try
+            {
+                port = new SerialPort(portName);
+                port.Open();
+                reader = writer = port.BaseStream;
+            }
+            catch (IOException)
+            {
+                // One stream per direction: the caller reads and writes from two threads.
+                port = null;
+                reader = new FileStream(portName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
+                writer = new FileStream(portName, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
+            }
         }
 
         public void SetPortSettings(uint baudRate, FlowControl flowControl, Parity parity, int dataBits, StopBits stopBits)
         {
+            if (port == null)
+                return;
             port.BaudRate = (int)baudRate;
             port.Handshake = (Handshake)flowControl;
             port.Parity = (System.IO.Ports.Parity)parity;
@@ -72,7 +92,7 @@ namespace Dralavex.Utillities.SerialCommunication
                 int offset = 0;
                 while (offset < buffer.Length)
                 {
-                    offset += port.Read(buffer, offset, buffer.Length - offset);
+                    offset += Read(buffer, offset, buffer.Length - offset);
                 }
             }, TaskCreationOptions.LongRunning);
         }
@@ -82,12 +102,12 @@ namespace Dralavex.Utillities.SerialCommunication
         /// </summary>
         public void CancelAll()
         {
-            port.Close();
+            Close();
         }
 
         public override bool CanRead
         {
-            get { return port.IsOpen; }
+            get { return reader.CanRead; }
         }
 
         public override bool CanSeek
@@ -97,7 +117,7 @@ namespace Dralavex.Utillities.SerialCommunication
 
         public override bool CanWrite
         {
-            get { return port.IsOpen; }
+            get { return writer.CanWrite; }
         }
 
         public override long Length
@@ -116,17 +136,20 @@ namespace Dralavex.Utillities.SerialCommunication
         /// </summary>
         public override void Flush()
         {
-            port.DiscardInBuffer();
+            if (port != null)
+                port.DiscardInBuffer();
+            else
+                tcflush((int)((FileStream)reader).SafeFileHandle.DangerousGetHandle(), TCIFLUSH);
         }
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            return port.Read(buffer, offset, count);
+            return reader.Read(buffer, offset, count);
         }
 
         public override void Write(byte[] buffer, int offset, int count)
         {
-            port.Write(buffer, offset, count);
+            writer.Write(buffer, offset, count);
         }
 
         public override long Seek(long offset, SeekOrigin origin)
@@ -139,11 +162,20 @@ namespace Dralavex.Utillities.SerialCommunication
             throw new NotSupportedException();
         }
 
+        [DllImport("libc")]
+        private static extern int tcflush(int fd, int queueSelector);
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
-                port.Close();
+                if (port != null)
+                    port.Close();
+                else
+                {
+                    reader.Dispose();
+                    writer.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

@@ -46,6 +46,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
             {
                 instance = new WaitingConnectForm();
                 instance.Show();
+                // Under Mono the window is mapped by the message loop, which the caller blocks.
+                System.Windows.Forms.Application.DoEvents();
                 instance.Refresh();
             }
         }
