@@ -90,12 +90,13 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 			EditUserForm editUserForm = new EditUserForm();
 			editUserForm.User = this.usersList.SelectedUser;
 			// The old name is captured before the dialog because the edit may rename the user. The
-			// file under that name is removed only after the edited profile is stored.
+			// file under that name is removed after the edited profile is stored, when the name changed.
 			string name = this.usersList.SelectedUser.Name;
 			if (editUserForm.ShowDialog() == DialogResult.OK)
 			{
 				Dralavex.Pos.Application.Configurations.UserManager.Instance.Store(editUserForm.User);
-				Dralavex.Pos.Application.Configurations.UserManager.Instance.DeleteUserFileByName(name);
+				if (name != editUserForm.User.Name)
+					Dralavex.Pos.Application.Configurations.UserManager.Instance.DeleteUserFileByName(name);
 				// When the edited entry is the signed-in user, the current user is replaced by the
 				// edited profile so it does not keep pointing at the old one.
 				if (this.usersList.SelectedUser == Dralavex.Pos.Application.Configurations.UserManager.Instance.CurrentUser)
