@@ -258,6 +258,7 @@ namespace Dralavex.Pos.PlugInManager
                 // Set after the loaded event fires, so event handlers still see the constructor's
                 // count.
                 plugIn.Instances = 1;
+                adi.LoadedPlugIns.Add( plugIn );
 
                 return plugIn;
             }

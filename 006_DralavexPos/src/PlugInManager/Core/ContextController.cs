@@ -540,7 +540,8 @@ namespace Dralavex.Pos.PlugInManager.Core
                 {
                     Console.WriteLine("Warning: selected index out of bounds (EnterContext())");
                 }
-                selectedIsActivated = contextStateInfo.SelectedIsActivated;
+                // A context without plug-ins has nothing to activate, so its own map is shown.
+                selectedIsActivated = contextStateInfo.SelectedIsActivated && this.plugInControllers.Count > 0;
 
                 Select(selectedIndex);
 

@@ -64,16 +64,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         /// <returns></returns>
         public Instrument GetInstrumentAtPosition(int position)
         {
-            // Only 1 to 5 are accepted. The array index used below is position minus one, so
-            // position 1 reads slot 0, which the constructor always leaves null.
+            // Only 1 to 5 are accepted; the array is indexed by the position itself.
             if (position < 1 || position > 5)
                 throw new ArgumentException();
 
             // A null slot is reported as NoInstrument rather than throwing.
-            if (positionControllers[position - 1] == null)
+            if (positionControllers[position] == null)
                 return Instrument.NoInstrument;
 
-            return positionControllers[position - 1].CurrentInstrumentType;
+            return positionControllers[position].CurrentInstrumentType;
         }
         // instrument changed (hot swapping), update current value sets of programs
         public void HandleInstrumentChangedEvent(int position, Instrument newInstrumentType)

@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Dralavex.Pos.Application;
+using Dralavex.Pos.Application.Configurations;
+using Dralavex.Pos.Application.Library;
+using Dralavex.Pos.Application.Persistence;
+using Dralavex.Pos.Interfaces.Public;
+using Dralavex.Pos.Interfaces.Unit;
+using Dralavex.Pos.Interfaces.Unit.Graph;
+using Dralavex.Pos.Interfaces.Unit.Graph.Intermediate;
+using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
+using Dralavex.Pos.Interfaces.Unit.NavigationChange;
+using Dralavex.Pos.PlugInManager;
+using Dralavex.Pos.PlugInManager.Core;
+using Dralavex.Pos.PlugInManager.PlugInDescriptor;
+using Dralavex.Pos.Unit.Interfaces;
+using Dralavex.Pos.Xo4Unit;
+using Dralavex.Pos.Xo4Unit.Instruments;
+using Dralavex.Pos.Xo4Unit.Layers;
+using Xunit;
+using Hub = Dralavex.Pos.PlugInManager.PlugInManager;
+using PosApplication = Dralavex.Pos.Application.Application;
+
+namespace Dralavex.Tests
+{
+    /// <summary>
+    /// Context switching, pedal navigation, the bar's plug-in commands, navigation setup and the
+    /// user's graph, through SystemController, ContextController and PlugInController on the shipped
+    /// default user with the plug-ins of run/PlugIns. Inputs go in as Xo4Unit hands them on.
+    /// </summary>
+    [Collection("Application.Instance")]
+    public class ContextNavigationTests : IDisposable
+    {
+        private static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(PosApplication).Assembly.Location), "..", "..", ".."));
+        private static readonly string DataDirectory = Path.Combine(Path.GetTempPath(), "ContextNavigationTests." + Guid.NewGuid().ToString("N"));
+        private static readonly Lazy<PlugInLoader> Loader = new Lazy<PlugInLoader>(NewLoader);
+        private static readonly Xo4UnitInputSet Inputs = new Xo4UnitInputSet();
+
+        private readonly string workingDirectory = Environment.CurrentDirectory;
+        private readonly Form guiThreadForm = new Form();
+        private readonly List<string> sounds = new List<string>();
+        private readonly List<string> selections = new List<string>();
+        private readonly User user;
+        private SystemController system;
+        private IPlugIn[] shownPlugIns;
+        private TransitionMap shownMap;
+
+        public ContextNavigationTests()
+        {
+            Directory.CreateDirectory(DataDirectory);
+            // User.Create reads DefaultUsers/Default.posuser.cfg from the working directory.
+            Environment.CurrentDirectory = Path.Combine(Root, "run", "bin");
+            PosApplication application = (PosApplication)FormatterServices.GetUninitializedObject(typeof(PosApplication));
+            SetField(application, "persistenceManager", new PersistenceManager(DataDirectory));
+            typeof(PosApplication).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, application);
+            // With no user file UserManager asks the user first; one stored user keeps it quiet.
+            if (Directory.GetFiles(DataDirectory).Length == 0) application.PersistenceManager.StoreData("User.posuser.cfg", User.Create("User"));
+            user = User.Create("Navigator");
+            SetField(UserManager.Instance, "currentUser", user);
+
+            IntPtr handle = guiThreadForm.Handle;
+            Hub.GuiThreadForm = guiThreadForm;
+            typeof(Hub).GetField("plugInLoader", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Loader.Value);
+            SystemController.PlaySoundEvent += OnSound;
+            SystemController.ContextChangedEvent += OnContextChanged;
+            SystemController.StateChangedEvent += OnStateChanged;
+            SystemController.SelectionChangedEvent += OnSelectionChanged;
+            system = Start(user);
+        }
+
+        public void Dispose()
+        {
+            if (system != null) system.Unload();
+            SystemController.PlaySoundEvent -= OnSound;
+            SystemController.ContextChangedEvent -= OnContextChanged;
+            SystemController.StateChangedEvent -= OnStateChanged;
+            SystemController.SelectionChangedEvent -= OnSelectionChanged;
+            guiThreadForm.Dispose();
+            Environment.CurrentDirectory = workingDirectory;
+        }
+
+        [Fact]
+        public void InstrumentForwardAndRestSwitchTheContextItsPlugInsAndTheGuideMap()
+        {
+            system.Input(Xo4UnitInputSet.InstrumentMotorForward);
+
+            Assert.Equal("Micro motor forward", system.CurrentContextState);
+            Assert.Empty(shownPlugIns);
+            // Nothing to activate there, so the guides show the context's own map, not Timing's.
+            Assert.IsType<ActivateAction>(shownMap[Xo4UnitInputSet.Down].Container);
+
+            system.Input(Xo4UnitInputSet.InstrumentsResting);
+
+            Assert.Equal("All instruments resting", system.CurrentContextState);
+            Assert.Equal(new[] { "Timing" }, shownPlugIns.Select(p => p.Name));
+            Assert.Same(Resting.PlugInControllers[0].CurrentState.TransitionMap, shownMap);
+        }
+
+        [Fact]
+        public void PedalsDeactivateStepJumpAndActivateWithClickAndWrongSounds()
+        {
+            AddFootMouseWithShortCut();
+
+            foreach (Xo4UnitInput pedal in new[] { Xo4UnitInputSet.Down, Xo4UnitInputSet.Right, Xo4UnitInputSet.Left,
+                Xo4UnitInputSet.East, Xo4UnitInputSet.Down, Xo4UnitInputSet.North, Xo4UnitInputSet.Down }) Press(pedal);
+
+            // Timing off, next, previous, short-cut to the foot mouse, foot mouse off, nothing on
+            // North, foot mouse on again.
+            Assert.Equal(new[] { "0 False", "1 False", "0 False", "1 True", "1 False", "1 True" }, selections);
+            Assert.Equal(new[] { "Click.wav", "Click.wav", "Click.wav", "Click.wav", "Click.wav", "Wrong.wav", "Click.wav" }, sounds);
+        }
+
+        [Fact]
+        public void BarMovesMakesDefaultAndRemovesAPlugInWithItsShortCut()
+        {
+            AddFootMouseWithShortCut();
+            IPlugIn footMouse = Resting.PlugIns[1];
+
+            system.MoveLeftInCurrentContext(footMouse);
+            Assert.Equal(new[] { "Foot mouse", "Timing" }, Names(Resting));
+            system.MakeDefaultInCurrentContext(footMouse);
+            Assert.Equal(new[] { true, false }, Resting.PlugInControllers.Select(c => c.Graph.IsDefault));
+
+            system.RemovePlugInFromCurrentContext(footMouse);
+
+            Assert.Equal(new[] { "Timing" }, Names(Resting));
+            Assert.True(Resting.PlugInControllers[0].Graph.IsDefault);
+            Assert.Null(Resting.IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.East]);
+        }
+
+        [Fact]
+        public void AnExportedPlugInFileFindsItsDescriptorAndImportsAsAnotherInstance()
+        {
+            PlugInGraph added = system.AddPlugInToCurrentContext(Descriptor("Foot mouse"));
+            string file = Path.Combine(DataDirectory, "Foot mouse.slpd");
+
+            ExportedPlugInData.Save(file, "Foot mouse", null, "", (PlugInGraph)added.Clone());
+            ExportedPlugInData exported = ExportedPlugInData.Load(file);
+            PlugInGraph imported = system.Import(exported);
+
+            Assert.Same(Descriptor("Foot mouse"), exported.PlugInDescriptor);
+            Assert.Equal(new[] { "Timing", "Foot mouse", "Foot mouse" }, Names(Resting));
+            Assert.False(imported.PlugIn.ReferencesSamePlugIn(added.PlugIn));
+        }
+
+        [Fact]
+        public void ASingleInstancePlugInAddedAgainSharesTheLoadedInstance()
+        {
+            system.AddPlugInToCurrentContext(Descriptor("Timing"));
+
+            Assert.Same(Resting.PlugIns[0], Resting.PlugIns[1]);
+        }
+
+        [Fact]
+        public void SetupNavigationPutsActivationOfEveryGraphOnTheChosenPedal()
+        {
+            system.UpdateNavigationPreference(NavigationPreference.Simplified, Xo4UnitInputSet.B);
+
+            Assert.Equal(-2, Resting.IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.B].Action.ActionId);
+            Assert.Null(Resting.IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.Down]);
+            Assert.True(Resting.PlugInControllers[0].Graph.InitialState.TransitionMap[Xo4UnitInputSet.B].HasAction(-1));
+            Press(Xo4UnitInputSet.B);
+            Assert.Equal(new[] { "0 False" }, selections);
+            system.Input(Xo4UnitInputSet.InstrumentMotorForward);
+            Assert.Equal(-2, system.GetCurrentContext().IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.B].Action.ActionId);
+        }
+
+        [Fact]
+        public void AUsersPlugInsShortCutsAndNavigationComeBackAfterStoreAndLoad()
+        {
+            AddFootMouseWithShortCut();
+            user.NavigationPreference = NavigationPreference.Classic;
+            user.DefaultActivationDeactiationInput = Xo4UnitInputSet.A;
+
+            // What the program does on save, exit and change of user.
+            user.ContextGraph = system.GetData();
+            system.Unload();
+            system = null;
+            PosApplication.Instance.PersistenceManager.StoreData("Navigator.posuser.cfg", user);
+            bool converted;
+            User loaded = (User)PosApplication.Instance.PersistenceManager.Load(Path.Combine(DataDirectory, "Navigator.posuser.cfg"), out converted);
+            system = Start(loaded);
+
+            Assert.Equal(NavigationPreference.Classic, loaded.NavigationPreference);
+            Assert.Same(Xo4UnitInputSet.A, loaded.DefaultActivationDeactiationInput);
+            Assert.Equal(new[] { "Timing", "Foot mouse" }, Names(Resting));
+            IntermediateTransition east = Resting.IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.East];
+            Assert.Same(Resting.PlugInControllers[1], ((ShortCutAction)east.Container).PlugInController);
+        }
+
+        [Fact]
+        public void AnInstrumentTypeChangedInTheSimulatorIsReportedAtItsPosition()
+        {
+            Xo4Unit unit = new Xo4Unit();
+            unit.commLayer = StandaloneCommLayer.Instance;
+            SetField(unit, "scanLayer", StandaloneScanLayer.Instance);
+            // The simulator's start packet: motor, motor MX, osseo motor, turbine, camera.
+            Xo4UnitPacket packet = new Xo4UnitPacket(new byte[200]);
+            new byte[] { 1, 10, 9, 4, 6 }.CopyTo(packet.Bytes, 7);
+            InstrumentSetup setup = InstrumentSetup.CreateInstrumentSetupFromPacket(unit, packet);
+            try
+            {
+                Assert.Equal(Instrument.Motor, setup.GetInstrumentAtPosition(1));
+
+                typeof(StandaloneScanLayer).GetMethod("StandaloneOnInstrumentChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(StandaloneScanLayer.Instance, new object[] { 1, Instrument.SCALER });
+
+                Assert.Equal(Instrument.Scaler, setup.GetInstrumentAtPosition(1));
+                Assert.Equal(Instrument.MotorMx, setup.GetInstrumentAtPosition(2));
+            }
+            finally
+            {
+                StandaloneScanLayer.Instance.OnInstrumentChanged -= setup.HandleInstrumentChangedEvent;
+            }
+        }
+
+        private ContextController Resting { get { return system.GetCurrentContext(); } }
+
+        private static SystemController Start(User user)
+        {
+            SystemController started = new SystemController(Specification.GetSpecification());
+            Hub.SystemController = started;
+            Assert.True(started.Initialize(user.ContextGraph, user.SingleInstancePlugInDataCollection));
+            return started;
+        }
+
+        // What the bar's Add plug-in does: the plug-in, then a short-cut on the first free pedal (East).
+        private PlugInGraph AddFootMouseWithShortCut()
+        {
+            PlugInGraph added = system.AddPlugInToCurrentContext(Descriptor("Foot mouse"));
+            Assert.True(system.GetCurrentContext().CreateShortCut(added.PlugIn));
+            return added;
+        }
+
+        private void Press(Xo4UnitInput pedal)
+        {
+            system.Input(pedal);
+            // A pedal's release comes nine places after it in the input set.
+            system.Input(Inputs.Get(pedal.Id + 9));
+        }
+
+        private static string[] Names(ContextController context) { return context.PlugIns.Select(p => p.Name).ToArray(); }
+        private static PlugInDescriptor Descriptor(string name) { return Loader.Value.AvailablePlugIns.ToArray().First(d => d.Name == name); }
+
+        // The loader as its scan leaves it, with run/PlugIns (the scan looks beside the test assembly).
+        private static PlugInLoader NewLoader()
+        {
+            PlugInLoader loader = (PlugInLoader)FormatterServices.GetUninitializedObject(typeof(PlugInLoader));
+            SetField(loader, "plugIns", new PlugInDescriptorCollection());
+            SetField(loader, "useSingleAppDomain", true);
+            foreach (string name in new[] { "Timing", "FootMouse" })
+            {
+                string folder = Path.Combine(Root, "run", "PlugIns", name);
+                PlugInDescriptor descriptor = PlugInDescriptor.ReadDescriptor(folder, Directory.GetFiles(folder, "*.pos.xml")[0]);
+                descriptor.Assembly = Assembly.LoadFrom(Path.Combine(folder, descriptor.AssemblyFile));
+                loader.AvailablePlugIns.Add(descriptor);
+            }
+            ServiceManager services = new ServiceManager();
+            services.Expose(new PosService("XO_CARE_XO_4_UNIT_CONTROLLER", null));
+            loader.ServiceManager = services;
+            return loader;
+        }
+
+        private void OnSound(string sound) { sounds.Add(sound); }
+        private void OnContextChanged(object sender, IPlugIn[] plugIns, int index, bool activated) { shownPlugIns = plugIns; }
+        private void OnStateChanged(object sender, TransitionMap map) { shownMap = map; }
+        private void OnSelectionChanged(int index, bool activated) { selections.Add(index + " " + activated); }
+
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+    }
+}
