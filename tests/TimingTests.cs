@@ -7,7 +7,9 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Dralavex.Pos.Interfaces.Public;
+using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.PlugInManager;
+using Dralavex.Pos.PlugInManager.Core;
 using Dralavex.Pos.PlugInManager.PlugInDescriptor;
 using Dralavex.Pos.PlugIns.Timing;
 using Dralavex.Pos.Unit.Interfaces;
@@ -20,6 +22,7 @@ namespace Dralavex.Tests
     /// PlugIn, handed a unit through the host's ServiceManager, and run on one UI thread with a message
     /// loop (the timers tick there). The PC sound needs MONO_IOMAP=all, as the program does.
     /// </summary>
+    [Collection("Application.Instance")]
     public class TimingPlugInTests
     {
         private class FakeUnit : IXo4Unit, INurseCallController
@@ -214,6 +217,26 @@ namespace Dralavex.Tests
             Settings settings = Unload(plugIn);
             Assert.Equal(60, settings.AlarmSettings1.Seconds);
             Assert.Equal(new Point(-1, -1), settings.StopWatchLocation);
+        }
+
+        [Fact]
+        public void EachExitUpdatesTheOneEntryTheHostStoresForThePlugIn()
+        {
+            PlugInLoader loader = (PlugInLoader)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PlugInLoader));
+            typeof(PlugInLoader).GetField("useSingleAppDomain", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, true);
+            SystemController system = (SystemController)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SystemController));
+            typeof(SystemController).GetField("singleInstancePlugInDataCollection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(system, new SingleInstancePlugInDataCollection());
+            SystemController before = Dralavex.Pos.PlugInManager.PlugInManager.SystemController;
+            Dralavex.Pos.PlugInManager.PlugInManager.SystemController = system;
+
+            // two program runs, each unloading the plug-in once at exit
+            IPlugIn first = Load(null);
+            OnUi(() => loader.Unload(first));
+            IPlugIn second = Load(null);
+            OnUi(() => loader.Unload(second));
+            Dralavex.Pos.PlugInManager.PlugInManager.SystemController = before;
+
+            Assert.Single(system.SingleInstancePlugInDataCollection);
         }
     }
 }

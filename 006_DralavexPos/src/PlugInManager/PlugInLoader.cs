@@ -322,11 +322,11 @@ namespace Dralavex.Pos.PlugInManager
                             if ( ( sip.PlugInReferenceName == plugIn.ReferenceName ) && ( sip.PlugInVersion == plugIn.Version ) )
                             {
                                 sip.Data = data;
+                                found = true;
                             }
                         }
 
-                        // found is never set to true, so a new entry is added even after a
-                        // matching entry was updated.
+                        // A new entry is added only when no matching entry was updated.
                         if ( !found )
                         {
                             Dralavex.Pos.PlugInManager.PlugInManager.SystemController.
