@@ -250,4 +250,42 @@ namespace Dralavex.Tests
             }
         }
     }
+
+    /// <summary>
+    /// Serial AUTO (DetectPort) on the unit stand-in's pty; no CommLayer is joined.
+    /// </summary>
+    public class SerialAutoDetectTests
+    {
+        [Fact]
+        public void AutoDetectClosesASilentPortAndFindsTheUnitOnceItAnswers()
+        {
+            using (UnitStandIn serialUnit = new UnitStandIn(0))
+            {
+                string port = serialUnit.StartSerial();
+                serialUnit.FallSilent();
+                // DetectPort.Scan's steps for one port: open, echo request (3 tries), close in finally.
+                Assert.False(DetectOnPort(port));
+                serialUnit.Resume();
+                Assert.True(DetectOnPort(port));
+            }
+        }
+
+        private static bool DetectOnPort(string port)
+        {
+            Func<string, object[], object> call = (method, arguments) =>
+                typeof(DetectPort).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, arguments);
+            object[] open = { port, null };
+            Assert.True((bool)call("Open", open));
+            DetectPort.Xo4Packet157Bytes response = new DetectPort.Xo4Packet157Bytes();
+            try
+            {
+                object request = typeof(DetectPort).GetField("EchoRequestPacket", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                return (bool)call("SendAndReceive", new object[] { open[1], request, response, 750, 3 }) && response.GetDataByteAt(2) == 0x49;
+            }
+            finally
+            {
+                call("Close", new object[] { open[1] });
+            }
+        }
+    }
 }

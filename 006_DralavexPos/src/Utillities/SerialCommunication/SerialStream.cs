@@ -44,6 +44,7 @@ namespace Dralavex.Utillities.SerialCommunication
         private SerialPort port;
         private Stream reader;
         private Stream writer;
+        private volatile bool disposed;
 
         /// <summary>
         /// Opens the port; the name may carry the Win32 device prefix, as in "\\.\COM3". Throws when
@@ -144,6 +145,15 @@ namespace Dralavex.Utillities.SerialCommunication
 
         public override int Read(byte[] buffer, int offset, int count)
         {
+            if (port == null)
+            {
+                // Closing a file does not end a read that waits on it: wait for input in short steps
+                // until the stream is closed, so that a closed stream takes no more input.
+                PollFd input = new PollFd { Fd = (int)((FileStream)reader).SafeFileHandle.DangerousGetHandle(), Events = POLLIN };
+                while (!disposed && poll(ref input, 1, 100) == 0)
+                {
+                }
+            }
             return reader.Read(buffer, offset, count);
         }
 
@@ -165,10 +175,28 @@ namespace Dralavex.Utillities.SerialCommunication
         [DllImport("libc")]
         private static extern int tcflush(int fd, int queueSelector);
 
+        private const short POLLIN = 1;
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct PollFd
+        {
+            public int Fd;
+            public short Events;
+            public short Revents;
+        }
+
+        [DllImport("libc")]
+        private static extern int poll(ref PollFd fds, uint count, int timeout);
+
+        /// <summary>
+        /// May be called more than once (DetectPort closes and then disposes); only the first call
+        /// closes the port.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && !disposed)
             {
+                disposed = true;
                 if (port != null)
                     port.Close();
                 else
