@@ -148,9 +148,10 @@ namespace Dralavex.Utillities.SerialCommunication
             if (port == null)
             {
                 // Closing a file does not end a read that waits on it: wait for input in short steps
-                // until the stream is closed, so that a closed stream takes no more input.
+                // until the stream is closed, so that a closed stream takes no more input. A wait
+                // that a signal interrupts (-1) is waited again.
                 PollFd input = new PollFd { Fd = (int)((FileStream)reader).SafeFileHandle.DangerousGetHandle(), Events = POLLIN };
-                while (!disposed && poll(ref input, 1, 100) == 0)
+                while (!disposed && poll(ref input, 1, 100) <= 0)
                 {
                 }
             }
