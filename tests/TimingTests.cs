@@ -143,6 +143,8 @@ namespace Dralavex.Tests
             Assert.True(WaitFor(() => Shown(Timer(plugIn, 1)) == null));
             Assert.Equal(1, Assert.Single(unit.Sounds));
             Assert.Single(unit.Calls);
+            // one press after the end starts it again
+            Assert.Equal(" 00:01 ", Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
         }
 
         [Fact]
@@ -164,6 +166,42 @@ namespace Dralavex.Tests
             Press(plugIn, "Start/stop timer 2", null);
             Environment.SetEnvironmentVariable("WINMM_STANDIN_LOG", null);
             File.Delete(log);
+        }
+
+        [Fact]
+        public void TimerSetupChangesTheTimersOnlyAfterOk()
+        {
+            IPlugIn plugIn = Load(null);
+            Assert.True(plugIn.HasOptions);
+
+            TimerSetup(plugIn, "cancel");
+            Assert.Equal(" 01:00 ", Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
+            TimerSetup(plugIn, "ok");
+
+            // the running timer keeps its settings; the next start counts from the new value
+            Assert.Null(Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
+            Assert.Equal(" 00:05 ", Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
+            AlarmSettings kept = Unload(plugIn).AlarmSettings1;
+            Assert.Equal(new object[] { 5, 2, false, true, true }, new object[] { kept.Seconds, kept.SoundNumber, kept.PlaySoundOnUnit, kept.AutoCloseWindow, kept.MakeCall });
+        }
+
+        /// <summary>Opens Options as the host does, sets timer 1 to 5 s, sound 3 on the PC, with a call, and closes with the button.</summary>
+        private static void TimerSetup(IPlugIn plugIn, string button)
+        {
+            IAsyncResult showing = ui.BeginInvoke((MethodInvoker)plugIn.ShowOptions);
+            Form form = null;
+            Assert.True(WaitFor(() => (form = OpenForm(f => f.Text == "Timer setup" && f.Visible)) != null));
+            OnUi(delegate
+            {
+                Func<string, Control> find = name => form.Controls.Find(name, true)[0];
+                ((NumericUpDown)find("value1")).Value = 5;
+                ((ComboBox)find("sound1")).SelectedIndex = 2;
+                ((CheckBox)find("playSoundOnUnit1")).Checked = false;
+                ((CheckBox)find("makeCall1")).Checked = true;
+                ((Button)find(button)).PerformClick();
+                return 0;
+            });
+            ui.EndInvoke(showing);
         }
 
         [Fact]

@@ -73,6 +73,30 @@ namespace Dralavex.Pos.PlugIns.Timing
 			base.OnLoad(e);
 		}
 
+		/// <summary>
+		/// True from Start until zero or Stop.
+		/// </summary>
+		public bool IsRunning
+		{
+			get { return running; }
+		}
+
+		/// <summary>
+		/// Plays the alarm's sound on the unit or on the PC, as its settings say.
+		/// </summary>
+		public static void PlaySound(IXo4Unit xo4Unit, AlarmSettings settings)
+		{
+			// The unit knows sounds 1 to 6; SoundNumber runs from 0.
+			if (settings.PlaySoundOnUnit)
+			{
+				xo4Unit.PlaySound(settings.SoundNumber + 1);
+			}
+			else
+			{
+				Sound.PlaySound(Strings.SOUNDS_FOLDER + soundFiles[settings.SoundNumber]);
+			}
+		}
+
 		public void Stop()
 		{
 			this.running = false;
@@ -100,15 +124,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 			{
 				this.running = false;
 
-				// The unit knows sounds 1 to 6; SoundNumber runs from 0.
-				if (settings.PlaySoundOnUnit)
-				{
-					xo4Unit.PlaySound(settings.SoundNumber + 1);
-				}
-				else
-				{
-					Sound.PlaySound(Strings.SOUNDS_FOLDER + soundFiles[settings.SoundNumber]);
-				}
+				PlaySound(xo4Unit, settings);
 
 				if (settings.MakeCall)
 				{

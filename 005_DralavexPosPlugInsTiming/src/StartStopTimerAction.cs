@@ -15,7 +15,6 @@ namespace Dralavex.Pos.PlugIns.Timing
 		private int number;
 		private Image basicImage;
 		private AlarmSettings settings;
-		private bool isRunning;
 		private AlarmForm alarmForm;
 
 		public IXo4Unit Xo4Unit
@@ -68,7 +67,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 
 		public override void Execute()
 		{
-			if (this.isRunning)
+			if (alarmForm.IsRunning)
 			{
 				alarmForm.Stop();
 			}
@@ -76,9 +75,6 @@ namespace Dralavex.Pos.PlugIns.Timing
 			{
 				alarmForm.Start(this.settings);
 			}
-
-			// The flag flips on every press and does not track an alarm that ends on its own.
-			isRunning = !isRunning;
 		}
 		
 		private static Image CreateImage(Image image, int delay)

@@ -18,9 +18,11 @@ namespace Dralavex.Pos.PlugIns.Timing
 		private Settings settings;
 		private StopWatchForm stopWatchForm;
 		private StartStopTimerAction[] timers = new StartStopTimerAction[4];
+		private IXo4Unit xo4Unit;
 
 		public TimingPlugIn() : base(1, "DRALAVEX", Strings.STR_TITLE)
 		{
+			HasOptions = true;
 			// The host looks the actions up before it calls Load, so they are created here.
 			this.stopWatchForm = new StopWatchForm();
 
@@ -64,7 +66,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 				settings = new Settings();
 			}
 
-			IXo4Unit xo4Unit = ServiceManager.Get("XO_CARE_XO_4_UNIT_CONTROLLER").Get() as IXo4Unit;
+			xo4Unit = ServiceManager.Get("XO_CARE_XO_4_UNIT_CONTROLLER").Get() as IXo4Unit;
 			AlarmSettings[] alarmSettings = AllAlarmSettings;
 
 			for (int i = 0; i < timers.Length; i++)
@@ -79,6 +81,32 @@ namespace Dralavex.Pos.PlugIns.Timing
 			if (settings.StopWatchLocation != new Point(-1, -1))
 			{
 				stopWatchForm.SetAlternativeLocation(settings.StopWatchLocation);
+			}
+		}
+
+		/// <summary>
+		/// The "Timer setup" dialog on copies of the timers' settings, so a running timer keeps its
+		/// own; after OK the timers take the copies.
+		/// </summary>
+		public override void ShowOptions()
+		{
+			AlarmSettings[] edited = Array.ConvertAll(AllAlarmSettings, alarm => (AlarmSettings)alarm.Clone());
+
+			using (ConfigTimingForm form = new ConfigTimingForm(edited, xo4Unit))
+			{
+				if (form.ShowDialog() != DialogResult.OK)
+				{
+					return;
+				}
+			}
+
+			settings.AlarmSettings1 = edited[0];
+			settings.AlarmSettings2 = edited[1];
+			settings.AlarmSettings3 = edited[2];
+			settings.AlarmSettings4 = edited[3];
+			for (int i = 0; i < timers.Length; i++)
+			{
+				timers[i].SetAlarmSettings(edited[i]);
 			}
 		}
 
