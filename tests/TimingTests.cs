@@ -143,8 +143,9 @@ namespace Dralavex.Tests
             Assert.True(WaitFor(() => Shown(Timer(plugIn, 1)) == null));
             Assert.Equal(1, Assert.Single(unit.Sounds));
             Assert.Single(unit.Calls);
-            // one press after the end starts it again
+            // one press after the end starts it again, the next stops it
             Assert.Equal(" 00:01 ", Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
+            Assert.Null(Press(plugIn, "Start/stop timer 1", Timer(plugIn, 1)));
         }
 
         [Fact]
