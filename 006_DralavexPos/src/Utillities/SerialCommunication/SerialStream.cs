@@ -151,7 +151,7 @@ namespace Dralavex.Utillities.SerialCommunication
                 // until the stream is closed, so that a closed stream takes no more input. A wait
                 // that a signal interrupts (-1) is waited again.
                 PollFd input = new PollFd { Fd = (int)((FileStream)reader).SafeFileHandle.DangerousGetHandle(), Events = POLLIN };
-                while (!disposed && poll(ref input, 1, 100) <= 0)
+                while (!disposed && poll(ref input, (UIntPtr)1, 100) <= 0)
                 {
                 }
             }
@@ -187,7 +187,7 @@ namespace Dralavex.Utillities.SerialCommunication
         }
 
         [DllImport("libc")]
-        private static extern int poll(ref PollFd fds, uint count, int timeout);
+        private static extern int poll(ref PollFd fds, UIntPtr count, int timeout);
 
         /// <summary>
         /// May be called more than once (DetectPort closes and then disposes); only the first call
