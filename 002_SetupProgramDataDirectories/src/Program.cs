@@ -51,12 +51,13 @@ namespace SetupProgramDataDirectories
             // To modify the system-wide data directory and files, their
             // permissions must be changed.
 
-            // To do that, we need to get the worldwide SID (S-1-1-0).
+            // To do that, we need to get the built-in Users SID (S-1-5-32-545).
 
             // To set the file permissions, we instantiate
             // convenience classes i.e. DirectorySecurity, FileSecurity, etc.
 
-            // assign the "Everyone" account full control
+            // let the local "Users" group read, write and delete, but not
+            // change the permissions or take ownership
 
             try
             {
@@ -65,18 +66,18 @@ namespace SetupProgramDataDirectories
                     Directory.CreateDirectory(DataDirectory);
                 }
 
-                var everyoneSID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                var usersSID = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                 // create the directory permissions
                 var directoryAccessRules = new DirectorySecurity();
 
-                // allow "Everyone" full control of the directory
-                directoryAccessRules.SetAccessRule(new FileSystemAccessRule(everyoneSID, FileSystemRights.FullControl, AccessControlType.Allow));
+                // allow "Users" to modify the directory
+                directoryAccessRules.SetAccessRule(new FileSystemAccessRule(usersSID, FileSystemRights.Modify, AccessControlType.Allow));
 
                 // update the directory ACL
                 Directory.SetAccessControl(DataDirectory, directoryAccessRules);
 
-                // assign the "Everyone" account full control to files within the directory
+                // allow "Users" to modify the files within the directory
 
                 // get the directory files
                 var fileCollection = Directory.GetFiles(DataDirectory);
@@ -87,8 +88,8 @@ namespace SetupProgramDataDirectories
                     // create the file permissions
                     var fileSecurity = new FileSecurity();
 
-                    // allow "Everyone" full control of the file
-                    fileSecurity.SetAccessRule(new FileSystemAccessRule(everyoneSID, FileSystemRights.FullControl, AccessControlType.Allow));
+                    // allow "Users" to modify the file
+                    fileSecurity.SetAccessRule(new FileSystemAccessRule(usersSID, FileSystemRights.Modify, AccessControlType.Allow));
 
                     // update the file ACL
                     File.SetAccessControl(file, fileSecurity);
