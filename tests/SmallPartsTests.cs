@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.PlugIns.FootMouse;
 using Xunit;
@@ -138,12 +139,23 @@ namespace Dralavex.Tests
         {
             StoredSettings settings = new StoredSettings { Seconds = 90, Location = new Point(12, 34) };
 
-            // Point is not in the given assembly, so the binder leaves it to the default binding.
+            // Point is not in the given assembly; the binder takes it as a plain value.
             StoredSettings copy = (StoredSettings)SerializationUtillity.Deserialize(
                 SerializationUtillity.Serialize(settings), typeof(StoredSettings).Assembly);
 
             Assert.Equal(90, copy.Seconds);
             Assert.Equal(new Point(12, 34), copy.Location);
+        }
+
+        [Fact]
+        public void DeserializeRefusesTypesOutsideTheGivenOrCallingAssemblyThatAreNotPlainValues()
+        {
+            byte[] version = SerializationUtillity.Serialize(new Version(4, 4));
+            byte[] footMouseSettings = SerializationUtillity.Serialize(new Settings());
+
+            Assert.Throws<SerializationException>(() => SerializationUtillity.Deserialize(version, typeof(StoredSettings).Assembly));
+            Assert.Throws<SerializationException>(() => SerializationUtillity.Deserialize(footMouseSettings));
+            Assert.IsType<StoredSettings>(SerializationUtillity.Deserialize(SerializationUtillity.Serialize(new StoredSettings())));
         }
     }
 

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -32,7 +34,33 @@ namespace Dralavex.Pos.Interfaces.Public
                     }
                 }
 
-                return null;
+                // Other types only where they hold plain values, as a Point does; none that
+                // runs its own code when it is read back.
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type != null && IsAllowed(type))
+                    return type;
+
+                throw new SerializationException(String.Format("The type '{0}' may not be deserialized here.", typeName));
+            }
+
+            private bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+
+                if (type.IsGenericType)
+                {
+                    foreach (Type argument in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(argument))
+                            return false;
+                    }
+                    if (type.GetGenericTypeDefinition() == typeof(List<>))
+                        return true;
+                }
+
+                return assemblies.Contains(type.Assembly) || type == typeof(string) || type == typeof(DateTime)
+                    || (type.IsValueType && !typeof(ISerializable).IsAssignableFrom(type));
             }
         }
 
@@ -61,6 +89,8 @@ namespace Dralavex.Pos.Interfaces.Public
 
 		}
 
+        /// <summary>Reads back only the calling assembly's types and plain values.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object Deserialize(byte[] bytes)
         {
             if (bytes == null) 
@@ -69,6 +99,7 @@ namespace Dralavex.Pos.Interfaces.Public
             try 
             {
                 BinaryFormatter serializer = new BinaryFormatter();
+                serializer.Binder = new CustomBinder(new Assembly[]{Assembly.GetCallingAssembly()});
                 MemoryStream stream = new MemoryStream(bytes);
 
                 return serializer.Deserialize(stream);
@@ -90,7 +121,7 @@ namespace Dralavex.Pos.Interfaces.Public
                 MemoryStream stream = new MemoryStream();
 
                 serializer.Serialize(stream, obj);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
             catch(Exception ex)
             {
