@@ -10,6 +10,7 @@
  * If USER32_STANDIN_LOG names a file, every mouse input is appended to it.
  */
 #include <dlfcn.h>
+#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -62,25 +63,28 @@ static void log_input(unsigned int flags, int dx, int dy)
     fclose(file);
 }
 
-/* INPUT as the plug-in marshals it: type at 0, then MOUSEINPUT at 4 (dx 4, dy 8, mouseData 12,
-   dwFlags 16, time 20); consecutive elements are cbSize bytes apart. Returns the count injected. */
-unsigned int SendInput(unsigned int nInputs, const unsigned char *pInputs, int cbSize)
+/* INPUT as winuser.h lays it out: the union follows the type at its own alignment, after 4 bytes
+   in a 32-bit process and after 8 in a 64-bit one, where ULONG_PTR is 8 bytes wide. */
+typedef struct { int dx, dy; unsigned int mouseData, dwFlags, time; uintptr_t dwExtraInfo; } MOUSEINPUT;
+typedef struct { unsigned short wVk, wScan; unsigned int dwFlags, time; uintptr_t dwExtraInfo; } KEYBDINPUT;
+typedef struct { unsigned int uMsg; unsigned short wParamL, wParamH; } HARDWAREINPUT;
+typedef struct { unsigned int type; union { MOUSEINPUT mi; KEYBDINPUT ki; HARDWAREINPUT hi; } u; } INPUT;
+
+/* Returns the count injected; as SendInput, none when cbSize is not the size of INPUT. */
+unsigned int SendInput(unsigned int nInputs, const INPUT *pInputs, int cbSize)
 {
     unsigned int i, sent = 0;
 
+    if (cbSize != (int)sizeof(INPUT))
+        return 0;
     for (i = 0; i < nInputs; i++)
     {
-        const unsigned char *input = pInputs + (size_t)i * cbSize;
-        int type, dx, dy;
-        unsigned int flags;
+        const MOUSEINPUT *mouse = &pInputs[i].u.mi;
+        unsigned int flags = mouse->dwFlags;
 
-        memcpy(&type, input, 4);
-        memcpy(&dx, input + 4, 4);
-        memcpy(&dy, input + 8, 4);
-        memcpy(&flags, input + 16, 4);
-        if (type != INPUT_MOUSE)
+        if (pInputs[i].type != INPUT_MOUSE)
             continue;
-        log_input(flags, dx, dy);
+        log_input(flags, mouse->dx, mouse->dy);
         if (!open_display())
             continue;
         if (flags & MOUSEEVENTF_LEFTDOWN) xTestFakeButtonEvent(display, 1, 1, 0);

@@ -90,20 +90,28 @@ namespace Dralavex.Pos.PlugIns.FootMouse.Services
 		/// <summary>
 		/// Declare a specific event for simulated input.
 		/// </summary>
-		[StructLayout(LayoutKind.Explicit, Size = 28)]
 		private struct INPUT
 		{
 			/// <summary>
-			/// Explicit layout makes mi, ki and hi share offset 4 as a union after the 4-byte type
-			/// field. Only the member that matches dwType is read.
+			/// The union follows the 4-byte type field at its own alignment: at offset 4 in a
+			/// 32-bit process and at 8 in a 64-bit one, where dwExtraInfo is 8 bytes wide.
 			/// </summary>
-			[FieldOffset(0)]
 			public InputFlags dwType;
-			[FieldOffset(4)]
+			public INPUTUNION u;
+		}
+
+		/// <summary>
+		/// Explicit layout makes mi, ki and hi share offset 0 as a union. Only the member that
+		/// matches dwType is read.
+		/// </summary>
+		[StructLayout(LayoutKind.Explicit)]
+		private struct INPUTUNION
+		{
+			[FieldOffset(0)]
 			public MOUSEINPUT mi;
-			[FieldOffset(4)]
+			[FieldOffset(0)]
 			public KEYBDINPUT ki;
-			[FieldOffset(4)]
+			[FieldOffset(0)]
 			public HARDWAREINPUT hi;
 		}
 
@@ -274,24 +282,24 @@ namespace Dralavex.Pos.PlugIns.FootMouse.Services
 
 			MOUSEINPUT mouseInput = new MOUSEINPUT();
 			inputs[0].dwType = InputFlags.Mouse;
-			inputs[0].mi = mouseInput;
+			inputs[0].u.mi = mouseInput;
 
-			inputs[0].mi.dwExtraInfo = IntPtr.Zero;
+			inputs[0].u.mi.dwExtraInfo = IntPtr.Zero;
 			// The integer division runs first, so on a screen 1920 wide 65535 / 1920 gives 34, and
 			// X = 1920 maps to 65280 rather than 65535. Each axis is scaled by its own screen
 			// size.
-			inputs[0].mi.dx = (newPoint.X) * (65535 / Screen.FromPoint(newPoint).Bounds.Width);
+			inputs[0].u.mi.dx = (newPoint.X) * (65535 / Screen.FromPoint(newPoint).Bounds.Width);
 			// The same truncation applies here: for a height of 1080, 65535 / 1080 gives 60, so Y
 			// = 1080 maps to 64800.
-			inputs[0].mi.dy = (newPoint.Y) * (65535 / Screen.FromPoint(newPoint).Bounds.Height);
-			inputs[0].mi.time = 0;
+			inputs[0].u.mi.dy = (newPoint.Y) * (65535 / Screen.FromPoint(newPoint).Bounds.Height);
+			inputs[0].u.mi.time = 0;
 			// Windows reads mouseData only for wheel and X-button flags; for plain moves and left
 			// or right clicks it can be passed as zero.
-			inputs[0].mi.mouseData = wheelData;
-			inputs[0].mi.dwFlags = flags;
+			inputs[0].u.mi.mouseData = wheelData;
+			inputs[0].u.mi.dwFlags = flags;
 
-			// cbSize must equal the marshalled size of one INPUT, and here that is the explicit 28
-			// bytes set on the struct.
+			// cbSize must equal the marshalled size of one INPUT: 28 bytes in a 32-bit process, 40
+			// in a 64-bit one.
 			int size = Marshal.SizeOf(inputs[0]);
 			// The count of events injected is returned but not checked, so blocked or intercepted
 			// input goes unnoticed.
