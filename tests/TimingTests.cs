@@ -164,6 +164,10 @@ namespace Dralavex.Tests
             Assert.True(WaitFor(() => File.ReadAllText(log).Contains("/Sounds/Sound2.wav")));
             Assert.Equal(" 00:00 ", OnUi(() => Shown(Timer(plugIn, 2))));
             Assert.Empty(unit.Sounds);
+            // an event sound goes out under its alias alone
+            typeof(TimingPlugIn).Assembly.GetType("Dralavex.Pos.PlugIns.Timing.Sound").GetMethod("PlaySoundEvent")
+                .Invoke(null, new object[] { "SystemExclamation" });
+            Assert.Contains("PlaySound SystemExclamation flags=", File.ReadAllText(log));
             Press(plugIn, "Start/stop timer 2", null);
             Environment.SetEnvironmentVariable("WINMM_STANDIN_LOG", null);
             File.Delete(log);

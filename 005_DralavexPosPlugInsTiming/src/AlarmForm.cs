@@ -163,9 +163,14 @@ namespace Dralavex.Pos.PlugIns.Timing
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
-			g.FillRectangle(new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBackgroundColor), 0, 0, this.Width, this.Height);
-			g.FillRectangle(new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBoxBackgroundColor), (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
-			g.DrawRectangle(new Pen(SkinLoader.CurrentSkinResources.InstrumentWindowBorderColor, 2), (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
+			using (SolidBrush background = new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBackgroundColor))
+			using (SolidBrush boxBackground = new SolidBrush(SkinLoader.CurrentSkinResources.InstrumentWindowBoxBackgroundColor))
+			using (Pen border = new Pen(SkinLoader.CurrentSkinResources.InstrumentWindowBorderColor, 2))
+			{
+				g.FillRectangle(background, 0, 0, this.Width, this.Height);
+				g.FillRectangle(boxBackground, (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
+				g.DrawRectangle(border, (this.Width - 132) / 2, 20 + (this.Height - 20 - 40) / 2, 132, 40);
+			}
 			base.OnPaint(e);
 		}
 

@@ -59,8 +59,8 @@ namespace Dralavex.Pos.PlugIns.Timing
 
 		public static void PlaySoundEvent(string pszSound)
 		{
-			// No separator is inserted here, so the name must carry its own leading path part.
-			PlaySound(soundLibraryLocation + pszSound, 0, (int)
+			// The name is a system sound alias, not a file in the sound folder.
+			PlaySound(pszSound, 0, (int)
 				(SND.SND_ASYNC | 
 				 SND.SND_NOWAIT |
 				 SND.SND_ALIAS));
