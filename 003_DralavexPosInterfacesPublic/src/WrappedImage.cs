@@ -38,7 +38,7 @@ namespace Dralavex.Pos.Interfaces.Public
 			{
 				MemoryStream stream = new MemoryStream();
 				image.Save(stream, ImageFormat.Png);
-				imageBytes = stream.GetBuffer();
+				imageBytes = stream.ToArray();
 			}
 		}
 	}
