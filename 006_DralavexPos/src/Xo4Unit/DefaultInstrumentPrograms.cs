@@ -241,8 +241,7 @@ namespace Dralavex.Pos.Xo4Unit
             }
             SetMotorMxProgramGraph(ref motorMxPrograms[4], motorMxProgram5, 5);
 
-            // This treatment object is only configured here and is never passed to
-            // SetMotorMxTreatmentGraph.
+            // The S1 program below is this treatment's only step.
             var treatment = new MotorMxTreatment("Endo");
             treatment.UnitName = "ENDO";
             treatment.Image = Dralavex.Pos.Application.UI.EmbeddedGraphics.GetImage("RootPrepEndo.PNG");
@@ -283,8 +282,10 @@ namespace Dralavex.Pos.Xo4Unit
                 motorMxProgram6.FourStatesDisabled = true;
             }
 
-
-            throw new NotSupportedException("ERROR DO NOT USE");
+            // Program six reaches the unit only as the treatment's step; the treatment takes the
+            // last slot with instance index 6.
+            treatment.AddStep(motorMxProgram6);
+            SetMotorMxTreatmentGraph(ref motorMxPrograms[5], treatment, 6);
         }
 
         private static void SetMotorMxProgramGraph(ref Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pig,
@@ -708,8 +709,8 @@ namespace Dralavex.Pos.Xo4Unit
                 motorProgram6.FourStatesDisabled = true;
             }
 
-
-            throw new NotSupportedException("ERROR DO NOT USE");
+            treatment.AddStep(motorProgram6);
+            SetMotorTreatmentGraph(ref motorPrograms[5], treatment, 6);
         }
 
         #endregion

@@ -25,18 +25,34 @@ namespace Dralavex.Pos.Unit.Interfaces
     [Serializable]
     public class MotorTreatment : TreatmentBase
     {
+        private List<MotorProgram> steps = new List<MotorProgram>();
+
         public MotorTreatment(string name)
             : base(name)
         {
+        }
+
+        /// <summary>Appends a step; steps run in the order they were added.</summary>
+        public void AddStep(MotorProgram program)
+        {
+            steps.Add(program);
         }
     }
 
     [Serializable]
     public class MotorMxTreatment : TreatmentBase
     {
+        private List<MotorMxProgram> steps = new List<MotorMxProgram>();
+
         public MotorMxTreatment(string name)
             : base(name)
         {
+        }
+
+        /// <summary>Appends a step; steps run in the order they were added.</summary>
+        public void AddStep(MotorMxProgram program)
+        {
+            steps.Add(program);
         }
     }
 
