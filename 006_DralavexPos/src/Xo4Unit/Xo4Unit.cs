@@ -391,6 +391,11 @@ namespace Dralavex.Pos.Xo4Unit
 			settingsService = service as ISettingsService;
 
 			screenIndex = Int32.Parse((string) settingsService.Get("SCREEN_INDEX"));
+			// A stored index of a monitor that is no longer attached falls back to the first screen.
+			if (screenIndex < 0 || screenIndex >= Screen.AllScreens.Length)
+			{
+				screenIndex = 0;
+			}
 			motorInstrumentWindow.ScreenIndex = screenIndex;
 			motorMxInstrumentWindow.ScreenIndex = screenIndex;
 			lampInstrumentWindow.ScreenIndex = screenIndex;
@@ -840,103 +845,107 @@ namespace Dralavex.Pos.Xo4Unit
 
 		/// <summary>
 		/// Runs on the UI thread through the foot control guide's Invoke. The AutoResetEvent starts
-		/// signalled, lets one input through at a time, and is set again at the end. If an
-		/// exception is thrown before that Set, every later input waits forever.
+		/// signalled, lets one input through at a time, and is set again at the end, also when a
+		/// window or an InputEvent subscriber throws.
 		/// </summary>
 		private void RaiseInputEventLocally(IUnitInput input)
 		{
 			inputSyncEvent.WaitOne();
-
-			//Check for instrument activation
-			if (input == Xo4UnitInputSet.InstrumentMotorForward)
+			try
 			{
-				currentInstrumentForward = Instrument.MOTOR;
-				motorInstrumentWindow.MakeTransparent();
-				motorInstrumentWindow.Show();
-			}
-			else if (input == Xo4UnitInputSet.InstrumentMotorMxForward)
-			{
-				currentInstrumentForward = Instrument.MOTOR_MX;
-				motorMxInstrumentWindow.MakeTransparent();
-				motorMxInstrumentWindow.Show();
-			}
-			else if (input == Xo4UnitInputSet.InstrumentOsseoMotorForward)
-			{
-				currentInstrumentForward = Instrument.MOTOR_OSSEO;
-				osseoMotorInstrumentWindow.MakeTransparent();
-				osseoMotorInstrumentWindow.Show();
-			}
-			else if (input == Xo4UnitInputSet.InstrumentScalerForward)
-			{
-				currentInstrumentForward = Instrument.SCALER;
-				scalerInstrumentWindow.MakeTransparent();
-				scalerInstrumentWindow.Show();
-			}
-			else if (input == Xo4UnitInputSet.InstrumentTurbineForward)
-			{
-				currentInstrumentForward = Instrument.TURBINE;
-				turbineInstrumentWindow.MakeTransparent();
-				turbineInstrumentWindow.Show();
-			}
-			else if (input == Xo4UnitInputSet.InstrumentLampForward)
-			{
-				currentInstrumentForward = Instrument.LAMP;
-				lampInstrumentWindow.MakeTransparent();
-				lampInstrumentWindow.Show();
-			}
-			else if ((input == Xo4UnitInputSet.InstrumentsResting) || (input == Xo4UnitInputSet.InstrumentCameraForward))
-			{
-				currentInstrumentForward = Instrument.NONE;
-				motorInstrumentWindow.Hide();
-				motorMxInstrumentWindow.Hide();
-				lampInstrumentWindow.Hide();
-				scalerInstrumentWindow.Hide();
-				turbineInstrumentWindow.Hide();
-				osseoMotorInstrumentWindow.Hide();
-			}
-
-
-			//Check for instrument position change
-			if (((input == Xo4UnitInputSet.InstrumentPosition1
-			      ? 1
-			      : (input == Xo4UnitInputSet.InstrumentPosition2
-				         ? 2
-				         : (input == Xo4UnitInputSet.InstrumentPosition3
-					            ? 3
-					            : (input == Xo4UnitInputSet.InstrumentPosition4
-						               ? 4
-						               : (input == Xo4UnitInputSet.InstrumentPosition5 ? 5 : lastActiveInstrumentPosition))))) !=
-			     lastActiveInstrumentPosition))
-			{
-				// Subscribers are told before the position changes, so they can still save the
-				// settings of the outgoing instrument.
-				if (BeforeActiveInstrumentPositionChangedEventHandler != null)
+				//Check for instrument activation
+				if (input == Xo4UnitInputSet.InstrumentMotorForward)
 				{
-					//Notify all
-					BeforeActiveInstrumentPositionChangedEventHandler();
+					currentInstrumentForward = Instrument.MOTOR;
+					motorInstrumentWindow.MakeTransparent();
+					motorInstrumentWindow.Show();
+				}
+				else if (input == Xo4UnitInputSet.InstrumentMotorMxForward)
+				{
+					currentInstrumentForward = Instrument.MOTOR_MX;
+					motorMxInstrumentWindow.MakeTransparent();
+					motorMxInstrumentWindow.Show();
+				}
+				else if (input == Xo4UnitInputSet.InstrumentOsseoMotorForward)
+				{
+					currentInstrumentForward = Instrument.MOTOR_OSSEO;
+					osseoMotorInstrumentWindow.MakeTransparent();
+					osseoMotorInstrumentWindow.Show();
+				}
+				else if (input == Xo4UnitInputSet.InstrumentScalerForward)
+				{
+					currentInstrumentForward = Instrument.SCALER;
+					scalerInstrumentWindow.MakeTransparent();
+					scalerInstrumentWindow.Show();
+				}
+				else if (input == Xo4UnitInputSet.InstrumentTurbineForward)
+				{
+					currentInstrumentForward = Instrument.TURBINE;
+					turbineInstrumentWindow.MakeTransparent();
+					turbineInstrumentWindow.Show();
+				}
+				else if (input == Xo4UnitInputSet.InstrumentLampForward)
+				{
+					currentInstrumentForward = Instrument.LAMP;
+					lampInstrumentWindow.MakeTransparent();
+					lampInstrumentWindow.Show();
+				}
+				else if ((input == Xo4UnitInputSet.InstrumentsResting) || (input == Xo4UnitInputSet.InstrumentCameraForward))
+				{
+					currentInstrumentForward = Instrument.NONE;
+					motorInstrumentWindow.Hide();
+					motorMxInstrumentWindow.Hide();
+					lampInstrumentWindow.Hide();
+					scalerInstrumentWindow.Hide();
+					turbineInstrumentWindow.Hide();
+					osseoMotorInstrumentWindow.Hide();
 				}
 
-				lastActiveInstrumentPosition = (input == Xo4UnitInputSet.InstrumentPosition1
-				                                ? 1
-				                                : (input == Xo4UnitInputSet.InstrumentPosition2
-					                                   ? 2
-					                                   : (input == Xo4UnitInputSet.InstrumentPosition3
-						                                      ? 3
-						                                      : (input == Xo4UnitInputSet.InstrumentPosition4
-							                                         ? 4
-							                                         : (input == Xo4UnitInputSet.InstrumentPosition5
-								                                            ? 5
-								                                            : lastActiveInstrumentPosition)))));
-			}
 
-			// Listeners get the input only after the forward instrument and position are updated,
-			// so they see the new state.
-			if (InputEvent != null)
+				//Check for instrument position change
+				if (((input == Xo4UnitInputSet.InstrumentPosition1
+				      ? 1
+				      : (input == Xo4UnitInputSet.InstrumentPosition2
+					         ? 2
+					         : (input == Xo4UnitInputSet.InstrumentPosition3
+						            ? 3
+						            : (input == Xo4UnitInputSet.InstrumentPosition4
+							               ? 4
+							               : (input == Xo4UnitInputSet.InstrumentPosition5 ? 5 : lastActiveInstrumentPosition))))) !=
+				     lastActiveInstrumentPosition))
+				{
+					// Subscribers are told before the position changes, so they can still save the
+					// settings of the outgoing instrument.
+					if (BeforeActiveInstrumentPositionChangedEventHandler != null)
+					{
+						//Notify all
+						BeforeActiveInstrumentPositionChangedEventHandler();
+					}
+
+					lastActiveInstrumentPosition = (input == Xo4UnitInputSet.InstrumentPosition1
+					                                ? 1
+					                                : (input == Xo4UnitInputSet.InstrumentPosition2
+						                                   ? 2
+						                                   : (input == Xo4UnitInputSet.InstrumentPosition3
+							                                      ? 3
+							                                      : (input == Xo4UnitInputSet.InstrumentPosition4
+								                                         ? 4
+								                                         : (input == Xo4UnitInputSet.InstrumentPosition5
+									                                            ? 5
+									                                            : lastActiveInstrumentPosition)))));
+				}
+
+				// Listeners get the input only after the forward instrument and position are updated,
+				// so they see the new state.
+				if (InputEvent != null)
+				{
+					InputEvent(input);
+				}
+			}
+			finally
 			{
-				InputEvent(input);
+				inputSyncEvent.Set();
 			}
-
-			inputSyncEvent.Set();
 		}
 
 		public IUnitInputSet UnitInputSet

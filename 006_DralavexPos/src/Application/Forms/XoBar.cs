@@ -163,8 +163,8 @@ namespace Dralavex.Pos.Application.Forms
                 style = XoBarStyle.Docked;
             }
 
-            // ScreenIndex comes from configuration and indexes Screen.AllScreens directly, so it
-            // has to name an existing screen or the next line throws.
+            // ScreenIndex comes from configuration and indexes Screen.AllScreens; AppBar takes the
+            // first screen for an index of no attached screen.
             ScreenIndex = Application.Instance.ApplicationConfiguration.ScreenIndex;
 
             // The bar spans the full working width of the chosen screen at the fixed HEIGHT.

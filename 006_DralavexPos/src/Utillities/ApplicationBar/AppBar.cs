@@ -36,12 +36,12 @@ namespace Dralavex.Utillities.ApplicationBar
 
         /// <summary>
         /// An index into Screen.AllScreens; it takes effect at the next registration or position
-        /// refresh.
+        /// refresh. An index of no attached screen falls back to 0, the first screen.
         /// </summary>
         public int ScreenIndex
         {
             get { return screenIndex; }
-            set { screenIndex = value; }
+            set { screenIndex = value < 0 || value >= Screen.AllScreens.Length ? 0 : value; }
         }
 
         protected void RegisterAppBar()
