@@ -239,6 +239,7 @@ namespace Dralavex.Pos.Xo4Unit
 					// button, then move.
 					RemoveEmergencyChairStop();
 					returnValue = GotoPosition(eChairPos);
+					lastPositionCommand = (int)eChairPos;
 					break;
 				default:
 					returnValue = GotoPosition(eChairPos);
