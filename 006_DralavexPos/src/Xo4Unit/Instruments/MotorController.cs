@@ -127,14 +127,11 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         public override SprayLevel IncreaseSpray()
         {
             MotorProgram program = CurrentProgram;            
-            // The limit sound and the change event happen before the check below, even when
-            // nothing is changed.
+            // The limit sound happens before the check below, even when nothing is changed.
             if (currentValueSet.CurrentSprayLevel == SprayLevel.High)
             {
                 Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER);
             }
-
-            positionController.RaiseChangedEvent();
 
             // With spray Off or Wash the level stays as it is and nothing is sent.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.Off || currentValueSet.CurrentSpraySelect == SprayLevel.Wash)
@@ -152,13 +149,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
                 case SprayLevel.Spray75:
                     // Maps the level to the matching percentage selection: Low gives Spray25,
                     // Medium the next value and High the one after, given the enum values are
-                    // consecutive.
-                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1)));
+                    // consecutive. The selection is stored, so Select sends it again.
+                    currentValueSet.CurrentSpraySelect = (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1));
+                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect);
                     break;
                 default:
                     positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
                     break;
             }            
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 
@@ -169,8 +168,6 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
             {
                 Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER);
             }
-
-            positionController.RaiseChangedEvent();
 
             // With spray Off or Wash the level stays unchanged and nothing is sent.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.Off || currentValueSet.CurrentSpraySelect == SprayLevel.Wash)
@@ -186,13 +183,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
                 case SprayLevel.Spray25:
                 case SprayLevel.Spray55:
                 case SprayLevel.Spray75:
-                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1)));
+                    currentValueSet.CurrentSpraySelect = (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1));
+                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect);
                     break;
                 default:
                     positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
                     break;
             }
 
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 

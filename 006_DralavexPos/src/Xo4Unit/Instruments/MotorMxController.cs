@@ -130,13 +130,11 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         public override SprayLevel IncreaseSpray()
         {
             MotorMxProgram program = CurrentProgram;
-            // Sound and change event come first, even when the selection below blocks any change.
+            // The sound comes first, even when the selection below blocks any change.
             if (currentValueSet.CurrentSprayLevel == SprayLevel.High)
             {
                 Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER);
             }
-
-            positionController.RaiseChangedEvent();
 
             // Off or Wash leaves the level as it is and sends nothing.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.Off || currentValueSet.CurrentSpraySelect == SprayLevel.Wash)
@@ -152,13 +150,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
                 case SprayLevel.Spray55:
                 case SprayLevel.Spray75:
                     // Low, Medium and High map in order onto the percentage selections starting at
-                    // Spray25.
-                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1)));
+                    // Spray25. The selection is stored, so Select sends it again.
+                    currentValueSet.CurrentSpraySelect = (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1));
+                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect);
                     break;
                 default:
                     positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
                     break;
             }
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 
@@ -170,8 +170,6 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
             {
                 Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER);
             }
-
-            positionController.RaiseChangedEvent();
 
             if (currentValueSet.CurrentSpraySelect == SprayLevel.Off || currentValueSet.CurrentSpraySelect == SprayLevel.Wash)
             {
@@ -185,13 +183,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
                 case SprayLevel.Spray25:
                 case SprayLevel.Spray55:
                 case SprayLevel.Spray75:
-                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1)));
+                    currentValueSet.CurrentSpraySelect = (SprayLevel)((int)SprayLevel.Spray25 + ((int)currentValueSet.CurrentSprayLevel - 1));
+                    positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect);
                     break;
                 default:
                     positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
                     break;
             }
 
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 

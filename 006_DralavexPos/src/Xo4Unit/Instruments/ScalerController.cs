@@ -36,13 +36,14 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         private ScalerProgram CurrentProgram => GetProgram(positionController.SelectedProgramNumber);        
 
         /// <summary>
-        /// Restores the stored speed and spray selection of the current step on the chair. The
+        /// Restores the stored speed and spray selection of the current step on the chair; a spray
+        /// level selection goes out as the current level, which the spray buttons change. The
         /// number argument is not used.
         /// </summary>
         public override void Select(int number)
         {
             positionController.InstrumentSetup.Unit.SelectSpeed(positionController.Position, currentValueSet.CurrentSpeedLevel);
-            positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect);
+            positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSpraySelect >= SprayLevel.Low && currentValueSet.CurrentSpraySelect <= SprayLevel.High ? currentValueSet.CurrentSprayLevel : currentValueSet.CurrentSpraySelect);
         }
 
         public override SpeedLevel IncreaseSpeed()
@@ -77,16 +78,17 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         {
             ScalerProgram program = CurrentProgram;
             if (currentValueSet.CurrentSprayLevel == SprayLevel.Max) { Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER); }
-            positionController.RaiseChangedEvent();
-            // The sound and the change event come before this check. While spray is Off or
-            // AirOnly, the level is left unchanged but listeners are still notified.
+            // The sound comes before this check. While spray is Off or AirOnly, the level is left
+            // unchanged and nothing is sent.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.AirOnly || currentValueSet.CurrentSpraySelect == SprayLevel.Off) return currentValueSet.CurrentSprayLevel;
             // The spray level wraps from Min to Standard to Max to Min.
             currentValueSet.CurrentSprayLevel = currentValueSet.CurrentSprayLevel == SprayLevel.Min ? SprayLevel.Standard
                                           : currentValueSet.CurrentSprayLevel == SprayLevel.Standard ? SprayLevel.Max
                                           : SprayLevel.Min;
-            // The level itself is sent as the spray selection. No change event follows this send.
+            // The level itself is sent as the spray selection; listeners hear of the new level
+            // afterwards.
             positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 
@@ -94,13 +96,13 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         {
             ScalerProgram program = CurrentProgram;
             if (currentValueSet.CurrentSprayLevel == SprayLevel.Min) { Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER); }
-            positionController.RaiseChangedEvent();
             if (currentValueSet.CurrentSpraySelect == SprayLevel.AirOnly || currentValueSet.CurrentSpraySelect == SprayLevel.Off) return currentValueSet.CurrentSprayLevel;
             // The spray level wraps downward from Max to Standard to Min to Max.
             currentValueSet.CurrentSprayLevel = currentValueSet.CurrentSprayLevel == SprayLevel.Max ? SprayLevel.Standard
                                           : currentValueSet.CurrentSprayLevel == SprayLevel.Standard ? SprayLevel.Min
                                           : SprayLevel.Max;
             positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 

@@ -102,14 +102,14 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         {
             TurbineProgram program = CurrentProgram;
             if (currentValueSet.CurrentSprayLevel == SprayLevel.Max) { Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER); }
-            positionController.RaiseChangedEvent();
-            // The event is raised before this return. With spray Off or AirOnly, the level stays
-            // unchanged and nothing is sent to the chair.
+            // With spray Off or AirOnly, the level stays unchanged and nothing is sent to the
+            // chair; otherwise the event is raised once the new level is set.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.AirOnly || currentValueSet.CurrentSpraySelect == SprayLevel.Off) return currentValueSet.CurrentSprayLevel;
             currentValueSet.CurrentSprayLevel = currentValueSet.CurrentSprayLevel == SprayLevel.Min ? SprayLevel.Standard
                                           : currentValueSet.CurrentSprayLevel == SprayLevel.Standard ? SprayLevel.Max
                                           : SprayLevel.Min;
             positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 
@@ -117,14 +117,14 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         {
             TurbineProgram program = CurrentProgram;
             if (currentValueSet.CurrentSprayLevel == SprayLevel.Min) { Xo4Unit.Instance.PlaySound(ERROR_SOUND_NUMBER); }
-            positionController.RaiseChangedEvent();
-            // This follows the same order as the increase: sound, then event, then the early
-            // return when spray is Off or AirOnly.
+            // This follows the same order as the increase: sound, then the early return when
+            // spray is Off or AirOnly, then the event after the new level is set.
             if (currentValueSet.CurrentSpraySelect == SprayLevel.AirOnly || currentValueSet.CurrentSpraySelect == SprayLevel.Off) return currentValueSet.CurrentSprayLevel;
             currentValueSet.CurrentSprayLevel = currentValueSet.CurrentSprayLevel == SprayLevel.Max ? SprayLevel.Standard
                                           : currentValueSet.CurrentSprayLevel == SprayLevel.Standard ? SprayLevel.Min
                                           : SprayLevel.Max;
             positionController.InstrumentSetup.Unit.SelectSpray(positionController.Position, currentValueSet.CurrentSprayLevel);
+            positionController.RaiseChangedEvent();
             return currentValueSet.CurrentSprayLevel;
         }
 
