@@ -23,9 +23,9 @@ namespace Dralavex.Pos.Xo4Unit
             nurseCallInProgress = true;
             //This must be created each time the function is called, otherwise there will be a memory exception on the third execution (proper error or no error at all)
             nurseCallTimer = new System.Timers.Timer(ms);
-            // The handler is attached to a fresh timer each time, so it never fires twice for one
-            // call. System.Timers.Timer repeats by default; the handler stops it on the first
-            // tick.
+            // The handler is attached to a fresh timer each time, and the timer ticks only once, so
+            // it never fires twice for one call.
+            nurseCallTimer.AutoReset = false;
             nurseCallTimer.Elapsed += new System.Timers.ElapsedEventHandler(nurseCallTimer_Elapsed);
             //Start the nurse call, and set the timer
             BeginNurseCall();

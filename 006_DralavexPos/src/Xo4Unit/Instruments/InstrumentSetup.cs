@@ -41,14 +41,15 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         public event EventHandler InstrumentProgramsChanged;
 
         /// <summary>
-        /// Copying the delegate is not done here, so the null check and the call can see different
-        /// subscriber lists if handlers change on another thread.
+        /// The delegate is copied first, so the null check and the call see the same subscriber
+        /// list even if handlers change on another thread.
         /// </summary>
         private void raiseInstrumentProgramsChangedEvent()
         {
-            if (InstrumentProgramsChanged != null)
+            EventHandler handler = InstrumentProgramsChanged;
+            if (handler != null)
             {
-                InstrumentProgramsChanged(this, new EventArgs());
+                handler(this, new EventArgs());
 
             }
         }
