@@ -1,10 +1,13 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.Net;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
@@ -12,6 +15,7 @@ using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Xo4Unit;
 using Dralavex.Pos.Xo4Unit.Layers;
 using Dralavex.Pos.Xo4Unit.UI;
+using Microsoft.CSharp;
 using Stubs;
 using Xunit;
 
@@ -180,6 +184,158 @@ namespace Dralavex.Tests
             Assert.Contains((ushort)0x0072, standIn.Commands);
         }
 
+        [Fact]
+        public void HeldPedalIsNotPressedAgainWhileAnotherComesAndGoes()
+        {
+            ConcurrentQueue<KeyValuePair<UnitInput, bool>> inputs = new ConcurrentQueue<KeyValuePair<UnitInput, bool>>();
+            scanLayer.OnInput += (input, released) => inputs.Enqueue(Pair(input, released));
+            Connect(5500);
+            WaitUntil(() => commLayer.PacketsReceived > 20);
+
+            standIn.SetPedal("DownRight", true);
+            WaitUntil(() => inputs.Count >= 1);
+            standIn.SetPedal("DownLeft", true);
+            WaitUntil(() => inputs.Count >= 2);
+            standIn.SetPedal("DownLeft", false);
+            WaitUntil(() => inputs.Count >= 3);
+            standIn.SetPedal("DownRight", false);
+            WaitUntil(() => inputs.Count >= 4);
+            Thread.Sleep(300);
+
+            Assert.Equal(new[] { Pair(UnitInput.DownRight, false), Pair(UnitInput.DownLeft, false),
+                Pair(UnitInput.DownLeft, true), Pair(UnitInput.DownRight, true) }, inputs.ToArray());
+        }
+
+        [Fact]
+        public void PedalTapWhileAHandlerIsBusyIsNotLost()
+        {
+            ConcurrentQueue<KeyValuePair<UnitInput, bool>> inputs = new ConcurrentQueue<KeyValuePair<UnitInput, bool>>();
+            scanLayer.OnInput += (input, released) =>
+            {
+                inputs.Enqueue(Pair(input, released));
+                // A handler that takes a while (a window opened or redrawn for the first press).
+                if (inputs.Count == 1)
+                    Thread.Sleep(600);
+            };
+            Connect(5500);
+            WaitUntil(() => commLayer.PacketsReceived > 20);
+
+            standIn.SetPedal("DownRight", true);
+            WaitUntil(() => inputs.Count == 1);
+            standIn.SetPedal("DownRight", false);
+            Thread.Sleep(150);
+            standIn.SetPedal("DownLeft", true);
+            Thread.Sleep(150);
+            standIn.SetPedal("DownLeft", false);
+            WaitUntil(() => inputs.Count >= 2);
+            Thread.Sleep(1000);
+
+            Assert.Equal(new[] { Pair(UnitInput.DownRight, false), Pair(UnitInput.DownRight, true),
+                Pair(UnitInput.DownLeft, false), Pair(UnitInput.DownLeft, true) }, inputs.ToArray());
+        }
+
+        [Fact]
+        public void ConnectAgainOnALiveLineKeepsTheLinkWorking()
+        {
+            Connect(5500);
+            // The setup window closed without Continue leaves the line up; the next one connects again.
+            Connect(5500);
+            Xo4Unit unit = new Xo4Unit();
+            unit.commLayer = commLayer;
+            unit.PlaySound(1);
+            WaitUntil(() => standIn.Commands.Count == 3);
+
+            Assert.Equal(new ushort[] { 0x0000, 0x0000, 0x0071 }, standIn.Commands);
+        }
+
+        [Fact]
+        public void ReplyReadBeforeTheWriteReturnsAcknowledgesThePing()
+        {
+            ConnectionSettings settings = new ConnectionSettings();
+            settings.ConnectionType = ConnectionType.Ethernet;
+            settings.EthernetAddress = IPAddress.Loopback;
+            settings.EthernetPort = standIn.Port;
+            // What Connect does for a line of its own: the settings and line kept, then opened.
+            PhysicalConnection line = new LineAnsweredDuringTheWrite(settings, standIn);
+            SetField(commLayer, "settings", settings);
+            SetField(commLayer, "connection", line);
+            CallInternal(commLayer, "OpenConnection", line);
+            object[] initialPacket = { null };
+
+            Assert.True((bool)CallInternal(commLayer, "ProbeConnection", initialPacket));
+            Assert.NotNull(initialPacket[0]);
+        }
+
+        [Fact]
+        public void InstrumentForwardAtReconnectIsWaitedForWithoutNewLosses()
+        {
+            ConcurrentQueue<ConnectionEvent> events = new ConcurrentQueue<ConnectionEvent>();
+            commLayer.ConnectionEvent += (sender, e) => events.Enqueue(e.Event);
+            Connect(1000);
+            standIn.SetForward(3);
+
+            standIn.FallSilent();
+            WaitUntil(() => events.Count == 1);
+            standIn.Resume();
+            WaitUntil(() => events.Count == 2);
+            // Longer than one 4 s wait for the next packet; the unit streams on all the while.
+            Thread.Sleep(5000);
+            standIn.SetForward(0);
+            WaitUntil(() => Array.IndexOf(events.ToArray(), ConnectionEvent.ConnectionReestablished) >= 0);
+
+            Assert.Equal(new[] { ConnectionEvent.ConnectionLost, ConnectionEvent.ConnectionReady,
+                ConnectionEvent.ConnectionReestablished }, events.ToArray());
+        }
+
+        [Fact]
+        public void ProgramThatFailsToEncodeLeavesTheSenderRunning()
+        {
+            Connect(5500);
+            Xo4Unit unit = new Xo4Unit();
+            unit.commLayer = commLayer;
+
+            // A motor program without its current values: Encode throws in the sender thread.
+            commLayer.OutgoingProgramQueue.Enqueue(new ProgramRequest(Instrument.Motor, 1, new MotorProgram(), null, 0));
+            Thread.Sleep(200);
+            unit.PlaySound(1);
+            WaitUntil(() => standIn.Commands.Count == 2);
+
+            Assert.Equal(new ushort[] { 0x0000, 0x0071 }, standIn.Commands);
+        }
+
+        /// <summary>
+        /// An Ethernet line whose Write returns only once the unit has answered a numbered packet, and
+        /// after which the unit falls silent, so its answer is the only one.
+        /// </summary>
+        private class LineAnsweredDuringTheWrite : PhysicalConnection
+        {
+            private readonly EthernetConnection line;
+            private readonly UnitStandIn unit;
+
+            public LineAnsweredDuringTheWrite(ConnectionSettings settings, UnitStandIn unit)
+            {
+                line = new EthernetConnection(settings.EthernetAddress, settings.EthernetPort);
+                this.unit = unit;
+            }
+
+            public override bool Open() { return line.Open(); }
+            public override void Close() { line.Close(); }
+            public override bool Read(byte[] buffer, int offset, int count) { return line.Read(buffer, offset, count); }
+
+            public override bool Write(byte[] buffer, int offset, int count)
+            {
+                int answered = unit.Commands.Count;
+                bool written = line.Write(buffer, offset, count);
+                if (buffer[153] != 0)
+                {
+                    WaitUntil(() => unit.Commands.Count > answered);
+                    unit.FallSilent();
+                    Thread.Sleep(300);
+                }
+                return written;
+            }
+        }
+
         private Xo4UnitPacket Connect(int msBeforeCommLoss)
         {
             ConnectionSettings settings = new ConnectionSettings();
@@ -270,6 +426,35 @@ namespace Dralavex.Tests
             }
         }
 
+        [Fact]
+        public void SerialReadEndsOnceTheUnitsSideIsGone()
+        {
+            FileStream unitSide = new FileStream("/dev/ptmx", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            int master = (int)unitSide.SafeFileHandle.DangerousGetHandle();
+            Assert.True(grantpt(master) == 0 && unlockpt(master) == 0);
+            SerialPortConnection line = new SerialPortConnection(Marshal.PtrToStringAnsi(ptsname(master)));
+            Assert.True(line.Open());
+            // The unit's end of the pty closes, as a cable pulled: reads then return no bytes.
+            unitSide.Close();
+            bool? result = null;
+            Thread reader = new Thread(() =>
+            {
+                try { result = line.Read(new byte[157], 0, 157); }
+                catch (Exception) { }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            bool ended = reader.Join(3000);
+            line.Close();
+
+            Assert.True(ended);
+            Assert.False(result);
+        }
+
+        [DllImport("libc")] private static extern int grantpt(int fd);
+        [DllImport("libc")] private static extern int unlockpt(int fd);
+        [DllImport("libc")] private static extern IntPtr ptsname(int fd);
+
         private static bool DetectOnPort(string port)
         {
             Func<string, object[], object> call = (method, arguments) =>
@@ -286,6 +471,38 @@ namespace Dralavex.Tests
             {
                 call("Close", new object[] { open[1] });
             }
+        }
+    }
+
+    /// <summary>
+    /// EventQueue in a process of its own, as the program creates its queues.
+    /// </summary>
+    public class EventQueueProcessTests
+    {
+        [Fact]
+        public void ProcessEndsWithItsMainThreadOnceItHasAnEventQueue()
+        {
+            string program = typeof(EventQueue).Assembly.Location;
+            string exe = Path.Combine(Path.GetTempPath(), "eventqueue-" + Guid.NewGuid().ToString("N") + ".exe");
+            CompilerParameters parameters = new CompilerParameters(new[] { program }, exe);
+            parameters.GenerateExecutable = true;
+            CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+                "class Start { static void Main() { new Dralavex.Pos.Xo4Unit.Layers.EventQueue(); } }");
+            Assert.Empty(compiled.Errors);
+
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\"");
+            start.UseShellExecute = false;
+            start.EnvironmentVariables["MONO_PATH"] = Path.GetDirectoryName(program);
+            bool ended;
+            using (Process process = Process.Start(start))
+            {
+                ended = process.WaitForExit(10000);
+                if (!ended)
+                    process.Kill();
+            }
+            File.Delete(exe);
+
+            Assert.True(ended);
         }
     }
 }

@@ -179,6 +179,12 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 		public override bool Connect(ConnectionSettings settings, ref Xo4UnitPacket initialPacket)
 		{
 			this.settings = settings;
+			// A live line is closed first, so its threads never use the new connection before
+			// it is opened and the old one is not left open.
+			if (connectionEstablished)
+			{
+				CloseConnection(false);
+			}
 			switch (settings.ConnectionType)
 			{
 				case ConnectionType.Serial:
@@ -197,8 +203,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 			Console.WriteLine(settings);
 			try
 			{
-				// Threads are started only once; a second Connect on a live line reuses them and
-				// only probes again.
+				// The threads are started once per opened line.
 				if (!connectionEstablished)
 				{
 					OpenConnection(connection);
@@ -427,16 +432,19 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 			buffer[154] = (byte)((crc & 0xFF00) >> 8);
 			buffer[155] = (byte)(crc & 0x00FF);
 
-			connection.Write(buffer, 0, buffer.Length);
-			packetsSent++;
 			// A fresh send resets the count of wrongly numbered replies and the keep-alive skip
 			// counter.
 			tempPacketCount = 0;
 			keepAliveIgnoreCount = 0;
 
+			// The reply is expected before the write, since the listener may read it before
+			// Write returns.
 			responseExpected = true;
 			packetAcknowledgedEvent.Reset();
 			packetTransferFailedEvent.Reset();
+
+			connection.Write(buffer, 0, buffer.Length);
+			packetsSent++;
 
 			return true;
 		}
@@ -535,8 +543,8 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 								// if this doesn't happen while receiving the next few packets, we raise a connection lost event
 								bool instrumentsLaidBack = false;
 								// Normal operation resumes only once a received packet shows no
-								// active instrument; another wait of 4 seconds without an
-								// acknowledgement counts as a new loss.
+								// active instrument; another wait of 4 seconds without a packet
+								// counts as a new loss.
 								while (!instrumentsLaidBack)
 								{
 									byte active = ((Xo4UnitPacket) incommingPacketsQueue.Dequeue()).Get8(UnitPacketPosition.ACTIVE_INSTRUMENT);
@@ -551,7 +559,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 										break;
 									}
 
-									if (!packetAcknowledgedEvent.WaitOne(4000))
+									if (!packetReceivedEvent.WaitOne(4000))
 									{
 										break;
 									}
@@ -593,6 +601,8 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 			outgoingBuffer[1] = 0x80;
 			outgoingBuffer[156] = PACKET_END_BYTE;
 
+			// A failed send or program is logged and sending goes on; only an abort ends the thread.
+			while (true)
 			try
 			{
 				while (true)
@@ -642,6 +652,8 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 			{
 				Console.WriteLine("Sender thread exception: " + e.Message);
 				Console.WriteLine(e.StackTrace);
+				// A packet that never went out awaits no reply; the next one may be sent.
+				readyToSend = !responseExpected;
 			}
 		}
 

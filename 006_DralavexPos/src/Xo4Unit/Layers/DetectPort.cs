@@ -83,13 +83,20 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 				stream.Write(Bytes, 0, Length);
 			}
 
+			private IAsyncResult pendingRead;
+
 			/// <summary>
 			/// A timeout does not cancel the pending read; the caller closes the stream and cancels
-			/// reads with it.
+			/// reads with it. A retry waits on a read still pending, so no second read takes the
+			/// answer from it.
 			/// </summary>
 			public ReadResult ReadFromStreamWithTimeout(SerialStream stream, int timeout)
 			{
-				IAsyncResult ar = stream.BeginRead(Bytes);
+				if (pendingRead == null || pendingRead.IsCompleted)
+				{
+					pendingRead = stream.BeginRead(Bytes);
+				}
+				IAsyncResult ar = pendingRead;
 				WaitHandle[] handles = { ar.AsyncWaitHandle };
 
 				int result = WaitHandle.WaitAny(handles, timeout);

@@ -10,7 +10,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
     /// </summary>
     public class EventQueue
     {
-        Queue queue = new Queue();
+        Queue queue = Queue.Synchronized(new Queue());
         Thread t;
         AutoResetEvent evt = new AutoResetEvent(false);
         bool eventEnabled;
@@ -22,6 +22,8 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             t = new Thread(this.thread);
             t.CurrentCulture = Thread.CurrentThread.CurrentCulture;
             t.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
+            // The worker does not keep the process alive.
+            t.IsBackground = true;
             t.Start();
         }
 
@@ -30,14 +32,14 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             while (true)
             {
-                // AutoResetEvent folds several Set calls made before a wake-up into a single
-                // event.
+                // AutoResetEvent folds several Set calls made before a wake-up into one, so the
+                // event is raised once for each object still queued; each handler dequeues one.
                 evt.WaitOne();
                 if (ElementInsertedEvent != null)
                 {
                     // With EventEnabled false, signals are consumed without any event being
                     // raised.
-                    if (eventEnabled)
+                    while (eventEnabled && queue.Count > 0)
                     {
                         ElementInsertedEvent(this, new EventArgs());
                     }
@@ -45,9 +47,15 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             }
         }
         object obj;
+        /// <summary>
+        /// Takes the oldest queued object; with none queued, the latest enqueued is returned again.
+        /// </summary>
         public object Dequeue()
         {
-            return obj;
+            lock (queue.SyncRoot)
+            {
+                return queue.Count > 0 ? queue.Dequeue() : obj;
+            }
         }
         public void Clear()
         {
@@ -55,12 +63,15 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         }
         public void Enqueue(object obj)
         {
-            // Only the latest object is kept, and Dequeue returns it until the next Enqueue.
-            this.obj = obj;
+            lock (queue.SyncRoot)
+            {
+                // With events off nobody takes the objects in turn, so only the latest is kept.
+                if (!eventEnabled)
+                    queue.Clear();
+                queue.Enqueue(obj);
+                this.obj = obj;
+            }
             evt.Set();
-            // The 20 ms pause gives the worker time to fetch this object before a following
-            // Enqueue overwrites it.
-            Thread.Sleep(20);
         }
     }
 }

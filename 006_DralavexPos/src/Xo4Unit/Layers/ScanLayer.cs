@@ -39,9 +39,9 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             if (newFootStatus == oldFootStatus)
                 return;
 
-            // The press check tests the current bits, not the newly set bits, so a held button
-            // re-raises its press whenever another bit changes.
-            byte foot = packet.Get8(UnitPacketPosition.FC_JOYSTICK_STATUS);
+            // Computes (new ^ old) & new, which gives only newly set bits, the presses, so a held
+            // button is not pressed again when another bit changes.
+            byte foot = (byte)((newFootStatus ^ oldFootStatus) & newFootStatus);
             if ((foot & 8) != 0)
                 RaiseOnInput(UnitInput.DownRight, false);
             else if ((foot & 4) != 0)
@@ -281,20 +281,20 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             }
         }
         /// <summary>
-        /// The flags end up true on every call because they are overwritten with the two locals,
-        /// which start true. The loops therefore have no effect on what is reported.
+        /// The chair or backrest counts as moving while its position differs from one of the last
+        /// 10 packets.
         /// </summary>
         void ScanChairPosition(Xo4UnitPacket packet)
         {
 
-            bool newChairMoving = true;
-            bool newBackRestMoving = true;
+            bool newChairMoving = false;
+            bool newBackRestMoving = false;
             short position = packet.ChairPosition;
             foreach (Xo4UnitPacket p in previousPackets)
             {
                 if (position != p.ChairPosition)
                 {
-                    chairMoving = false;
+                    newChairMoving = true;
                     break;
                 }
             }
@@ -304,7 +304,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             {
                 if (position != p.BackrestPosition)
                 {
-                    backrestMoving = false;
+                    newBackRestMoving = true;
                     break;
                 }
             }
@@ -341,8 +341,8 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
         void ScanPacket(object sender, EventArgs e)
         {
-            // This runs on the EventQueue worker thread and reads whatever packet was enqueued
-            // most recently.
+            // This runs on the EventQueue worker thread, once for each packet enqueued, oldest
+            // first.
             Xo4UnitPacket packet = (Xo4UnitPacket)commLayer.IncommingPacketsQueue.Dequeue();
 
             // index points to the slot of the previous packet. The new packet goes into the next

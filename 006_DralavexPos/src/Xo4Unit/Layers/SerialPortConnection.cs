@@ -70,11 +70,13 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         }
         public override bool Read(byte[] buffer, int offset, int count)
         {
-            // Loops until count bytes arrive. A read that keeps returning 0 makes this loop spin
-            // indefinitely.
+            // Loops until count bytes arrive. A read that returns 0 means the port is gone, so the
+            // request cannot be completed.
             while (count > 0)
             {
                 int read = stream.Read(buffer, offset, count);
+                if (read == 0)
+                    return false;
                 offset += read;
                 count -= read;
             }
