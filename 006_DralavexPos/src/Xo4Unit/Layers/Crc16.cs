@@ -86,7 +86,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 		{
 			crc = ResetValue;
 
-			for (int i = length - 1; i >= offset; i--)
+			for (int i = offset + length - 1; i >= offset; i--)
 			{
 				SimpleNextByte(data[i]);
 			}
