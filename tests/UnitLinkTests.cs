@@ -427,6 +427,25 @@ namespace Dralavex.Tests
         }
 
         [Fact]
+        public void AutoDetectFindsAUnitThatAnswersOnlyARetry()
+        {
+            using (UnitStandIn serialUnit = new UnitStandIn(0))
+            {
+                string port = serialUnit.StartSerial();
+                // Which of two pending reads takes an answer is up to the scheduler, so a few rounds.
+                for (int round = 0; round < 10; round++)
+                {
+                    // The first echo request goes unanswered; the unit answers the retries.
+                    serialUnit.FallSilent();
+                    using (new System.Threading.Timer(state => serialUnit.Resume(), null, 300, Timeout.Infinite))
+                    {
+                        Assert.True(DetectOnPort(port), "round " + round);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void SerialReadEndsOnceTheUnitsSideIsGone()
         {
             FileStream unitSide = new FileStream("/dev/ptmx", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
