@@ -303,6 +303,20 @@ namespace Dralavex.Tests
             Assert.Equal(new ushort[] { 0x0000, 0x0071 }, standIn.Commands);
         }
 
+        [Fact]
+        public void ListenerIdlesOnceTheUnitHasClosedTheLine()
+        {
+            Connect(5500);
+            // The unit switched off: its end of the connection closes and reads return no bytes.
+            standIn.Dispose();
+            Thread.Sleep(500);
+            TimeSpan before = Process.GetCurrentProcess().TotalProcessorTime;
+            Thread.Sleep(1000);
+            TimeSpan used = Process.GetCurrentProcess().TotalProcessorTime - before;
+
+            Assert.True(used < TimeSpan.FromMilliseconds(300), "processor time in 1 s: " + used);
+        }
+
         /// <summary>
         /// An Ethernet line whose Write returns only once the unit has answered a numbered packet, and
         /// after which the unit falls silent, so its answer is the only one.

@@ -676,8 +676,13 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
 				while (true)
 				{
-					// Sync: Wait for start byte
-					connection.ReadByte(out b);
+					// Sync: Wait for start byte; a line that is closed fails at once, so the next
+					// try waits a packet interval instead of spinning.
+					if (!connection.ReadByte(out b))
+					{
+						Thread.Sleep(settings.MsBetweenPackets);
+						continue;
+					}
 
 					if (b != PACKET_START_BYTE)
 					{
