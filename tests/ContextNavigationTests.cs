@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,6 +24,7 @@ using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Xo4Unit;
 using Dralavex.Pos.Xo4Unit.Instruments;
 using Dralavex.Pos.Xo4Unit.Layers;
+using Dralavex.Pos.Xo4Unit.UI;
 using Xunit;
 using Hub = Dralavex.Pos.PlugInManager.PlugInManager;
 using PosApplication = Dralavex.Pos.Application.Application;
@@ -100,6 +103,124 @@ namespace Dralavex.Tests
             Assert.Equal(new[] { "Timing" }, shownPlugIns.Select(p => p.Name));
             Assert.Same(Resting.PlugInControllers[0].CurrentState.TransitionMap, shownMap);
         }
+
+        #region Instrument windows and screen guides
+
+        [Fact]
+        public void AJoystickGuideClosedFromTheMenuStaysClosedOnTheNextStateChange()
+        {
+            // The guides read their skin from the application configuration.
+            SetField(PosApplication.Instance, "applicationConfiguration", ApplicationConfiguration.Default);
+            // A joystick direction with a function, as a plug-in's map gives it.
+            TransitionMap map = new TransitionMap(Inputs);
+            map[Xo4UnitInputSet.JoystickNorth] = shownMap[Xo4UnitInputSet.Down];
+            using (JoystickScreenGuideForm guide = new JoystickScreenGuideForm())
+            {
+                guide.Show();
+                guide.OnStateChanged(this, map);
+                Assert.True(guide.Visible);
+
+                // The window menu's joystick guide entry.
+                guide.OnOpenClose(this, EventArgs.Empty);
+                guide.OnStateChanged(this, map);
+
+                Assert.False(guide.Visible);
+                guide.OnOpenClose(this, EventArgs.Empty);
+                Assert.True(guide.Visible);
+            }
+        }
+
+        [Fact]
+        public void GuidesAndTheOsseoWindowHideOnAUsersCloseButCloseOnApplicationExit()
+        {
+            // The guides read their skin from the application configuration.
+            SetField(PosApplication.Instance, "applicationConfiguration", ApplicationConfiguration.Default);
+            foreach (Form window in new Form[] { new FootControlScreenGuideForm(), new JoystickScreenGuideForm(), new OsseoMotorInstrumentWindow() })
+            {
+                window.Show();
+                window.Close();
+                Assert.False(window.IsDisposed || window.Visible);
+
+                window.Show();
+                // What Application.Exit asks each open form under Mono (CloseReason.ApplicationExitCall).
+                bool cancelled = (bool)typeof(Form).GetMethod("FireClosingEvents", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { CloseReason.ApplicationExitCall, false });
+                Assert.False(cancelled, window.GetType().Name + " cancels the application exit");
+                window.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheOsseoWindowShowsTheWaterOfTheSelectedSprayLevel()
+        {
+            OsseoMotorProgram program = new OsseoMotorProgram();
+            program.Name = "Tap";
+            program.ContraAngle = new ContraAngle();
+            program.ContraAngle.GearRatio = new GearRatio(20, 1);
+            program.ContraAngle.HeadGearRatio = new GearRatio(1, 1);
+            program.SprayWaterLevel1 = 10;
+            program.SprayWaterLevel2 = 20;
+            program.SprayWaterLevel3 = 30;
+            OsseoMotorCurrentValueSet values = new OsseoMotorCurrentValueSet();
+            // The second spray level, as the selection encodes it (Spray25 + level - 1).
+            values.CurrentSpraySelect = SprayLevel.Spray55;
+            using (OsseoMotorInstrumentWindow window = new OsseoMotorInstrumentWindow())
+            {
+                window.Initialize(program, values);
+
+                InstrumentWindowBottomOsseoMotor bottom = GetField<InstrumentWindowBottomOsseoMotor>(window, "bottom");
+                Assert.Equal("20", GetField<Label>(bottom.WaterSmallBox, "lb_water").Text);
+            }
+        }
+
+        [Fact]
+        public void TheHandPieceRowShowsTheHeadNameBesideTheName()
+        {
+            using (Form form = new Form())
+            {
+                InstrumentWindowMiddle middle = new InstrumentWindowMiddle();
+                middle.HeadName = "HEAD";
+                middle.Name = "NAME";
+                form.FormBorderStyle = FormBorderStyle.None;
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new Point(100, 100);
+                form.ClientSize = middle.Size;
+                form.TopMost = true;
+                form.Controls.Add(middle);
+                form.Show();
+
+                // The head name's half of the middle row, and the name's half, as drawn on screen.
+                Rectangle headName = middle.RectangleToScreen(new Rectangle(0, middle.Height / 3, middle.Width / 2, middle.Height / 3));
+                Rectangle name = middle.RectangleToScreen(new Rectangle(middle.Width / 2, middle.Height / 3, middle.Width / 2, middle.Height / 3));
+                Assert.True(WaitFor(() => HasText(headName)), "the head name is not drawn");
+                Assert.True(HasText(name), "the name is not drawn");
+            }
+        }
+
+        [Fact]
+        public void TheOsseoPictureBoxOverlayDrawsTheTextOfItsOnlyLabel()
+        {
+            using (InstrumentWindowBottomOsseoMotor bottom = new InstrumentWindowBottomOsseoMotor())
+            using (PictureBox box = new PictureBox())
+            using (Bitmap bitmap = new Bitmap(60, 30))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                Label label = new Label();
+                label.Text = "35";
+                label.ForeColor = Color.Black;
+                label.Bounds = new Rectangle(0, 0, 60, 30);
+                box.Controls.Add(label);
+                box.Tag = Enum.ToObject(typeof(InstrumentWindowBottomOsseoMotor).GetNestedType("OverlayLabel", BindingFlags.NonPublic), 0);
+                graphics.Clear(Color.White);
+
+                typeof(InstrumentWindowBottomOsseoMotor).GetMethod("PictureBox_CustomPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(bottom, new object[] { box, new PaintEventArgs(graphics, new Rectangle(0, 0, 60, 30)) });
+
+                Assert.Contains(Enumerable.Range(0, 60 * 30), i => bitmap.GetPixel(i % 60, i / 60).GetBrightness() < 0.5f);
+            }
+        }
+
+        #endregion
 
         [Fact]
         public void PedalsDeactivateStepJumpAndActivateWithClickAndWrongSounds()
@@ -270,6 +391,35 @@ namespace Dralavex.Tests
         private void OnContextChanged(object sender, IPlugIn[] plugIns, int index, bool activated) { shownPlugIns = plugIns; }
         private void OnStateChanged(object sender, TransitionMap map) { shownMap = map; }
         private void OnSelectionChanged(int index, bool activated) { selections.Add(index + " " + activated); }
+
+        private static T GetField<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        // Dark pixels on the screen area, as the skin's text colour draws them over the white panel.
+        private static bool HasText(Rectangle area)
+        {
+            using (Bitmap bitmap = new Bitmap(area.Width, area.Height))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                }
+                return Enumerable.Range(0, area.Width * area.Height).Any(i => bitmap.GetPixel(i % area.Width, i / area.Width).GetBrightness() < 0.4f);
+            }
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                if (condition()) return true;
+                System.Threading.Thread.Sleep(100);
+            }
+            return false;
+        }
 
         private static void SetField(object target, string field, object value)
         {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -74,6 +75,45 @@ namespace Dralavex.Tests
             Xo4UnitPacket packet = null;
             Assert.True(commLayer.Connect(kept, ref packet));
             Assert.Equal(new ushort[] { 0x0000, 0x0000 }, standIn.Commands);
+        }
+
+        [Fact]
+        public void SetupFormClosesTheWaitingNoticeWhenTheConnectThrows()
+        {
+            ConnectionSettings settings = new ConnectionSettings();
+            settings.ConnectionType = ConnectionType.Ethernet;
+            settings.EthernetAddress = IPAddress.Parse("127.0.0.1");
+            settings.EthernetPort = FreePort();
+            ConnectionSetupForm form = new ConnectionSetupForm();
+            form.ConnectionSettings = settings;
+            form.CommLayer = commLayer;
+            form.Show();
+            // A first try that fails plainly (nothing listens), then one whose connect throws.
+            Click(form, "connectButton");
+            form.CommLayer = new FailingCommLayer();
+            bool noticeUnderMessage = true;
+
+            // The message box the form shows for the failure is closed as soon as it is up.
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+            {
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    Form message = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (message != null)
+                    {
+                        timer.Stop();
+                        noticeUnderMessage = System.Windows.Forms.Application.OpenForms.OfType<WaitingConnectForm>().Any();
+                        message.Close();
+                    }
+                };
+                timer.Start();
+                Click(form, "connectButton");
+            }
+
+            Assert.False(noticeUnderMessage || System.Windows.Forms.Application.OpenForms.OfType<WaitingConnectForm>().Any());
+            Assert.False(form.Connected);
+            form.Dispose();
         }
 
         [Fact]
@@ -377,6 +417,17 @@ namespace Dralavex.Tests
             configurationField.FieldType.GetProperty("AutoReconnectEnabled").SetValue(configuration, true);
             configurationField.SetValue(application, configuration);
             applicationType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, application);
+        }
+
+        /// <summary>
+        /// A link whose connect fails with an error, as a busy port or a failing network gives it.
+        /// </summary>
+        private class FailingCommLayer : CommLayer
+        {
+            public override bool Connect(ConnectionSettings settings, ref Xo4UnitPacket initialPacket)
+            {
+                throw new System.IO.IOException("The port is in use.");
+            }
         }
 
         private static int FreePort()

@@ -349,6 +349,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             }
             catch (Exception ex)
             {
+                WaitingConnectForm.Stop();
                 // Only the exception type is shown. The connection state and the buttons stay as
                 // they were.
                 MessageBox.Show("Connection form:" + ex.GetType().ToString());

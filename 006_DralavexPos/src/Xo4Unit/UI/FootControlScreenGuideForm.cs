@@ -438,15 +438,21 @@ namespace Dralavex.Pos.Xo4Unit.UI
             base.Dispose(disposing);
         }
         /// <summary>
-        /// Closing never destroys this window, whether from the title bar, Alt+F4 or code; it only
-        /// hides it.
+        /// A user's close never destroys this window, whether from the title bar, Alt+F4 or code;
+        /// it only hides it. An application exit or a system shut down closes it.
         /// </summary>
-        protected override void OnClosing(CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                base.OnFormClosing(e);
+                return;
+            }
+
             // Cancelling the close keeps the form and its cells alive so the guide can be shown
             // again; the form is hidden instead, and isHidden is set so the next toggle shows it.
             e.Cancel = true;
-            base.OnClosing(e);
+            base.OnFormClosing(e);
             Hide();
             isHidden = true;
         }

@@ -131,20 +131,18 @@ namespace Dralavex.Pos.Xo4Unit.UI
             System.Collections.IEnumerator ielist = ((PictureBox)sender).Controls.GetEnumerator();
             ielist.Reset();
             // Reset followed by MoveNext puts the enumerator on the first child, which the loop
-            // steps past before testing.
-            ielist.MoveNext();  // skip first since its always "System.Windows.Forms.PictureBox+PictureBoxControlCollection"
+            // tests first; a box without children has nothing to overlay.
 
 
-            if (ielist.Current != null)
+            if (ielist.MoveNext() && ielist.Current != null)
             {
-                // Walks the children until a Label is found. The walk also ends when Current
-                // repeats or the enumerator throws past its end.
+                // Walks the children from the first until a Label is found. The walk also ends
+                // when the children run out, Current repeats or the enumerator throws.
                 while (!ielist.Current.Equals(currObject))
                 {
                     currObject = ielist.Current;
                     try
                     {
-                        ielist.MoveNext();
                         if (ielist.Current.GetType() == lText.GetType())
                         {
                             // is Label
@@ -152,6 +150,10 @@ namespace Dralavex.Pos.Xo4Unit.UI
                             // Hiding the label on each paint keeps it from drawing over the image,
                             // so the overlay below is its only rendering.
                             lText.Visible = false; // don`t allow the default paint event to be raised, but leave painting the ROI for the custom event
+                            break;
+                        }
+                        if (!ielist.MoveNext())
+                        {
                             break;
                         }
                     }

@@ -98,7 +98,9 @@ namespace Dralavex.Pos.Xo4Unit.UI
 			lb_headName.ForeColor = SkinLoader.CurrentSkinResources.ForeColor;
 			lb_headName.Location = new Point(0, panel1.Height / 3);
 			lb_headName.Name = "lb_headName";
-			lb_headName.Size = new Size (panel1.Width/2, panel1.Height /3);
+			// The head name takes only its text's width, so the name label beneath it shows beside it.
+			lb_headName.AutoSize = true;
+			lb_headName.MinimumSize = new Size (0, panel1.Height /3);
 			lb_headName.TabIndex = 0;
 			lb_headName.TextAlign = ContentAlignment.MiddleLeft;
 			lb_headName.Padding = new Padding (2, 0, 0, 0);
@@ -124,7 +126,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
 			lb_manufaturer.UseMnemonic = false;
 			lb_manufaturer.Padding = new Padding (0, 0, 2, 0);
 
-			// This label spans the full middle row and overlaps lb_headName. The two stay readable
+			// This label spans the full middle row beneath lb_headName. The two stay readable
 			// only while the right-aligned name and the left-aligned head name are short enough
 			// not to meet.
 			lb_name.BackColor = Color.Transparent;
@@ -147,13 +149,13 @@ namespace Dralavex.Pos.Xo4Unit.UI
 			lb_gearRatio.TextAlign = ContentAlignment.MiddleRight;
 			lb_gearRatio.Padding = new Padding (0, 0, 2, 0);
 
-			// Later additions sit lower in z-order, so lb_name is drawn above lb_headName where
-			// they overlap.
+			// Later additions sit lower in z-order, so lb_headName is drawn above lb_name where
+			// they overlap; a transparent label shows the panel there, not the label beneath.
 			panel1.Controls.Add(lb_gearRatio);
 			panel1.Controls.Add(lb_headGearRatio);
 			panel1.Controls.Add(lb_manufaturer);
-			panel1.Controls.Add(lb_name);
 			panel1.Controls.Add(lb_headName);
+			panel1.Controls.Add(lb_name);
 			this.Controls.Add(panel1);
 		}
 	}

@@ -287,15 +287,22 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
         /// <summary>
         /// Prevent manual closing of the form via X window side button. (inherited function)
+        /// An application exit or a system shut down closes it.
         /// </summary>
         /// <param name="e"></param>
-        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                base.OnFormClosing(e);
+                return;
+            }
+
             // The close is cancelled so the form object survives and can be shown again later. It
             // is only hidden, and the manual flag keeps OnStateChanged from showing it again on
             // its own.
             e.Cancel = true;
-            base.OnClosing(e);
+            base.OnFormClosing(e);
             this.Hide();
             this.isHidden = true;
             this.isHiddenManually = true;
@@ -313,6 +320,12 @@ namespace Dralavex.Pos.Xo4Unit.UI
                 // Clears the manual flag so ToggleOpenClose may show the form again. When the form
                 // was closed by hand, this call reopens it, provided a function is assigned.
                 this.isHiddenManually = !this.isHiddenManually;
+            }
+            else if (!this.isHidden)
+            {
+                // ToggleOpenClose hides the shown form; this is a close by hand, so OnStateChanged
+                // does not show it again on its own.
+                this.isHiddenManually = true;
             }
 
             this.ToggleOpenClose();

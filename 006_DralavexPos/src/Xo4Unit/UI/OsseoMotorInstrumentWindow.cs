@@ -209,7 +209,19 @@ namespace Dralavex.Pos.Xo4Unit.UI
 			}
 			else
 			{
-				this.bottom.WaterSmallBox.Set( program.SprayWaterLevel1.ToString() );
+				// The selection names the level directly or as Spray25 + (level - 1); any other
+				// selection uses level 1.
+				this.bottom.WaterSmallBox.Set(
+					( currentValueSet.CurrentSpraySelect == SprayLevel.Level2 || currentValueSet.CurrentSpraySelect == SprayLevel.Spray55 )
+					?
+					program.SprayWaterLevel2.ToString()
+					:
+					( currentValueSet.CurrentSpraySelect == SprayLevel.High || currentValueSet.CurrentSpraySelect == SprayLevel.Spray75 )
+					?
+					program.SprayWaterLevel3.ToString()
+					:
+					program.SprayWaterLevel1.ToString()
+					);
 				this.bottom.PeristalticPumpSmallBox.Set( true );
 			}
 
@@ -371,23 +383,30 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
 
 		/// <summary>
-		/// Closing is cancelled and the window is hidden instead, so it can be shown again with its
-		/// state intact.
+		/// A user's close is cancelled and the window is hidden instead, so it can be shown again
+		/// with its state intact.
 		/// </summary>
-		protected override void OnClosing( CancelEventArgs e )
+		protected override void OnFormClosing( FormClosingEventArgs e )
 		{
+			// An application exit or a system shut down closes the window.
+			if( e.CloseReason != CloseReason.UserClosing )
+			{
+				base.OnFormClosing(e);
+				return;
+			}
+
 			// Prevent the window from closing, by instead
 			// hiding it.
 			isHidden = true;
 			e.Cancel = true;
-			base.OnClosing(e);
+			base.OnFormClosing(e);
 			
 			this.Hide();
 		}
 
 		/// <summary>
 		/// Toggles visibility. It relies on isHidden staying in step with Show and Hide made only
-		/// through this method and OnClosing.
+		/// through this method and OnFormClosing.
 		/// </summary>
 		public void OnOpenClose( object sender, EventArgs e )
 		{
