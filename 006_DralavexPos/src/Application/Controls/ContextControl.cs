@@ -205,6 +205,7 @@ namespace Dralavex.Pos.Application.Controls
             {
                 cell.ICell = null;
                 this.Controls.Remove(cell);
+                cell.Dispose();
             }
             this.secondaryCells = null;
 

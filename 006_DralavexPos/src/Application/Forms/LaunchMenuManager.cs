@@ -231,11 +231,10 @@ namespace Dralavex.Pos.Application.Forms
         {
             string strPathToPOSQuickGuide;
             strPathToPOSQuickGuide = Environment.CurrentDirectory;
-            // Strips the last three characters of the working directory, so a working directory
-            // such as "C:\App\bin" gives "C:\App\" and then "C:\App\\Documents"; this assumes the
-            // process was started from a folder with a three-character name under the install
-            // root.
-            strPathToPOSQuickGuide = strPathToPOSQuickGuide.Substring(0, strPathToPOSQuickGuide.Length - 3);
+            // Takes the parent of the working directory, so a working directory such as
+            // "C:\App\bin" gives "C:\App" and then "C:\App\Documents"; this assumes the process
+            // was started from a folder directly under the install root.
+            strPathToPOSQuickGuide = System.IO.Path.GetDirectoryName(strPathToPOSQuickGuide);
             strPathToPOSQuickGuide = strPathToPOSQuickGuide + "\\Documents";
 
             // Stays LANG_UK when no child reports IsSelected, so that guide is opened by default.

@@ -74,11 +74,12 @@ namespace Dralavex.Pos.Application.Forms
 
             set
             {
-                // Setting Docked makes the bar visible at once. Setting Floating does not hide it;
-                // only the timer hides it.
+                // Setting Docked makes the bar visible at once and stops a running hide countdown.
+                // Setting Floating does not hide it; only the timer hides it.
                 style = value;
                 if (style == XoBarStyle.Docked)
                 {
+                    timer.Stop();
                     this.Visible = true;
                 }
             }

@@ -29,7 +29,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // A pen draws centred on its path, so the rectangle is inset by half the thickness to
             // keep the whole stroke inside the client area. With thickness 4 the inset is 2.
             int offset = SkinLoader.CurrentSkinResources.InstrumentWindowBorderThickness / 2;
-            pe.Graphics.DrawRectangle(p, offset, offset, Width - 1 - offset, Height - 1 - offset);
+            pe.Graphics.DrawRectangle(p, offset, offset, Width - 1 - 2 * offset, Height - 1 - 2 * offset);
+            p.Dispose();
 
             // BackgroundImage is drawn after the border, so a large image covers the border where
             // they overlap.
