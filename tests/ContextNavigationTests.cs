@@ -131,11 +131,12 @@ namespace Dralavex.Tests
         }
 
         [Fact]
-        public void GuidesAndTheOsseoWindowHideOnAUsersCloseButCloseOnApplicationExit()
+        public void GuidesAndInstrumentWindowsHideOnAUsersCloseButCloseOnApplicationExit()
         {
             // The guides read their skin from the application configuration.
             SetField(PosApplication.Instance, "applicationConfiguration", ApplicationConfiguration.Default);
-            foreach (Form window in new Form[] { new FootControlScreenGuideForm(), new JoystickScreenGuideForm(), new OsseoMotorInstrumentWindow() })
+            foreach (Form window in new Form[] { new FootControlScreenGuideForm(), new JoystickScreenGuideForm(), new OsseoMotorInstrumentWindow(),
+                new MotorInstrumentWindow(), new MotorMxInstrumentWindow(), new TurbineInstrumentWindow(), new ScalerInstrumentWindow(), new LampInstrumentWindow() })
             {
                 window.Show();
                 window.Close();

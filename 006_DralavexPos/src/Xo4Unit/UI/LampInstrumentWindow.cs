@@ -180,18 +180,25 @@ namespace Dralavex.Pos.Xo4Unit.UI
             Opacity = 1.0;
         }
 
-        protected override void OnClosing(CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            // An application exit or a system shut down closes the window.
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                base.OnFormClosing(e);
+                return;
+            }
+
             // Closing only hides the window. The flag keeps OnOpenClose in step, so the next
             // toggle shows it again.
             isHidden = true;
             e.Cancel = true;
             Hide();
-            base.OnClosing(e);
+            base.OnFormClosing(e);
         }
 
         /// <summary>
-        /// Toggles visibility; isHidden must follow every Show and Hide made here or in OnClosing.
+        /// Toggles visibility; isHidden must follow every Show and Hide made here or in OnFormClosing.
         /// </summary>
         public void OnOpenClose(object sender, EventArgs e)
         {

@@ -318,12 +318,19 @@ namespace Dralavex.Pos.Xo4Unit.UI
             Opacity = 1.0;
         }
 
-        protected override void OnClosing(CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            // An application exit or a system shut down closes the window.
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                base.OnFormClosing(e);
+                return;
+            }
+
             // Closing only hides the window; the flag keeps OnOpenClose in step.
             isHidden = true;
             e.Cancel = true;
-            base.OnClosing(e);
+            base.OnFormClosing(e);
             Hide();
         }
 

@@ -167,18 +167,25 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
 
 		/// <summary>
-		/// Closing is cancelled and the window hidden so it can be reopened later. isHidden is set
+		/// A user's close is cancelled and the window hidden so it can be reopened later. isHidden is set
 		/// to keep OnOpenClose in step.
 		/// </summary>
-		protected override void OnClosing( CancelEventArgs e )
+		protected override void OnFormClosing( FormClosingEventArgs e )
 		{
+			// An application exit or a system shut down closes the window.
+			if( e.CloseReason != CloseReason.UserClosing )
+			{
+				base.OnFormClosing(e);
+				return;
+			}
+
 			// Prevent the window from closing, by instead
 			// hiding it.
 			isHidden = true;
 			e.Cancel = true;
 			this.Hide();
 			
-			base.OnClosing(e);
+			base.OnFormClosing(e);
 		}
 
 		public void OnOpenClose( object sender, EventArgs e )
