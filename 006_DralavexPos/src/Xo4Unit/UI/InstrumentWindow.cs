@@ -27,9 +27,10 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
             Pen p = new Pen(SkinLoader.CurrentSkinResources.InstrumentWindowBorderColor, (float)SkinLoader.CurrentSkinResources.InstrumentWindowBorderThickness);
             // A pen draws centred on its path, so the rectangle is inset by half the thickness to
-            // keep the whole stroke inside the client area. With thickness 4 the inset is 2.
+            // keep the whole stroke inside the client area. With thickness 4 the inset is 2, and
+            // the rectangle is one thickness narrower and lower than the panel.
             int offset = SkinLoader.CurrentSkinResources.InstrumentWindowBorderThickness / 2;
-            pe.Graphics.DrawRectangle(p, offset, offset, Width - 1 - 2 * offset, Height - 1 - 2 * offset);
+            pe.Graphics.DrawRectangle(p, offset, offset, Width - (int)p.Width, Height - (int)p.Width);
             p.Dispose();
 
             // BackgroundImage is drawn after the border, so a large image covers the border where
