@@ -628,31 +628,33 @@ namespace Dralavex.Pos.Application
                 {
                     System.Windows.Forms.MessageBox.Show("Error 'All instruments resting' state not found");
                 }
-
-                // Add two more intermediate states
-                ContextState osseoMotor = UserManager.Instance.CurrentUser.ContextGraph.AddState("Osseo motor forward");
-                ContextState surge = UserManager.Instance.CurrentUser.ContextGraph.AddState("Surge forward");
+                else
+                {
+                    // Add two more intermediate states
+                    ContextState osseoMotor = UserManager.Instance.CurrentUser.ContextGraph.AddState("Osseo motor forward");
+                    ContextState surge = UserManager.Instance.CurrentUser.ContextGraph.AddState("Surge forward");
                 
-                // Add according transitions to and from the intermediate states (both bi-directional)
-                all.AddTransition(Xo4UnitInputSet.InstrumentSurgeForward, surge);
-                all.AddTransition(Xo4UnitInputSet.InstrumentOsseoMotorForward, osseoMotor);
-                osseoMotor.AddTransition(Xo4UnitInputSet.InstrumentsResting, all);
-                surge.AddTransition(Xo4UnitInputSet.InstrumentsResting, all);
+                    // Add according transitions to and from the intermediate states (both bi-directional)
+                    all.AddTransition(Xo4UnitInputSet.InstrumentSurgeForward, surge);
+                    all.AddTransition(Xo4UnitInputSet.InstrumentOsseoMotorForward, osseoMotor);
+                    osseoMotor.AddTransition(Xo4UnitInputSet.InstrumentsResting, all);
+                    surge.AddTransition(Xo4UnitInputSet.InstrumentsResting, all);
 
-                // Intermediate states will forcefully be assigned intermdiate graphs
+                    // Intermediate states will forcefully be assigned intermdiate graphs
 
-                // Add assigned programs
-                osseoMotor.IntermediateGraph.AddState(DefaultInstrumentPrograms.InitializeOsseoMotorIntermediateState(osseoMotor.IntermediateGraph));
-                surge.IntermediateGraph.AddState(DefaultInstrumentPrograms.InitializeSurgeIntermediateState(surge.IntermediateGraph));
+                    // Add assigned programs
+                    osseoMotor.IntermediateGraph.AddState(DefaultInstrumentPrograms.InitializeOsseoMotorIntermediateState(osseoMotor.IntermediateGraph));
+                    surge.IntermediateGraph.AddState(DefaultInstrumentPrograms.InitializeSurgeIntermediateState(surge.IntermediateGraph));
 
-                // Add according plug-in menu items
-                foreach (Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pi in DefaultInstrumentPrograms.OsseoMotorPrograms)
-                {
-                    osseoMotor.PlugIns.Add(pi);
-                }
-                foreach (Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pi in DefaultInstrumentPrograms.SurgePrograms)
-                {
-                    surge.PlugIns.Add(pi);
+                    // Add according plug-in menu items
+                    foreach (Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pi in DefaultInstrumentPrograms.OsseoMotorPrograms)
+                    {
+                        osseoMotor.PlugIns.Add(pi);
+                    }
+                    foreach (Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pi in DefaultInstrumentPrograms.SurgePrograms)
+                    {
+                        surge.PlugIns.Add(pi);
+                    }
                 }
             }
 
