@@ -292,7 +292,18 @@ namespace Dralavex.Pos.Application.Configurations
                 // to be set to true and resaved should the format be found to be an old one
                 bool bFileContainsUpdatedFormat = false;
 
-                User user = (User)((Application)Application.Instance).PersistenceManager.Load(file, out bFileContainsUpdatedFormat);
+                User user = null;
+                try
+                {
+                    user = (User)((Application)Application.Instance).PersistenceManager.Load(file, out bFileContainsUpdatedFormat);
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show(string.Format(Strings.STR_MSG_USER_ERROR_LOADING, file), Strings.STR_ERROR);
+                }
+                // A file that could not be read or converted is left out; Load or the message above said so.
+                if (user == null)
+                    continue;
                 users.Add(user);
                 if (bFileContainsUpdatedFormat)
                     Store(user);
