@@ -36,6 +36,7 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
                 ctlUserlist.Users = userListForm.Users;
                 ctlUserlist.RefreshUserList();
             }
+            userListForm.Dispose();
         }
 
         #region Update

@@ -94,6 +94,16 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 			string name = this.usersList.SelectedUser.Name;
 			if (editUserForm.ShowDialog() == DialogResult.OK)
 			{
+				// A name another user has is refused, as at creation, so that user's file is not
+				// overwritten; the rest of the edit is stored under the old name.
+				foreach (Dralavex.Pos.Application.Configurations.User other in Dralavex.Pos.Application.Configurations.UserManager.Instance.Users)
+				{
+					if (name != editUserForm.User.Name && other != editUserForm.User && other.Name == editUserForm.User.Name)
+					{
+						MessageBox.Show(string.Format("A user with the name '{0}' already exists. User not renamed.", other.Name));
+						editUserForm.User.Name = name;
+					}
+				}
 				Dralavex.Pos.Application.Configurations.UserManager.Instance.Store(editUserForm.User);
 				if (name != editUserForm.User.Name)
 					Dralavex.Pos.Application.Configurations.UserManager.Instance.DeleteUserFileByName(name);
@@ -105,6 +115,7 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 					Dralavex.Pos.Application.Configurations.UserManager.Instance.DelayedSetCurrentUser();
 				}
 			}
+			editUserForm.Dispose();
 			this.usersList.RefreshUserList();
 		}
 		private void deleteUserButton_Click(object sender, System.EventArgs e)

@@ -60,6 +60,7 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 				this.ctlUserlist.Users = userListForm.Users;
 				this.ctlUserlist.RefreshUserList();
 			}
+			userListForm.Dispose();
 		}
 		protected override void Dispose(bool disposing)
 		{
