@@ -102,7 +102,7 @@ namespace Dralavex.Pos.Application.Library
 		{
 		    MemoryStream memoryStream = new MemoryStream();
 		    image.Save(memoryStream, ImageFormat.Png);
-		    byte[] buffer = memoryStream.GetBuffer();
+		    byte[] buffer = memoryStream.ToArray();
 		    stream.WriteBinaryBlock(buffer);
 		}
 		else
@@ -120,6 +120,13 @@ namespace Dralavex.Pos.Application.Library
 		Console.WriteLine(exception.GetType().ToString());
 		Console.WriteLine(exception.Message);
 		Console.WriteLine(exception.StackTrace);
+		// The caller goes on as if saved: a partly written file is removed and the user is told.
+		if (stream != null)
+		{
+		    stream.Close();
+		    File.Delete(file);
+		}
+		System.Windows.Forms.MessageBox.Show(String.Format("The file '{0}' could not be saved.", file));
 	    }
 	    finally
 	    {
@@ -165,7 +172,12 @@ namespace Dralavex.Pos.Application.Library
 		if ((buffer != null) && (buffer.Length > 0))
 		{
 		    MemoryStream memoryStream = new MemoryStream(buffer);
-		    retValue.image = Image.FromStream(memoryStream);
+		    // GDI+ reads an image's stream for the image's lifetime, so a copy is kept and the
+		    // stream closed.
+		    using (Image streamImage = Image.FromStream(memoryStream))
+		    {
+			retValue.image = new Bitmap(streamImage);
+		    }
 		    memoryStream.Close();
 		}
 
