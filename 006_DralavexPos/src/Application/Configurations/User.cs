@@ -193,7 +193,7 @@ namespace Dralavex.Pos.Application.Configurations
                     BinaryFormatter formatter = new BinaryFormatter();
                     MemoryStream output = new MemoryStream();
                     formatter.Serialize(output, image); 
-                    return output.GetBuffer(); 
+                    return output.ToArray(); 
                 } 
                 else 
                 {

@@ -82,7 +82,7 @@ namespace Dralavex.Pos.Application.Persistence
                     parent.Create();
                 }
 
-				fos = new FileStream(file, FileMode.OpenOrCreate, FileAccess.Write);
+				fos = new FileStream(file, FileMode.Create, FileAccess.Write);
                 formatter.Serialize(fos, obj);
 			} 
 			finally 

@@ -101,11 +101,11 @@ namespace Dralavex.Pos.Application.Configuration.Simple
 
             for (int i = 0; i < availablePlugIns.Length; i++)
             {
-                actionInfoControls[2 + i] = new ActionInfoControl();
-                actionInfoControls[2 + i].Action = new ShortCutAction(availablePlugIns[i]);
-                actionInfoControls[2 + i].CellDragContext = this.dragContext;
-                actionInfoControls[2 + i].Dock = DockStyle.Top;
-                panel_availableActions.Controls.Add(actionInfoControls[2 + i]);
+                actionInfoControls[3 + i] = new ActionInfoControl();
+                actionInfoControls[3 + i].Action = new ShortCutAction(availablePlugIns[i]);
+                actionInfoControls[3 + i].CellDragContext = this.dragContext;
+                actionInfoControls[3 + i].Dock = DockStyle.Top;
+                panel_availableActions.Controls.Add(actionInfoControls[3 + i]);
             }
 
             if (inputDevices == null)
