@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
@@ -101,6 +102,19 @@ namespace Dralavex.Tests
             Assert.Equal(new Size(8, 6), loaded.Image.Size);
             Assert.Equal("Tests.SomePlugIn", loaded.PlugInGraph.PlugIn.Name);
             Assert.Equal(new byte[] { 7, 8 }, loaded.PlugInGraph.PlugIn.Data);
+        }
+
+        [Fact]
+        public void ExportedPlugInDataThatCannotBeWrittenIsReportedAndLeavesNoFile()
+        {
+            // A folder that is gone by the time of the export.
+            string file = Path.Combine(dataDirectory, "gone", "shortcut." + ExportedPlugInData.Extension);
+            PlugInGraph graph = new PlugInGraph(null, new PlugInInstanceReference("Tests.SomePlugIn", 3));
+
+            List<string> messages = StartAndUsersTests.AnswerMessageBoxes("OK", delegate { ExportedPlugInData.Save(file, "Short-cut", null, "", graph); });
+
+            Assert.Equal(new[] { string.Format("The file '{0}' could not be saved.", file) }, messages);
+            Assert.False(File.Exists(file));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -13,10 +14,12 @@ using Dralavex.Pos.Application.Forms;
 using Dralavex.Pos.Application.Persistence;
 using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.Interfaces.Unit.Graph.Context;
+using Dralavex.Pos.PlugInManager.Core;
 using Dralavex.Pos.Services.Settings;
 using Dralavex.Pos.Xo4Unit;
 using Microsoft.Win32;
 using Xunit;
+using Hub = Dralavex.Pos.PlugInManager.PlugInManager;
 using PosApplication = Dralavex.Pos.Application.Application;
 
 namespace Dralavex.Tests
@@ -130,6 +133,69 @@ namespace Dralavex.Tests
         }
 
         [Fact]
+        public void RenamingAUserToAnotherUsersNameKeepsThatUser()
+        {
+            User ivo = User.Create("Ivo");
+            ivo.XoBarTimer = 1234;
+            UserManager.Instance.Store(ivo);
+
+            List<string> messages = AnswerMessageBoxes("OK", delegate { EditInUserList(User.Create("Hana"), "Ivo"); });
+
+            Assert.Equal(new[] { "A user with the name 'Ivo' already exists. User not renamed." }, messages);
+            Assert.True(File.Exists(UserFile("Hana")));
+            bool converted;
+            Assert.Equal(1234, ((User)application.PersistenceManager.Load(UserFile("Ivo"), out converted)).XoBarTimer);
+            Assert.Equal(new[] { "Hana", "Ivo" }, UserManager.Instance.Users.Select(u => u.Name).Where(n => n == "Hana" || n == "Ivo").OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AnUnreadableUserFileIsLeftOutAtTheStart()
+        {
+            // The start reads the users of its own data folder; the conversion offered for the
+            // unreadable file is declined.
+            string directory = Path.Combine(exportDirectory, "data");
+            SetField(application, "persistenceManager", new PersistenceManager(directory));
+            application.PersistenceManager.StoreData("Fay.posuser.cfg", User.Create("Fay"));
+            File.WriteAllBytes(Path.Combine(directory, "Gus.posuser.cfg"), new byte[] { 0, 1, 2, 3, 4, 5 });
+            UserManager next = null;
+
+            AnswerMessageBoxes("No", delegate { next = (UserManager)Activator.CreateInstance(typeof(UserManager), true); });
+
+            Assert.Equal(new[] { "Fay" }, next.Users.Select(u => u.Name));
+            Assert.NotNull(next.GetUser("Fay"));
+        }
+
+        [Fact]
+        public void AUserWhoseSixContextsLackTheRestingStateBecomesTheCurrentUserAfterTheMessage()
+        {
+            StartBarAndUnit();
+            // The standalone unit's connect gives it its instruments, which a user change selects.
+            byte[] connectionData = null;
+            bool showSetupConnectionWindow = false;
+            ((Xo4Unit)GetField(application, "unitBase")).Connect(ref connectionData, ref showSetupConnectionWindow);
+            SystemController system = Hub.SystemController;
+            User erik = User.Create("Erik");
+            ContextGraph graph = new ContextGraph(erik.ContextGraph.Unit);
+            foreach (string context in new[] { "Micro motor forward", "Micro motor (MX) forward", "Turbine forward", "Scaler forward", "Lamp forward", "Camera forward" })
+            {
+                graph.AddState(context);
+            }
+            erik.ContextGraph = graph;
+            SetField(UserManager.Instance, "currentUser", erik);
+            try
+            {
+                List<string> messages = AnswerMessageBoxes("OK", delegate { Invoke(application, "OnCurrentUserChanged", erik, EventArgs.Empty); });
+
+                Assert.Equal("Error 'All instruments resting' state not found", messages[0]);
+                Assert.Equal("Micro motor forward", Hub.SystemController.CurrentContextState);
+            }
+            finally
+            {
+                Hub.SystemController = system;
+            }
+        }
+
+        [Fact]
         public void TopInTheTrayMenuDocksTheBarAtTheTopAndIsStored()
         {
             StartBarAndUnit();
@@ -195,6 +261,32 @@ namespace Dralavex.Tests
                 timer.Start();
                 action();
             }
+        }
+
+        /// <summary>
+        /// Runs action while a timer answers each message box it shows with the button of that
+        /// text (or its only button); returns the messages in the order shown.
+        /// </summary>
+        internal static List<string> AnswerMessageBoxes(string answer, Action action)
+        {
+            List<string> messages = new List<string>();
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    if (box != null)
+                    {
+                        messages.Add((string)GetField(box, "msgbox_text"));
+                        Button[] buttons = box.Controls.OfType<Button>().ToArray();
+                        (buttons.FirstOrDefault(b => b.Text == answer) ?? buttons.Single()).PerformClick();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return messages;
         }
 
         /// <summary>
