@@ -120,7 +120,7 @@ namespace Dralavex.Pos.Application.Library
 		Console.WriteLine(exception.GetType().ToString());
 		Console.WriteLine(exception.Message);
 		Console.WriteLine(exception.StackTrace);
-		// The caller goes on as if saved: a partly written file is removed and the user is told.
+		// The caller cannot tell a failed save, so a partly written file is removed and the user is told.
 		if (stream != null)
 		{
 		    stream.Close();
