@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.Interfaces.Unit.Graph.Context;
@@ -7,6 +8,7 @@ using Dralavex.Pos.Interfaces.Unit.Graph.Intermediate;
 using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
 using Dralavex.Pos.Interfaces.Unit.NavigationChange;
 using Dralavex.Pos.Interfaces.Unit.References;
+using Dralavex.Pos.PlugInManager.PlugInDescriptor;
 using Dralavex.Pos.Unit.Interfaces;
 using Dralavex.Pos.Xo4Unit;
 using Xunit;
@@ -54,6 +56,22 @@ namespace Dralavex.Tests
         }
 
         [Fact]
+        public void UpDownPutsActivateOnTheChosenInputWhenNoInputHoldsIt()
+        {
+            IntermediateGraph ig = new IntermediateGraph(Specification.Unit);
+            IntermediateState s = new IntermediateState(ig, "default");
+            ig.AddState(s);
+            ig.InitialState = s;
+            s.AddTransition(Xo4UnitInputSet.Left, s).Action = new IntermediateActionReference(-4);
+            s.AddTransition(Xo4UnitInputSet.Right, s).Action = new IntermediateActionReference(-3);
+
+            ig.UpdateNavigation(NavigationPreference.Simplified, Xo4UnitInputSet.B);
+
+            Assert.True(s.TransitionMap[Xo4UnitInputSet.BReleased].HasAction(-2));
+            Assert.Null(s.TransitionMap[Xo4UnitInputSet.Down]);
+        }
+
+        [Fact]
         public void TreatmentUpDownClearsOtherStepsAndDeactivatesOnRelease()
         {
             PlugInInstanceReference pi = new PlugInInstanceReference("Dralavex.Pos.PlugIns.InstrumentPrograms.MotorTreatment", 0, 0);
@@ -93,6 +111,25 @@ namespace Dralavex.Tests
             Assert.Single(t.Actions);
             Assert.True(clone.PlugIn.ReferencesSamePlugIn(pi));
             Assert.False(new PlugInInstanceReference("P", 0, 2).ReferencesSamePlugIn(pi));
+        }
+
+        [Fact]
+        public void ADescriptorWithoutRestrictionsIsAllowedInNoContext()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "GraphModelTests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "free.pos.xml");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<plug-in-descriptor>\n  <unique-name>Free.FreePlugIn</unique-name>\n  <version>1</version>\n</plug-in-descriptor>\n");
+            try
+            {
+                PlugInDescriptor descriptor = PlugInDescriptor.ReadDescriptor(folder, file);
+
+                Assert.False(descriptor.IsAllowedInContext("All instruments resting"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         /// <summary>A live, non-serializable action as plug-ins bind to transitions.</summary>

@@ -279,9 +279,14 @@ namespace Dralavex.Pos.PlugInManager.PlugInDescriptor
 
             XmlSerializer xs = new XmlSerializer( typeof( PlugInDescriptor ) );
 
-            xs.Serialize( writer, this );
-
-            writer.Close();
+            try
+            {
+                xs.Serialize( writer, this );
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
 
         /// <summary>
@@ -330,14 +335,21 @@ namespace Dralavex.Pos.PlugInManager.PlugInDescriptor
 
 
         /// <summary>
-        /// Returns true if the contextName is on the restriction list.
+        /// Returns true if the contextName is on the restriction list; a descriptor without the
+        /// list, or a restriction without contexts, allows no context.
         /// </summary>
         /// <param name="contextName"></param>
         /// <returns></returns>
         public bool IsAllowedInContext( string contextName )
         {
+            if ( restrictions == null )
+                return false;
+
             foreach ( Restriction r in restrictions )
             {
+                if ( r.Contexts == null )
+                    continue;
+
                 foreach ( string context in r.Contexts )
                 {
                     if ( context == contextName )

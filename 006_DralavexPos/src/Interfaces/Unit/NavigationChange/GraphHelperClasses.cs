@@ -268,7 +268,7 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
                     {
                         // The except set keeps the displaced action off Left and Right, which the
                         // next two steps claim.
-                        ig.Replace(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down, -2, new IUnitInput[] { Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right });
+                        ig.Replace(defaultActivateDeactivateInput, -2, new IUnitInput[] { Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right });
                     }
                     if (!ig.MoveAllTo(-4, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left)) // we want left
                     {
