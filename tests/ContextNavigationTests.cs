@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Windows.Forms;
 using Dralavex.Pos.Application;
 using Dralavex.Pos.Application.Configurations;
@@ -14,9 +15,11 @@ using Dralavex.Pos.Application.Persistence;
 using Dralavex.Pos.Interfaces.Public;
 using Dralavex.Pos.Interfaces.Unit;
 using Dralavex.Pos.Interfaces.Unit.Graph;
+using Dralavex.Pos.Interfaces.Unit.Graph.Context;
 using Dralavex.Pos.Interfaces.Unit.Graph.Intermediate;
 using Dralavex.Pos.Interfaces.Unit.Graph.PlugIn;
 using Dralavex.Pos.Interfaces.Unit.NavigationChange;
+using Dralavex.Pos.Interfaces.Unit.References;
 using Dralavex.Pos.PlugInManager;
 using Dralavex.Pos.PlugInManager.Core;
 using Dralavex.Pos.PlugInManager.PlugInDescriptor;
@@ -224,6 +227,29 @@ namespace Dralavex.Tests
         #endregion
 
         [Fact]
+        public void ReturningToAContextWithoutAnEnterHandlerActivatesThePlugInItMarksActive()
+        {
+            ContextStateEventHandler enter = ContextState.ContextEnter;
+            IPlugIn timing = Resting.PlugIns[0];
+            object timingBase = GetField<object>(timing, "plugInBase");
+            CallLog calls = new CallLog();
+            ContextState.ContextEnter = null;
+            SetField(timing, "plugInBase", calls);
+            try
+            {
+                system.Input(Xo4UnitInputSet.InstrumentMotorForward);
+                system.Input(Xo4UnitInputSet.InstrumentsResting);
+
+                Assert.Equal(new[] { "Deactivated", "Selected", "Activated" }, calls.Calls);
+            }
+            finally
+            {
+                ContextState.ContextEnter = enter;
+                SetField(timing, "plugInBase", timingBase);
+            }
+        }
+
+        [Fact]
         public void PedalsDeactivateStepJumpAndActivateWithClickAndWrongSounds()
         {
             AddFootMouseWithShortCut();
@@ -235,6 +261,47 @@ namespace Dralavex.Tests
             // North, foot mouse on again.
             Assert.Equal(new[] { "0 False", "1 False", "0 False", "1 True", "1 False", "1 True" }, selections);
             Assert.Equal(new[] { "Click.wav", "Click.wav", "Click.wav", "Click.wav", "Click.wav", "Wrong.wav", "Click.wav" }, sounds);
+        }
+
+        [Fact]
+        public void OnePlugInInTreatmentIntermediateModeLeavesAnotherPlugInsStepsAlone()
+        {
+            PlugInController timing = Resting.PlugInControllers[0];
+            timing.ReferenceToActionMap[-21] = new DeactivateTreatmentStepPlugInAction();
+            timing.CurrentState.TransitionMap[Xo4UnitInputSet.JoystickNorth] = new PlugInTransition(timing.Graph, timing.CurrentState, new ActionReference(timing.Graph.PlugIn, -21));
+            AddFootMouseWithShortCut();
+            PlugInController footMouse = Resting.PlugInControllers[1];
+            PlugInState next = new PlugInState(footMouse.Graph, "Next");
+            footMouse.Graph.States.Add(next);
+            footMouse.CurrentState.TransitionMap[Xo4UnitInputSet.North] = new PlugInTransition(footMouse.Graph, next);
+
+            timing.Input(Xo4UnitInputSet.JoystickNorth);
+            footMouse.Input(Xo4UnitInputSet.North);
+
+            Assert.Same(next, footMouse.CurrentState);
+        }
+
+        [Fact]
+        public void APedalFromTheUnitsThreadGetsThroughWhileTheBarMovesAPlugIn()
+        {
+            AddFootMouseWithShortCut();
+            IPlugIn footMouse = Resting.PlugIns[1];
+
+            // The unit's link thread presses Down while the GUI thread, busy before it serves the
+            // Invoke, moves a plug-in.
+            Thread unit = OnUnitThread(delegate { Press(Xo4UnitInputSet.Down); });
+            Thread.Sleep(500);
+            try
+            {
+                WithWatchdog(delegate { system.MoveLeftInCurrentContext(footMouse); });
+            }
+            finally
+            {
+                Serve(unit);
+            }
+
+            Assert.Equal(new[] { "Foot mouse", "Timing" }, Names(Resting));
+            Assert.Equal(new[] { "1 False" }, selections);
         }
 
         [Fact]
@@ -253,6 +320,21 @@ namespace Dralavex.Tests
             Assert.Equal(new[] { "Timing" }, Names(Resting));
             Assert.True(Resting.PlugInControllers[0].Graph.IsDefault);
             Assert.Null(Resting.IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.East]);
+        }
+
+        [Fact]
+        public void RemovingAPlugInClearsItsShortCutsOnEveryInputAndPassesTransitionsWithoutAction()
+        {
+            PlugInGraph added = AddFootMouseWithShortCut();
+            IntermediateState s = Resting.IntermediateGraph.InitialState;
+            s.AddTransition(Xo4UnitInputSet.South, s);
+            s.AddTransition(Xo4UnitInputSet.InstrumentPosition5, s).Action = new IntermediateActionReference(added.PlugIn);
+
+            system.RemovePlugInFromCurrentContext(Resting.PlugIns[1]);
+
+            Assert.Equal(new[] { "Timing" }, Names(Resting));
+            Assert.Null(s.TransitionMap[Xo4UnitInputSet.East]);
+            Assert.Null(s.TransitionMap[Xo4UnitInputSet.InstrumentPosition5]);
         }
 
         [Fact]
@@ -290,6 +372,44 @@ namespace Dralavex.Tests
             Assert.Equal(new[] { "0 False" }, selections);
             system.Input(Xo4UnitInputSet.InstrumentMotorForward);
             Assert.Equal(-2, system.GetCurrentContext().IntermediateGraph.InitialState.TransitionMap[Xo4UnitInputSet.B].Action.ActionId);
+        }
+
+        [Fact]
+        public void AContextWithoutAnIntermediateGraphLoadsAndItsPedalsFindNothingToNavigate()
+        {
+            system.Unload();
+            system = null;
+            user.ContextGraph.InitialState.IntermediateGraph = null;
+
+            system = Start(user);
+            selections.Clear();
+            PlugInGraph added = system.AddPlugInToCurrentContext(Descriptor("Foot mouse"));
+            Assert.False(Resting.CreateShortCut(added.PlugIn));
+            system.UpdateNavigationPreference(NavigationPreference.Simplified, Xo4UnitInputSet.B);
+            Press(Xo4UnitInputSet.B);
+            Press(Xo4UnitInputSet.Right);
+            system.RemovePlugInFromCurrentContext(Resting.PlugIns[1]);
+
+            Assert.Equal(new[] { "0 False" }, selections);
+            Assert.Equal(new[] { "Click.wav", "Wrong.wav" }, sounds);
+            Assert.Equal(new[] { "Timing" }, Names(Resting));
+        }
+
+        [Fact]
+        public void AFailedInitializeLeavesInputAcceptedAndTheLockFree()
+        {
+            system.Unload();
+            ContextState last = user.ContextGraph.States[user.ContextGraph.States.Count - 1];
+            last.IntermediateGraph.InitialState = null;
+
+            Assert.Throws<IncompleteGraphException>(() => system.Initialize(user.ContextGraph, user.SingleInstancePlugInDataCollection));
+            selections.Clear();
+            Press(Xo4UnitInputSet.Down);
+
+            Assert.Equal(new[] { "0 False" }, selections);
+            IPlugIn timing = Resting.PlugIns[0];
+            Thread other = OnUnitThread(delegate { system.GetPlugInController(timing); });
+            Assert.True(other.Join(5000));
         }
 
         [Fact]
@@ -338,6 +458,46 @@ namespace Dralavex.Tests
             finally
             {
                 StandaloneScanLayer.Instance.OnInstrumentChanged -= setup.HandleInstrumentChangedEvent;
+            }
+        }
+
+        // A thread of its own, as the unit's link delivers inputs.
+        private static Thread OnUnitThread(ThreadStart work)
+        {
+            Thread thread = new Thread(work);
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        // Serves the GUI thread's messages (the unit thread's Invoke) until the thread ends.
+        private static void Serve(Thread thread)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (thread.IsAlive && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.False(thread.IsAlive);
+        }
+
+        // Runs the work on this (GUI) thread; a wait of more than 5 s is interrupted, so a deadlock
+        // fails the test instead of hanging it. The GUI thread's messages are served afterwards
+        // either way.
+        private static void WithWatchdog(ThreadStart work)
+        {
+            Thread gui = Thread.CurrentThread;
+            ManualResetEvent done = new ManualResetEvent(false);
+            Thread watchdog = OnUnitThread(delegate { if (!done.WaitOne(5000)) gui.Interrupt(); });
+            try
+            {
+                work();
+            }
+            finally
+            {
+                done.Set();
+                watchdog.Join();
             }
         }
 
@@ -425,6 +585,16 @@ namespace Dralavex.Tests
         private static void SetField(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        /// <summary>Records the calls a plug-in gets from its context.</summary>
+        private class CallLog : PlugInBase
+        {
+            public readonly List<string> Calls = new List<string>();
+            public override void Selected() { Calls.Add("Selected"); }
+            public override void Deselected() { Calls.Add("Deselected"); }
+            public override void Activated() { Calls.Add("Activated"); }
+            public override void Deactivated() { Calls.Add("Deactivated"); }
         }
     }
 }

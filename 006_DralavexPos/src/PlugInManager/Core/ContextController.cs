@@ -358,11 +358,16 @@ namespace Dralavex.Pos.PlugInManager.Core
 		/// <summary>
 		/// Rebuilds the shortcut map and the transition containers from scratch and resets
 		/// navigation to the initial state; call it again whenever the graph or its transitions
-		/// change.
+		/// change. A context without an intermediate graph has no intermediate state.
 		/// </summary>
 		private void ConfigureIntermediateState()
 		{
             actionReferenceToPlugInControllerMap.Clear();
+            if (intermediateGraph == null)
+            {
+                this.intermediateCurrentState = null;
+                return;
+            }
             this.intermediateCurrentState = intermediateGraph.InitialState;
 
             foreach (IntermediateState s in intermediateGraph.States)
@@ -439,13 +444,16 @@ namespace Dralavex.Pos.PlugInManager.Core
 		public void Unload()
 		{
             // Release state memory references
-            foreach (IntermediateState s in intermediateGraph.States)
+            if (intermediateGraph != null)
             {
-                foreach (IntermediateTransition t in s.TransitionMap.Values)
+                foreach (IntermediateState s in intermediateGraph.States)
                 {
-                    if (t != null)
+                    foreach (IntermediateTransition t in s.TransitionMap.Values)
                     {
-                        t.Container = null;
+                        if (t != null)
+                        {
+                            t.Container = null;
+                        }
                     }
                 }
             }
@@ -554,7 +562,9 @@ namespace Dralavex.Pos.PlugInManager.Core
             }
             else if (this.plugInControllers.Count > 0)
             {
+                // Entering marked the selection active, so it is activated as well.
                 Select(selectedIndex);
+                Activate(selectedIndex);
             }
 
             RaiseContextChangedEvent();
@@ -620,7 +630,7 @@ namespace Dralavex.Pos.PlugInManager.Core
                         this.selectedIsActivated = false;
                         // The intermediate graph always restarts at its initial state, whichever
                         // state navigation was in when the plug-in was activated.
-                        this.intermediateCurrentState = intermediateGraph.InitialState;
+                        this.intermediateCurrentState = intermediateGraph != null ? intermediateGraph.InitialState : null;
                         // The state event comes before the selection event, so listeners see the
                         // intermediate transition map before the selection change.
                         RaiseStateChangedEvent();
@@ -634,9 +644,10 @@ namespace Dralavex.Pos.PlugInManager.Core
                 // graph; presses are ignored.
                 if (input.Released == true)
                 {
-                    // The transition is looked up by the input itself; a null entry means the
-                    // button has no meaning in this state and plays the error sound.
-                    IntermediateTransition t = intermediateCurrentState.TransitionMap[input];
+                    // The transition is looked up by the input itself; a null entry, or no
+                    // intermediate state at all, means the button has no meaning in this state and
+                    // plays the error sound.
+                    IntermediateTransition t = intermediateCurrentState != null ? intermediateCurrentState.TransitionMap[input] : null;
                     if (t != null && t.Action != null)
                     {
                         // A shortcut jumps straight to its plug-in: the current one is deselected,
@@ -760,7 +771,10 @@ namespace Dralavex.Pos.PlugInManager.Core
 			}
 
 			// Update context intermediate
-            IntermediateGraphHelperMethods.UpdateNavigation(intermediateGraph, np, defaultActivateDeactivateInput);
+            if (intermediateGraph != null)
+            {
+                IntermediateGraphHelperMethods.UpdateNavigation(intermediateGraph, np, defaultActivateDeactivateInput);
+            }
 
 			// Reconfigure intermediate state
 			ConfigureIntermediateState();
@@ -1048,18 +1062,21 @@ namespace Dralavex.Pos.PlugInManager.Core
 				// controller is gone afterwards.
 				PlugInGraph plugInGraph = plugInController.GetData();
                 List<IntermediateTransition> intermediateShortcuts = new List<IntermediateTransition>();
-                // Only shortcuts in the current intermediate state that point to this plug-in are
+                // The shortcuts in every intermediate state that point to this plug-in are
                 // collected; their transitions get a new container once the controller is rebuilt.
-                foreach (IntermediateTransition t in intermediateCurrentState.TransitionMap.Content)
+                foreach (IntermediateState s in intermediateGraph != null ? intermediateGraph.States : new List<IntermediateState>())
                 {
-                    if (t != null)
+                    foreach (IntermediateTransition t in s.TransitionMap.Content)
                     {
-                        if (t.Action != null)
+                        if (t != null)
                         {
-                            if ((t.Action.IsShortCut == true)
-                                && (plugInController.Graph.PlugIn.ReferencesSamePlugIn(t.Action.PlugInReference) ) )
+                            if (t.Action != null)
                             {
-                                intermediateShortcuts.Add(t);
+                                if ((t.Action.IsShortCut == true)
+                                    && (plugInController.Graph.PlugIn.ReferencesSamePlugIn(t.Action.PlugInReference) ) )
+                                {
+                                    intermediateShortcuts.Add(t);
+                                }
                             }
                         }
                     }
@@ -1102,14 +1119,14 @@ namespace Dralavex.Pos.PlugInManager.Core
             {
                 // Remove intermediate references
 
-				if (changingUser == false)
+				if (changingUser == false && intermediateGraph != null)
 				{
 					foreach (IntermediateState s in intermediateGraph.States)
 					{
-						for (int i = 0; i < s.TransitionMap.Content.Length - 1; i++)
+						for (int i = 0; i < s.TransitionMap.Content.Length; i++)
 						{
 							IntermediateTransition t = (IntermediateTransition)s.TransitionMap.Content[i];
-							if (t != null)
+							if (t != null && t.Action != null)
 							{
 								if (t.Action.IsShortCut)
 								{
@@ -1376,6 +1393,11 @@ namespace Dralavex.Pos.PlugInManager.Core
                                           Xo4UnitInputSet.JoystickWest,
                                           Xo4UnitInputSet.JoystickSouth
                                       };
+
+            if (intermediateGraph == null)
+            {
+                return null;
+            }
 
             foreach (IUnitInput i in inputs)
             {

@@ -327,9 +327,9 @@ namespace Dralavex.Pos.PlugInManager.Core
 
         #region InitializeGraph
         /// <summary>
-        /// Static, so the intermediate-treatment mode is shared by every controller instance.
+        /// Per controller, so one plug-in's intermediate-treatment mode leaves the others alone.
         /// </summary>
-        private static bool bTreatmentIntermediate = false;
+        private bool bTreatmentIntermediate = false;
         private void InitializeGraph()
         {
             // The cache is rebuilt from scratch each time, so ids from an earlier graph do not

@@ -175,38 +175,48 @@ namespace Dralavex.Pos.PlugInManager.Core
 
             // The lock is held for the whole build so Input and the plug-in operations cannot run
             // against a half-filled map. It is released on both the failure return and the success
-            // return.
+            // return, and when the build throws.
             System.Threading.Monitor.Enter(this);
             // While this is true, Input discards user input instead of queuing it.
             this.isInitializing = true;
             this.graph = contextGraph;
 
-            
-            #region Build a hash table between states and their respective controllers.
-            this.contextStateToControllerMap= new Hashtable(graph.States.Count);
-            // The initial state is checked before any controller is built, so this throw leaves
-            // the map empty, isInitializing still true and the lock still held.
-            if (this.graph.InitialState == null)
+            try
             {
-                throw new StateMachineException();
-            }
-            // The current state is set before the loop, so the events raised below find the
-            // initial state's controller as the current sender and get forwarded.
-            this.currentState = this.graph.InitialState;
+                #region Build a hash table between states and their respective controllers.
+                this.contextStateToControllerMap= new Hashtable(graph.States.Count);
+                // The initial state is checked before any controller is built, so this throw leaves
+                // the map empty.
+                if (this.graph.InitialState == null)
+                {
+                    throw new StateMachineException();
+                }
+                // The current state is set before the loop, so the events raised below find the
+                // initial state's controller as the current sender and get forwarded.
+                this.currentState = this.graph.InitialState;
 
-            foreach (ContextState state in this.graph.States)
+                foreach (ContextState state in this.graph.States)
+                {
+                    ContextController contextController = new ContextController(state, this.SingleInstancePlugInDataCollection);
+
+                    // Each handler checks the sender against the current state's controller, so all
+                    // controllers can stay subscribed and only the active one reaches listeners.
+                    contextController.ContextChangedEvent += new HandleContextChanged(HandleContextChangedEvent);
+                    contextController.BeforeContextChangedEvent += new HandleContextChanged(cc_BeforeContextChangedEvent);
+                    contextController.SelectionChangedEvent += new HandleSelectionChanged(HandleSelectionChangedEvent);
+                    contextController.StateChangedEvent += new HandleStateChanged(HandleStateChangedEvent);
+                    this.contextStateToControllerMap.Add(state, contextController);
+                }
+                #endregion
+            }
+            catch
             {
-                ContextController contextController = new ContextController(state, this.SingleInstancePlugInDataCollection);
-
-                // Each handler checks the sender against the current state's controller, so all
-                // controllers can stay subscribed and only the active one reaches listeners.
-                contextController.ContextChangedEvent += new HandleContextChanged(HandleContextChangedEvent);
-                contextController.BeforeContextChangedEvent += new HandleContextChanged(cc_BeforeContextChangedEvent);
-                contextController.SelectionChangedEvent += new HandleSelectionChanged(HandleSelectionChangedEvent);
-                contextController.StateChangedEvent += new HandleStateChanged(HandleStateChangedEvent);
-                this.contextStateToControllerMap.Add(state, contextController);
+                // A build that throws accepts input again and releases the lock before the
+                // exception goes on to the caller.
+                this.isInitializing = false;
+                System.Threading.Monitor.Exit(this);
+                throw;
             }
-            #endregion
 
 
             // A failure while raising the first events is only logged, and the method returns
@@ -306,11 +316,10 @@ namespace Dralavex.Pos.PlugInManager.Core
                 return;
             }
 
-            System.Threading.Monitor.Enter(this);
-            // Invoke is synchronous, so the lock stays held until the GUI thread finishes handling
-            // the input. Calling this from the GUI thread runs the handler inline.
+            // Invoke is synchronous; the lock is taken on the GUI thread by the handler, so a GUI
+            // thread waiting for the lock never leaves this caller waiting for the GUI thread.
+            // Calling this from the GUI thread runs the handler inline.
             PlugInManager.GuiThreadForm.Invoke(new HandleInputLocallyDlg(HandleInputLocally), new object[] { input });
-            System.Threading.Monitor.Exit(this);
         }
 
         delegate void HandleInputLocallyDlg(IUnitInput input);
@@ -342,6 +351,7 @@ namespace Dralavex.Pos.PlugInManager.Core
         /// </summary>
         private void HandleInputLocally(IUnitInput input)
         {
+            System.Threading.Monitor.Enter(this);
             // Any failure, including a missing controller, is shown in ErrorForm and not passed to
             // the caller, so one bad input does not stop the input loop.
             try
@@ -387,6 +397,7 @@ namespace Dralavex.Pos.PlugInManager.Core
             {
                 ErrorForm.Show(ex, false);
             }
+            System.Threading.Monitor.Exit(this);
         }
 
         /// <summary>
