@@ -57,16 +57,16 @@ namespace Dralavex.Pos.PlugInManager.Core
                 }
                 else
                 {
-                    // An unknown input name is also reported here, but under the action name, so
-                    // the message can list an action that does exist.
-                    errors.Add(activation.ActionName);
+                    // An unknown input is reported by its own name, an unknown action by the
+                    // action's name.
+                    errors.Add(input == null ? activation.InputName : activation.ActionName);
                 }
             }
 
             if (errors.Count != 0)
             {
                 StringBuilder errorMessage = new StringBuilder();
-                errorMessage.AppendFormat("Error setting default action-to-input mapping for plug-in '{0}'. The following actions were not found:", plugIn.Name);
+                errorMessage.AppendFormat("Error setting default action-to-input mapping for plug-in '{0}'. The following inputs or actions were not found:", plugIn.Name);
                 errorMessage.AppendLine();
                 foreach (string error in errors)
                 {

@@ -11,13 +11,16 @@ namespace Dralavex.Pos.PlugInManager.Core
         /// </summary>
         public NextTreatmentStepPlugInAction()
             : base(-22, "Next treatment step", "Next treatment step",
-                   Image.FromStream(SkinLoader.Instance.GetStream("27-Move-one-cell-left.png")))
+                   Image.FromStream(SkinLoader.Instance.GetStream("26-Move-one-cell-right.png")))
         {
-            // The base values are replaced by localized text and a skin image, because the
-            // constructor body runs after the base constructor.
-            Name = Strings.STR_PREVIOUS_PLUG_IN_NAME;
-            Description = Strings.STR_PREVIOUS_PLUG_IN_DESCRIPTION;
-            Image = SkinLoader.Instance.GetImage("27-Move-one-cell-left.png");
+            // No localized text exists for the treatment steps, so the step's own text stays; the
+            // base image is replaced by a skin image and disposed, because the constructor body
+            // runs after the base constructor.
+            Image baseImage = Image;
+            Name = "Next treatment step";
+            Description = "Next treatment step";
+            Image = SkinLoader.Instance.GetImage("26-Move-one-cell-right.png");
+            baseImage.Dispose();
         }
     }
 }

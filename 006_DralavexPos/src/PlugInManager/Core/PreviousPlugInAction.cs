@@ -12,10 +12,13 @@ namespace Dralavex.Pos.PlugInManager.Core
         /// </summary>
         public PreviousPlugInAction() : base(-4, "Previous plug-in", "Previous plug-in", Image.FromStream(SkinLoader.Instance.GetStream("27-Move-one-cell-left.png")))
         {
-            // Localized Name and Description override the English strings given to the base.
+            // Localized Name and Description override the English strings given to the base; the
+            // base image is replaced and disposed.
+            Image baseImage = Image;
             Name = Strings.STR_PREVIOUS_PLUG_IN_NAME;
             Description = Strings.STR_PREVIOUS_PLUG_IN_DESCRIPTION;
             Image = SkinLoader.Instance.GetImage("27-Move-one-cell-left.png");
+            baseImage.Dispose();
         }
     }
 }

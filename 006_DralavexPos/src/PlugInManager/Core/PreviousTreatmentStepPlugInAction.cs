@@ -13,11 +13,14 @@ namespace Dralavex.Pos.PlugInManager.Core
             : base(-23, "Previous treatment step", "Previous treatment step",
                    Image.FromStream(SkinLoader.Instance.GetStream("27-Move-one-cell-left.png")))
         {
-            // The base values are replaced by localized text and a skin image, because the
-            // constructor body runs after the base constructor.
-            Name = Strings.STR_PREVIOUS_PLUG_IN_NAME;
-            Description = Strings.STR_PREVIOUS_PLUG_IN_DESCRIPTION;
+            // No localized text exists for the treatment steps, so the step's own text stays; the
+            // base image is replaced by a skin image and disposed, because the constructor body
+            // runs after the base constructor.
+            Image baseImage = Image;
+            Name = "Previous treatment step";
+            Description = "Previous treatment step";
             Image = SkinLoader.Instance.GetImage("27-Move-one-cell-left.png");
+            baseImage.Dispose();
         }
     }
 }
