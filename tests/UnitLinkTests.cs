@@ -49,14 +49,8 @@ namespace Dralavex.Tests
         [Fact]
         public void SetupFormConnectsAndTheKeptSettingsConnectAgain()
         {
-            ConnectionSettings settings = new ConnectionSettings();
-            settings.ConnectionType = ConnectionType.Ethernet;
-            settings.EthernetAddress = IPAddress.Parse("127.0.0.1");
-            settings.EthernetPort = FreePort();
-            ConnectionSetupForm form = new ConnectionSetupForm();
-            form.ConnectionSettings = settings;
-            form.CommLayer = commLayer;
-            form.Show();
+            ConnectionSettings settings;
+            ConnectionSetupForm form = ShowSetupForm(out settings);
 
             // Nothing listens on the first port: the failure status, Continue stays off.
             Click(form, "connectButton");
@@ -80,14 +74,8 @@ namespace Dralavex.Tests
         [Fact]
         public void SetupFormClosesTheWaitingNoticeWhenTheConnectThrows()
         {
-            ConnectionSettings settings = new ConnectionSettings();
-            settings.ConnectionType = ConnectionType.Ethernet;
-            settings.EthernetAddress = IPAddress.Parse("127.0.0.1");
-            settings.EthernetPort = FreePort();
-            ConnectionSetupForm form = new ConnectionSetupForm();
-            form.ConnectionSettings = settings;
-            form.CommLayer = commLayer;
-            form.Show();
+            ConnectionSettings settings;
+            ConnectionSetupForm form = ShowSetupForm(out settings);
             // A first try that fails plainly (nothing listens), then one whose connect throws.
             Click(form, "connectButton");
             form.CommLayer = new FailingCommLayer();
@@ -401,6 +389,20 @@ namespace Dralavex.Tests
             Xo4UnitPacket initialPacket = null;
             Assert.True(commLayer.Connect(settings, ref initialPacket));
             return initialPacket;
+        }
+
+        /// <summary>The connection dialog on Ethernet 127.0.0.1 at a port nothing listens on.</summary>
+        private ConnectionSetupForm ShowSetupForm(out ConnectionSettings settings)
+        {
+            settings = new ConnectionSettings();
+            settings.ConnectionType = ConnectionType.Ethernet;
+            settings.EthernetAddress = IPAddress.Parse("127.0.0.1");
+            settings.EthernetPort = FreePort();
+            ConnectionSetupForm form = new ConnectionSetupForm();
+            form.ConnectionSettings = settings;
+            form.CommLayer = commLayer;
+            form.Show();
+            return form;
         }
 
         /// <summary>
