@@ -102,10 +102,10 @@ namespace Dralavex.Pos.PlugIns.FootMouse
             {
                 // 1000.0 forces floating-point division, so a tick of 25 gives 0.025 seconds
                 // rather than 0.
-                double DUpdateTick = (double)(iUpdateTick / 1000.0);
+                double dUpdateTick = iUpdateTick / 1000.0;
                 // Velocity is base velocity times multiplier, divided by the tick in seconds. With
                 // the defaults, 20 * 1 / 0.025 = 800. The cast truncates toward zero.
-                iVelocity = (int)(dBaseVelocity * dBaseMultiplier / DUpdateTick);
+                iVelocity = (int)(dBaseVelocity * dBaseMultiplier / dUpdateTick);
             }
             catch (Exception ex)
             {

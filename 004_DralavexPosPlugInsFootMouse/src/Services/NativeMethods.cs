@@ -117,7 +117,7 @@ namespace Dralavex.Pos.PlugIns.FootMouse.Services
 
 
 		/// <summary>
-		/// All the flags for the XKEYBOARDINPUT structure with their constant value assigned from winuser.h in the PSDK.
+		/// All the flags for the KEYBDINPUT structure with their constant value assigned from winuser.h in the PSDK.
 		/// </summary>
 		public enum KeyboardFlags
 		{
@@ -129,7 +129,7 @@ namespace Dralavex.Pos.PlugIns.FootMouse.Services
 
 
 		/// <summary>
-		/// All the flags for the XMOUSEINPUT structure with their constant value assigned from winuser.h in the PSDK.
+		/// All the flags for the MOUSEINPUT structure with their constant value assigned from winuser.h in the PSDK.
 		/// </summary>
 		public enum MouseFlags
 		{
@@ -280,9 +280,8 @@ namespace Dralavex.Pos.PlugIns.FootMouse.Services
 
 
 
-			MOUSEINPUT mouseInput = new MOUSEINPUT();
 			inputs[0].dwType = InputFlags.Mouse;
-			inputs[0].u.mi = mouseInput;
+			inputs[0].u.mi = new MOUSEINPUT();
 
 			inputs[0].u.mi.dwExtraInfo = IntPtr.Zero;
 			// The integer division runs first, so on a screen 1920 wide 65535 / 1920 gives 34, and
