@@ -28,7 +28,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 		}
 
 		[DllImport("winmm.dll", EntryPoint = "PlaySound", CharSet = CharSet.Auto)]
-		private static extern int PlaySound(string pszSound, int hmod, int falgs);
+		private static extern int PlaySound(string pszSound, int hmod, int flags);
 
 		private static string soundLibraryLocation = GetPath();
 		
