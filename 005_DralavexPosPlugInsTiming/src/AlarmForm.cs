@@ -20,7 +20,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 		private static readonly string[] soundFiles = new string[] { "Sound1.wav", "Sound2.wav", "Sound3.wav", "Sound4.wav" };
 		private const int NurseCallDuration = 3000;
 
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label timeLabel;
 		private IXo4Unit xo4Unit;
 		private AlarmSettings settings;
 		private int number;
@@ -107,7 +107,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendFormat(" {0,2:00}:{1,2:00} ", this.remainingSeconds / 60, this.remainingSeconds % 60);
-			this.label1.Text = stringBuilder.ToString();
+			this.timeLabel.Text = stringBuilder.ToString();
 		}
 
 		private void TickGenerator_Tick(object sender, EventArgs e)
@@ -149,12 +149,12 @@ namespace Dralavex.Pos.PlugIns.Timing
 
 		protected override void OnResize(EventArgs e)
 		{
-			if (this.label1 != null)
+			if (this.timeLabel != null)
 			{
-				this.label1.Height = 30;
-				this.label1.Width = 130;
-				this.label1.Left = (this.Width - 130) / 2;
-				this.label1.Top = 20 + (this.Height - 20 - 30) / 2;
+				this.timeLabel.Height = 30;
+				this.timeLabel.Width = 130;
+				this.timeLabel.Left = (this.Width - 130) / 2;
+				this.timeLabel.Top = 20 + (this.Height - 20 - 30) / 2;
 			}
 
 			base.OnResize(e);
@@ -176,19 +176,19 @@ namespace Dralavex.Pos.PlugIns.Timing
 
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
+			this.timeLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
-			this.label1.BackColor = System.Drawing.Color.White;
-			this.label1.Font = new Font("Microsoft Sans Serif", 18, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.label1.Location = new System.Drawing.Point(2, 22);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(156, 36);
-			this.label1.Text = "00:00";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.timeLabel.BackColor = System.Drawing.Color.White;
+			this.timeLabel.Font = new Font("Microsoft Sans Serif", 18, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.timeLabel.Location = new System.Drawing.Point(2, 22);
+			this.timeLabel.Name = "timeLabel";
+			this.timeLabel.Size = new System.Drawing.Size(156, 36);
+			this.timeLabel.Text = "00:00";
+			this.timeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(156, 88);
 			this.CloseButton = true;
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.timeLabel);
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "AlarmForm";

@@ -9,7 +9,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 {
 	public class StopWatchForm : XoForm
 	{
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label timeLabel;
 		
 		private static Color XoLightGreen = Color.FromArgb(178, 199, 187);
 		private static Color XoDarkGreen = Color.FromArgb(94, 139, 113);
@@ -47,7 +47,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 			// Minutes are total seconds divided by 60, so values past 99 minutes widen the text
 			// beyond two digits.
 			stringBuilder.AppendFormat(" {0,2:00}:{1,2:00} ", this.currentValue / 60, this.currentValue % 60);
-			this.label1.Text = stringBuilder.ToString();
+			this.timeLabel.Text = stringBuilder.ToString();
 		}
 
 		public void Start()
@@ -146,12 +146,12 @@ namespace Dralavex.Pos.PlugIns.Timing
 		/// </summary>
 		protected override void OnResize(EventArgs e)
 		{
-			if (this.label1 != null)
+			if (this.timeLabel != null)
 			{
-				this.label1.Height = 30;
-				this.label1.Width = 130;
-				this.label1.Left = (this.Width - 130) / 2;
-				this.label1.Top = 20 + (this.Height - 20 - 30) / 2;
+				this.timeLabel.Height = 30;
+				this.timeLabel.Width = 130;
+				this.timeLabel.Left = (this.Width - 130) / 2;
+				this.timeLabel.Top = 20 + (this.Height - 20 - 30) / 2;
 			}
 			
 			base.OnResize (e);
@@ -173,26 +173,26 @@ namespace Dralavex.Pos.PlugIns.Timing
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
+			this.timeLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
-			// label1
+			// timeLabel
 			// 
-			this.label1.BackColor = System.Drawing.Color.White;
-			this.label1.Font = new Font("Microsoft Sans Serif", 18, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.label1.Location = new System.Drawing.Point(2, 22);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(156, 36);
-			this.label1.TabIndex = 1;
-			this.label1.Text = "00:00";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.timeLabel.BackColor = System.Drawing.Color.White;
+			this.timeLabel.Font = new Font("Microsoft Sans Serif", 18, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.timeLabel.Location = new System.Drawing.Point(2, 22);
+			this.timeLabel.Name = "timeLabel";
+			this.timeLabel.Size = new System.Drawing.Size(156, 36);
+			this.timeLabel.TabIndex = 1;
+			this.timeLabel.Text = "00:00";
+			this.timeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// StopWatchForm
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(156, 88);
 			this.CloseButton = true;
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.timeLabel);
 			this.Location = new Point(-1, -1);
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -202,7 +202,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 			this.TopMost = true;
 			this.Text = "";
 
-			this.Controls.SetChildIndex(this.label1, 0);
+			this.Controls.SetChildIndex(this.timeLabel, 0);
 
 			this.ResumeLayout(false);
 		}
@@ -215,7 +215,7 @@ namespace Dralavex.Pos.PlugIns.Timing
 			StringBuilder stringBuilder = new StringBuilder();
 			
 			stringBuilder.AppendFormat(" {0,2:00}:{1,2:00} ", this.currentValue / 60, this.currentValue % 60);
-			this.label1.Text = stringBuilder.ToString();
+			this.timeLabel.Text = stringBuilder.ToString();
 			// Restarting the timer here keeps ticking at one-second steps; the count advances one
 			// per tick, e.g. 75 ticks show " 01:15 ".
 			this.timer.Start();
