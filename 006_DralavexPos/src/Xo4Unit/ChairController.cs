@@ -62,18 +62,18 @@ namespace Dralavex.Pos.Xo4Unit
 		public void ChairUp()
 		{
 			chairToRinse = true;
-			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0xB8);
+			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.ChairUp);
 		}
 		//CMD 0xB9 move chair down or decrease backrest angle
 		public void ChairDown()
 		{
 			chairToRinse = true;
-			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0xB9);
+			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.ChairDown);
 		}
 		//CMD 0xBC stop all movement
 		public void Stop()
 		{
-			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0xBC);
+			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.ChairStop);
 		}
 		public void ChairStop()
 		{
@@ -83,13 +83,13 @@ namespace Dralavex.Pos.Xo4Unit
 		public void BackrestUp()
 		{
 			chairToRinse = true;
-			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0xB6);
+			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.BackrestUp);
 		}
 		// CMD 0xB7 move backrest down
 		public void BackrestDown()
 		{
 			chairToRinse = true;
-			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0xB7);
+			unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.BackrestDown);
 		}
 		//CMD 0xBC stop all movement
 		public void BackrestStop()
@@ -264,43 +264,43 @@ namespace Dralavex.Pos.Xo4Unit
 			switch (unit.m_eButtonPressed)
 			{
 				case UnitInput.RearDown:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8308);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopkNorth);
 					break;
 				case UnitInput.Transport:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8306);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopSouth);
 					break;
 				case UnitInput.BackrestUp:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8305);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopEast);
 					break;
 				case UnitInput.LeftArmInside:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8307);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopWest);
 					break;
 				case UnitInput.LeftArmOutside:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x830B);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopLeft);
 					break;
 				case UnitInput.RearReset:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x830C);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopRight);
 					break;
 				case UnitInput.Headrest:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x830D);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopDown);
 					break;
 				case UnitInput.LowerArmLeftUp:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8309);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopA);
 					break;
 				case UnitInput.LowerArmRightUp:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x830A);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopB);
 					break;
 				case UnitInput.LowerArmRightDown:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8304);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopJoystickNorth);
 					break;
 				case UnitInput.LeftLumbarExtend:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8302);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopJoystickSouth);
 					break;
 				case UnitInput.BackrestDown:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8301);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopJoystickEast);
 					break;
 				case UnitInput.FrontDown:
-					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)0x8303);
+					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.DisableChairStopJoystickWest);
 					break;
 				default:
 					break;
