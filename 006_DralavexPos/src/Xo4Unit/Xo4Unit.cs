@@ -1527,11 +1527,11 @@ namespace Dralavex.Pos.Xo4Unit
 			ushort OutgoingPacket;
 			if (enable)
 			{
-				OutgoingPacket = 147;
+				OutgoingPacket = (ushort)UnitCommand.AutoForwardEnable;
 			}
 			else
 			{
-				OutgoingPacket = 146;
+				OutgoingPacket = (ushort)UnitCommand.AutoForwardDisable;
 			}
 			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
 		}
@@ -1541,11 +1541,11 @@ namespace Dralavex.Pos.Xo4Unit
 			ushort OutgoingPacket;
 			if (enable)
 			{
-				OutgoingPacket = 145;
+				OutgoingPacket = (ushort)UnitCommand.AutoStopEnable;
 			}
 			else
 			{
-				OutgoingPacket = 144;
+				OutgoingPacket = (ushort)UnitCommand.AutoStopDisable;
 			}
 			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
 		}
@@ -1560,58 +1560,49 @@ namespace Dralavex.Pos.Xo4Unit
 
 		public void StartCupFiller()
 		{
-			ushort OutgoingPacket = 17;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.CupFillerStart);
 		}
 
 		public void StopCupFiller()
 		{
-			ushort OutgoingPacket = 16;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.CupFillerStop);
 		}
 		
 		public void StartCuspidor()
 		{
-			ushort OutgoingPacket = 33;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.FlushStart);
 		}
 
 		public void StopCuspidor()
 		{
-			ushort OutgoingPacket = 32;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.FlushStop);
 		}
 
 		public void StartSuction()
 		{
-			ushort OutgoingPacket = 65;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.BigSuctionStart);
 		}
 
 		public void StopSuction()
 		{
-			ushort OutgoingPacket = 64;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.BigSuctionStop);
 		}
 
 		public void StopLittleSuction()
 		{
-			ushort OutgoingPacket = 48;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.LittleSuctionStop);
 		}
 
 		public void StartLittleSuction()
 		{
-			ushort OutgoingPacket = 49;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.LittleSuctionStart);
 		}
 
 
 		//turn off the LC lamp.  To turn on, just send command to the instrument
 		public void TurnOffLCLamp()
 		{
-			ushort OutgoingPacket = 192;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.TurnLCLampOff);
 		}
 
 		public bool ToggleSoftstartOnOff(int nPosition)
@@ -1621,22 +1612,21 @@ namespace Dralavex.Pos.Xo4Unit
 
 		public void InflateLumbar()
 		{
-			// The stop code 128 is queued first, so any earlier lumbar movement ends before the
+			// The stop command is queued first, so any earlier lumbar movement ends before the
 			// new one starts.
-			commLayer.OutgoingCommandsQueue.Enqueue((ushort) 128);
-			commLayer.OutgoingCommandsQueue.Enqueue((ushort) 129);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.LumbarStop);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.LumbarInflate);
 		}
 
 		public void DeflateLumbar()
 		{
-			commLayer.OutgoingCommandsQueue.Enqueue((ushort) 128);
-			commLayer.OutgoingCommandsQueue.Enqueue((ushort) 130);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.LumbarStop);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.LumbarDeflate);
 		}
 
 		public void StopLumbar()
 		{
-			ushort OutgoingPacket = 128;
-			commLayer.OutgoingCommandsQueue.Enqueue(OutgoingPacket);
+			commLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.LumbarStop);
 		}
 
 		public void PlaySound(int sound)
@@ -1650,22 +1640,22 @@ namespace Dralavex.Pos.Xo4Unit
 			switch (sound)
 			{
 				case 1:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 113);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound1);
 					break;
 				case 2:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 114);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound2);
 					break;
 				case 3:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 115);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound3);
 					break;
 				case 4:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 116);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound4);
 					break;
 				case 5:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 117);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound5);
 					break;
 				case 6:
-					commLayer.OutgoingCommandsQueue.Enqueue((ushort) 118);
+					commLayer.OutgoingCommandsQueue.Enqueue((ushort) UnitCommand.PlaySound6);
 					break;
 			}
 		}
