@@ -181,11 +181,10 @@ namespace Dralavex.Pos.Xo4Unit
             Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState ims;
 
             ims = new Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState(root, "default");
-            // The negative numbers refer to built-in actions, as the trailing comments name them:
-            // 0-2 is -2, and so on.
-            ims.AddTransition(Xo4UnitInputSet.Down, ims).Action = new IntermediateActionReference(0-2); // Gain Down
-            ims.AddTransition(Xo4UnitInputSet.Right, ims).Action = new IntermediateActionReference(0-3); // MSpeed Down
-            ims.AddTransition(Xo4UnitInputSet.Left, ims).Action = new IntermediateActionReference(0-4); // MSpeed Up
+            // The negative numbers refer to built-in actions, as the trailing comments name them.
+            ims.AddTransition(Xo4UnitInputSet.Down, ims).Action = new IntermediateActionReference(-2); // Gain Down
+            ims.AddTransition(Xo4UnitInputSet.Right, ims).Action = new IntermediateActionReference(-3); // MSpeed Down
+            ims.AddTransition(Xo4UnitInputSet.Left, ims).Action = new IntermediateActionReference(-4); // MSpeed Up
 
             root.InitialState = ims;
             return ims;
@@ -200,9 +199,9 @@ namespace Dralavex.Pos.Xo4Unit
             Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState ims;
 
             ims = new Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState(root, "default");
-            ims.AddTransition(Xo4UnitInputSet.Down, ims).Action = new IntermediateActionReference(0-2); // Gain Down
-            ims.AddTransition(Xo4UnitInputSet.Right, ims).Action = new IntermediateActionReference(0-3); // MSpeed Down
-            ims.AddTransition(Xo4UnitInputSet.Left, ims).Action = new IntermediateActionReference(0-4); // MSpeed Up
+            ims.AddTransition(Xo4UnitInputSet.Down, ims).Action = new IntermediateActionReference(-2); // Gain Down
+            ims.AddTransition(Xo4UnitInputSet.Right, ims).Action = new IntermediateActionReference(-3); // MSpeed Down
+            ims.AddTransition(Xo4UnitInputSet.Left, ims).Action = new IntermediateActionReference(-4); // MSpeed Up
             ims.AddTransition(Xo4UnitInputSet.B, ims).Action = new IntermediateActionReference(xo4PlugIn.PlugIn);
             ims.AddTransition(Xo4UnitInputSet.A, ims).Action = new IntermediateActionReference(timingPlugIn.PlugIn);
             ims.AddTransition(Xo4UnitInputSet.West, ims).Action = new IntermediateActionReference(usersPlugIn.PlugIn);
