@@ -194,7 +194,7 @@ namespace Dralavex.Pos.Xo4Unit
         /// Same as the default state, plus the three plug-in actions on B, A and West. Like the
         /// default state, it makes itself the graph's initial state.
         /// </summary>
-        static Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState GetAllInstrumentsRestringIntermediateState(Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateGraph root, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph usersPlugIn, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph timingPlugIn, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph xo4PlugIn)
+        static Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState GetAllInstrumentsRestingIntermediateState(Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateGraph root, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph usersPlugIn, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph timingPlugIn, Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph xo4PlugIn)
         {
             Dralavex.Pos.Interfaces.Unit.Graph.Intermediate.IntermediateState ims;
 
@@ -339,19 +339,19 @@ namespace Dralavex.Pos.Xo4Unit
         public static void VerifyContextGraph(Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextGraph cg)
         {
             // Verify states
-            Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextState csAllRestring = null;
+            Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextState csAllResting = null;
             bool motorMxFound = false;
 
             foreach (Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextState cs in cg.States)
             {
                 if (cs.Name == "All instruments resting")
-                    csAllRestring = cs;
+                    csAllResting = cs;
                 else if (cs.Name == "Micro motor (MX) forward")
                     motorMxFound = true;
             }
 
 
-            if (csAllRestring == null)
+            if (csAllResting == null)
             {
                 MessageBox.Show("Invalid context graph");
 
@@ -362,8 +362,8 @@ namespace Dralavex.Pos.Xo4Unit
             {
                 MessageBox.Show("Motor (MX) state added");
                 Dralavex.Pos.Interfaces.Unit.Graph.Context.ContextState csNew = cg.AddState("Micro motor (MX) forward");
-                csAllRestring.AddTransition(Xo4UnitInputSet.InstrumentMotorMxForward, csNew);
-                csNew.AddTransition(Xo4UnitInputSet.InstrumentsResting, csAllRestring);
+                csAllResting.AddTransition(Xo4UnitInputSet.InstrumentMotorMxForward, csNew);
+                csNew.AddTransition(Xo4UnitInputSet.InstrumentsResting, csAllResting);
                 // The new state gets its initial setup here, because it is added outside the graph
                 // construction in GetSpecification.
                 csNew.IntermediateGraph.AddState(DefaultInstrumentPrograms.InitializeMotorMxIntermediateState(csNew.IntermediateGraph));
