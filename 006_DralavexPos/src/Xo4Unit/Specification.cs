@@ -16,14 +16,14 @@ namespace Dralavex.Pos.Xo4Unit
         /// instrument position 1 to 5, stored at index position minus one. Static, so they are
         /// shared by every graph built in this process.
         /// </summary>
-        static int[] motorSelectedIndices = new int[5];
-        static int[] motorMxSelectedIndices = new int[5];
-        static int[] osseoMotorSelectedIndices = new int[5];
-        static int[] scalerSelectedIndices = new int[5];
-        static int[] lampSelectedIndices = new int[5];
-        static int[] turbineSelectedIndices = new int[5];
-        static int[] cameraSelectedIndices = new int[5];
-        static int[] surgeSelectedIndices = new int[5];
+        static int[] motorSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] motorMxSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] osseoMotorSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] scalerSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] lampSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] turbineSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] cameraSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
+        static int[] surgeSelectedIndices = new int[Xo4Unit.MAX_INSTRUMENTS];
         static UnitReference unit = new UnitReference("XO 4 Unit", "1", new Xo4UnitInputSet());
 
         /// <summary>
@@ -39,35 +39,35 @@ namespace Dralavex.Pos.Xo4Unit
             }
             else if (csi.Name == "Micro motor forward")
             {
-                for (int i = 0; i < 5; i++) motorSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) motorSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Micro motor (MX) forward")
             {
-                for (int i = 0; i < 5; i++) motorMxSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) motorMxSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Turbine forward")
             {
-                for (int i = 0; i < 5; i++) turbineSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) turbineSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Scaler forward")
             {
-                for (int i = 0; i < 5; i++) scalerSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) scalerSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Lamp forward")
             {
-                for (int i = 0; i < 5; i++) lampSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) lampSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Camera forward")
             {
-                for (int i = 0; i < 5; i++) cameraSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) cameraSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Osseo motor forward")
             {
-                for (int i = 0; i < 5; i++) osseoMotorSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) osseoMotorSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else if (csi.Name == "Surge forward")
             {
-                for (int i = 0; i < 5; i++) surgeSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
+                for (int i = 0; i < Xo4Unit.MAX_INSTRUMENTS; i++) surgeSelectedIndices[i] = csi.IndexOfDefaultPlugIn;
             }
             else
                 throw new NotSupportedException();

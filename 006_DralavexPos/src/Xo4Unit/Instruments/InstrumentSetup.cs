@@ -66,7 +66,7 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         public Instrument GetInstrumentAtPosition(int position)
         {
             // Only 1 to 5 are accepted; the array is indexed by the position itself.
-            if (position < 1 || position > 5)
+            if (position < 1 || position > Xo4Unit.MAX_INSTRUMENTS)
                 throw new ArgumentException();
 
             // A null slot is reported as NoInstrument rather than throwing.
