@@ -256,9 +256,9 @@ namespace Dralavex.Pos.Xo4Unit
                 motorMxProgram6.MaximumSpeedLevel2 = 1500;
                 motorMxProgram6.MaximumSpeedLevel3 = 1500;
                 motorMxProgram6.ActivationCurve = ActivationCurve.Steep;
-                motorMxProgram6.SprayWaterLevel1 = 00;
-                motorMxProgram6.SprayWaterLevel2 = 00;
-                motorMxProgram6.SprayWaterLevel3 = 00;
+                motorMxProgram6.SprayWaterLevel1 = 0;
+                motorMxProgram6.SprayWaterLevel2 = 0;
+                motorMxProgram6.SprayWaterLevel3 = 0;
                 motorMxProgram6.SprayAir = 0;
                 motorMxProgram6.SprayDisabled = true;
 
@@ -683,9 +683,9 @@ namespace Dralavex.Pos.Xo4Unit
                 motorProgram6.MaximumSpeedLevel2 = 1500;
                 motorProgram6.MaximumSpeedLevel3 = 1500;
                 motorProgram6.ActivationCurve = ActivationCurve.Steep;
-                motorProgram6.SprayWaterLevel1 = 00;
-                motorProgram6.SprayWaterLevel2 = 00;
-                motorProgram6.SprayWaterLevel3 = 00;
+                motorProgram6.SprayWaterLevel1 = 0;
+                motorProgram6.SprayWaterLevel2 = 0;
+                motorProgram6.SprayWaterLevel3 = 0;
                 motorProgram6.SprayAir = 0;
                 motorProgram6.SprayDisabled = true;
 
