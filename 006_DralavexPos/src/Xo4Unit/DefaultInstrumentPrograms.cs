@@ -1218,12 +1218,12 @@ namespace Dralavex.Pos.Xo4Unit
         }
 
         private static void SetOsseoMotorTreatmentGraph(ref Dralavex.Pos.Interfaces.Unit.Graph.PlugIn.PlugInGraph pig,
-            OsseoMotorTreatment program, int i)
+            OsseoMotorTreatment treatment, int i)
         {
             var pi = new Dralavex.Pos.Interfaces.Unit.References.PlugInInstanceReference
                 ("Dralavex.Pos.PlugIns.InstrumentPrograms.OsseoMotorTreatment", 0, i);
-            pi.Defaults = SerializeToByteArray(program);
-            pi.Data = SerializeToByteArray(program);
+            pi.Defaults = SerializeToByteArray(treatment);
+            pi.Data = SerializeToByteArray(treatment);
             // The action references are built before the graph because each one needs only the
             // plug-in instance reference, not the graph. Action 201 is not bound to any input in
             // this state.
