@@ -241,8 +241,8 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
             // The high nibble 0x4 marks a select. The position goes in the high byte and the
             // program number in the low byte. For example, position 2 and program 3 give 0x4203.
             // Program numbers above 255 wrap when cast to a byte.
-            ushort h = (ushort)(0x4000 + ((byte)position << 8) + (byte)selectedProgramNumber);
-            instrumentSetup.Unit.CommLayer.OutgoingCommandsQueue.Enqueue(h);
+            ushort command = (ushort)(0x4000 + ((byte)position << 8) + (byte)selectedProgramNumber);
+            instrumentSetup.Unit.CommLayer.OutgoingCommandsQueue.Enqueue(command);
             // The command is queued before the controller switches its local current value set.
             instrumentController.Select(number);
         }
