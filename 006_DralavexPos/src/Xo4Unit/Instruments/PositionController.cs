@@ -59,7 +59,7 @@ namespace Dralavex.Pos.Xo4Unit.Instruments
         #endregion Accessors
 
         #region EditInstrumentController
-        public void SetProgramController(InstrumentController ipc)
+        public void SetInstrumentController(InstrumentController ipc)
         {
             instrumentController = ipc;
             RaiseChangedEvent();
