@@ -340,7 +340,7 @@ namespace Dralavex.Pos.Xo4Unit
 		private void repositionScreenUserGuideWindows(bool performReposition)
 		{
 			int captionHeight = 0;
-			AbstractXo4UnitUpdateSettings();
+			UpdateScreenSettings();
 
 			int footControlFormYCoordinate = 0;
 			int joystickFormYCoordinate = 0;
@@ -384,7 +384,7 @@ namespace Dralavex.Pos.Xo4Unit
 
 		#region
 
-		public void AbstractXo4UnitUpdateSettings()
+		public void UpdateScreenSettings()
 		{
 			object service = serviceManager.Get("XO_CARE_SETTINGS_SERVICE").Get();
 			Trace.Assert(service is ISettingsService);
