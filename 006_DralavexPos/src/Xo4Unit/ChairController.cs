@@ -175,7 +175,7 @@ namespace Dralavex.Pos.Xo4Unit
 					returnValue = setChairAutoFeatures(ChairPosition.RinseStance);
 					chairToRinse = false;
 					
-					ChairTo((int)Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(ChairPosition.RinseStance), false);
+					ChairTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(ChairPosition.RinseStance), false);
 					BackrestTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetAngle(ChairPosition.RinseStance), false);
 					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.RinseActivationOn);
 
@@ -186,7 +186,7 @@ namespace Dralavex.Pos.Xo4Unit
 					returnValue = setChairAutoFeatures(ChairPosition.WorkStance);
 					chairToRinse = true;
 										
-					ChairTo((int)Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(ChairPosition.WorkStance), false);
+					ChairTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(ChairPosition.WorkStance), false);
 					BackrestTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetAngle(ChairPosition.WorkStance), false);
 					unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.RinseActivationOn);
 
@@ -197,7 +197,7 @@ namespace Dralavex.Pos.Xo4Unit
 			{
 				returnValue = setChairAutoFeatures(position);
 				
-				ChairTo((int)Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(position), false);
+				ChairTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetHeight(position), false);
 				BackrestTo(Xo4Unit.Instance.UserSettings.ChairSettings.GetAngle(position), false);
 				unit.CommLayer.OutgoingCommandsQueue.Enqueue((ushort)UnitCommand.RinseActivationOn);
 				chairToRinse = true;
