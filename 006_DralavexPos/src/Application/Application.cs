@@ -30,8 +30,6 @@ using System.Collections.Generic;
 using Dralavex.Pos.Xo4Unit.Layers;
 using Dralavex.Pos.Services.Gui;
 using Dralavex.Pos.UserInterface.Common.Forms;
-using Dralavex.Pos.Services.Settings;
-using Dralavex.Pos.Services.Gui;
 
 namespace Dralavex.Pos.Application
 {
