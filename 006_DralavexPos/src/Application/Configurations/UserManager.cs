@@ -83,7 +83,7 @@ namespace Dralavex.Pos.Application.Configurations
                 // User manager failed to find users - start with default account.
                 MessageBox.Show(Strings.STR_MSG_NO_USERS_FOUND);
                 users.Add(User.Create("User"));
-                ((Application)Application.Instance).PersistenceManager.StoreData("User.posuser.cfg", users[0]);
+                Application.Instance.PersistenceManager.StoreData("User.posuser.cfg", users[0]);
             }
         }
 
@@ -204,7 +204,7 @@ namespace Dralavex.Pos.Application.Configurations
 
         public string GetFile(User user)
         {
-            return ((Application)Application.Instance).PersistenceManager.DataDirectory + @"\" + user.ToString() + ".posdata.cfg";
+            return Application.Instance.PersistenceManager.DataDirectory + @"\" + user.ToString() + ".posdata.cfg";
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Dralavex.Pos.Application.Configurations
             // persistence manager handles deletion because it knows about directory structure.
             try
             {
-                ((Application)Application.Instance).PersistenceManager.DeleteData(userName + ".posuser.cfg");
+                Application.Instance.PersistenceManager.DeleteData(userName + ".posuser.cfg");
             }
             catch (UnauthorizedAccessException)
             {
@@ -263,7 +263,7 @@ namespace Dralavex.Pos.Application.Configurations
             users.Add(user);
 
             // store user
-            ((Application)Application.Instance).PersistenceManager.StoreData(user.ToString() + ".posuser.cfg", user);
+            Application.Instance.PersistenceManager.StoreData(user.ToString() + ".posuser.cfg", user);
         }
 
         /// <summary>
@@ -271,7 +271,7 @@ namespace Dralavex.Pos.Application.Configurations
         /// </summary>
         private void ReadUsers()
         {
-            string[] files = ((Application)Application.Instance).PersistenceManager.GetFiles("*.posuser.cfg");
+            string[] files = Application.Instance.PersistenceManager.GetFiles("*.posuser.cfg");
 
             if (files.Length > MAX_USERS)
             {
@@ -295,7 +295,7 @@ namespace Dralavex.Pos.Application.Configurations
                 User user = null;
                 try
                 {
-                    user = (User)((Application)Application.Instance).PersistenceManager.Load(file, out bFileContainsUpdatedFormat);
+                    user = (User)Application.Instance.PersistenceManager.Load(file, out bFileContainsUpdatedFormat);
                 }
                 catch (Exception)
                 {
