@@ -86,39 +86,39 @@ namespace Dralavex.Pos.Application.Configurations
             {
                 if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.A.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.A;
+                    return Xo4UnitInputSet.A;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.B.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.B;
+                    return Xo4UnitInputSet.B;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.Left.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.Left;
+                    return Xo4UnitInputSet.Left;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.Right.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.Right;
+                    return Xo4UnitInputSet.Right;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.Down.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.Down;
+                    return Xo4UnitInputSet.Down;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.North.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.North;
+                    return Xo4UnitInputSet.North;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.South.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.South;
+                    return Xo4UnitInputSet.South;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.East.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.East;
+                    return Xo4UnitInputSet.East;
                 }
                 else if (m_defaultActivationDeactivationInputId == Xo4UnitInputSet.West.Id)
                 {
-                    return (Xo4UnitInput)Xo4UnitInputSet.West;
+                    return Xo4UnitInputSet.West;
                 }
                 throw new NotSupportedException();
             }
