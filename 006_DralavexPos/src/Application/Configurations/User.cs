@@ -251,11 +251,11 @@ namespace Dralavex.Pos.Application.Configurations
         public static User Create(string name)
         {
             // create from default configuration
-            bool bFileContainsUpdatedFormat = false;
+            bool bFileFormatNeedsUpdate = false;
             User user = null;
             try
             {
-                user = (User)Application.Instance.PersistenceManager.Load(Path.Combine(@"DefaultUsers", "Default.posuser.cfg"), out bFileContainsUpdatedFormat);
+                user = (User)Application.Instance.PersistenceManager.Load(Path.Combine(@"DefaultUsers", "Default.posuser.cfg"), out bFileFormatNeedsUpdate);
             }
             catch (FileNotFoundException)
             {

@@ -146,8 +146,8 @@ namespace Dralavex.Pos.Application.Configurations
                 if (checkExists(user.Name))
                 {
                     string message = Strings.STR_MSG_USER_ALREADY_EXISTS;
-                    string textOK = Strings.STR_WARNING;
-                    if (MessageBox.Show(message, textOK, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                    string caption = Strings.STR_WARNING;
+                    if (MessageBox.Show(message, caption, MessageBoxButtons.YesNo) != DialogResult.Yes)
                         return;
 
                     int count = 1;
@@ -252,9 +252,9 @@ namespace Dralavex.Pos.Application.Configurations
         {
             // find user in users
             User u = null;
-            foreach (User user1 in users)
-                if (user1.Name == user.Name)
-                    u = user1;
+            foreach (User storedUser in users)
+                if (storedUser.Name == user.Name)
+                    u = storedUser;
 
             if (u != null)
                 users.Remove(u);
@@ -290,12 +290,12 @@ namespace Dralavex.Pos.Application.Configurations
             foreach (string file in files)
             {
                 // to be set to true and resaved should the format be found to be an old one
-                bool bFileContainsUpdatedFormat = false;
+                bool bFileFormatNeedsUpdate = false;
 
                 User user = null;
                 try
                 {
-                    user = (User)Application.Instance.PersistenceManager.Load(file, out bFileContainsUpdatedFormat);
+                    user = (User)Application.Instance.PersistenceManager.Load(file, out bFileFormatNeedsUpdate);
                 }
                 catch (Exception)
                 {
@@ -305,7 +305,7 @@ namespace Dralavex.Pos.Application.Configurations
                 if (user == null)
                     continue;
                 users.Add(user);
-                if (bFileContainsUpdatedFormat)
+                if (bFileFormatNeedsUpdate)
                     Store(user);
             }
         }
@@ -376,10 +376,10 @@ namespace Dralavex.Pos.Application.Configurations
         /// </summary>
         public void OnServiceSetCurrentUser(XoCareUser user)
         {
-            foreach (User user2 in Users)
-                if (user2.Name == user.Name)
+            foreach (User knownUser in Users)
+                if (knownUser.Name == user.Name)
                 {
-                    CurrentUser = user2;
+                    CurrentUser = knownUser;
                     return;
                 }
 
