@@ -203,10 +203,10 @@ namespace Dralavex.Pos.Application.Configuration
                             // ValidateForm replaces the whole action list with that single action.
                             if (transition.Actions.Count > 0 && m_referenceToActionMap[transition.Actions[0].Id] != null)
                             {
-                                IAction action = (IAction)m_referenceToActionMap[transition.Actions[0].Id];
+                                IAction action = m_referenceToActionMap[transition.Actions[0].Id];
 
-                                // An action placed in a cell must implement IDisplayable.
-                                control.Cells[j].ICell = (IDisplayable)action;
+                                // Every IAction is an IDisplayable, so it can be placed in a cell.
+                                control.Cells[j].ICell = action;
                             }
                         }
                     }
