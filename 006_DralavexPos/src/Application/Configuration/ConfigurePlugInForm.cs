@@ -347,7 +347,7 @@ namespace Dralavex.Pos.Application.Configuration
                 // Movement actions are matched by their full ReferenceName string. If one of these
                 // action types is renamed, it drops out of the list and can be bound to a joystick
                 // direction again.
-                bool isForwardActionReference = action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.ChairDownAction" 
+                bool isChairOrBackrestAction = action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.ChairDownAction" 
                     || action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.ChairUpAction"
                     || action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.ChairPosition1Action" 
                     || action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.ChairPosition2Action" 
@@ -356,7 +356,7 @@ namespace Dralavex.Pos.Application.Configuration
                     || action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.BackrestDownAction" 
                     || action.ReferenceName == "Dralavex.Pos.PlugIns.InstrumentPrograms.CommonActions.BackrestUpAction";
                 // Joystick directions may not carry chair or backrest movement actions.
-                if (isJostick && isForwardActionReference)
+                if (isJostick && isChairOrBackrestAction)
                 {
                     abort = true;
                 }
