@@ -64,8 +64,8 @@ namespace Dralavex.Pos.Application.Controls
             // The skin decides the separator colour. Any other skin makes the constructor throw.
             switch (Application.Instance.ApplicationConfiguration.Skin)
             {
-                case Skin.Default: seperator.BackColor = XoDarkGreen; break;
-                case Skin.Black: seperator.BackColor = Color.Black; break;
+                case Skin.Green: seperator.BackColor = XoDarkGreen; break;
+                case Skin.Grey: seperator.BackColor = Color.Black; break;
                 default: throw new NotSupportedException();
             }
             seperator.Size = new Size(2, SEPERATOR_HEIGHT);

@@ -343,16 +343,16 @@ namespace Dralavex.Pos.Application.Forms
             contextControl.ContentStateChanged += new EventHandler(contextControl_ContentStateChanged);
             this.Controls.Add(contextControl);
 
-            // Only the Light and Skin.Dark skins are handled. Any other configured value throws
+            // Only the Green and Grey skins are handled. Any other configured value throws
             // here, during construction.
-            switch ((Skin)Application.Instance.ApplicationConfiguration.Skin)
+            switch (Application.Instance.ApplicationConfiguration.Skin)
             {
-                case Dralavex.Pos.UserInterface.Common.Skin.Light:
+                case Skin.Green:
                     labelProductName1.ForeColor = Color.Black;
                     labelProductName2.ForeColor = Color.Black;
                     break;
 
-                case Dralavex.Pos.UserInterface.Common.Skin.Dark:
+                case Skin.Grey:
                     labelProductName1.ForeColor = Color.White;
                     labelProductName2.ForeColor = Color.White;
                     break;
