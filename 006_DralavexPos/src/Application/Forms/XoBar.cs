@@ -49,8 +49,8 @@ namespace Dralavex.Pos.Application.Forms
         PictureBox rightSideImage;
         private InformationBox infoBox;
         private Label messageLabel;
-        private Label labelProductName1;
-        private Label labelProductName2;
+        private Label labelProductName;
+        private Label labelVersion;
 
         private Timer timer;
         private Button addButton;
@@ -313,28 +313,28 @@ namespace Dralavex.Pos.Application.Forms
             this.Controls.Add(messageLabel);
 
 
-            labelProductName1 = new Label();
-            labelProductName1.Text = "XO Smart Link";
-            labelProductName1.TextAlign = ContentAlignment.MiddleCenter;
-            labelProductName1.Left = 70;
-            labelProductName1.Top = 11;
-            labelProductName1.Height = 15;
-            labelProductName1.Width = 80;
-            labelProductName1.BackColor = Color.Transparent;
+            labelProductName = new Label();
+            labelProductName.Text = "XO Smart Link";
+            labelProductName.TextAlign = ContentAlignment.MiddleCenter;
+            labelProductName.Left = 70;
+            labelProductName.Top = 11;
+            labelProductName.Height = 15;
+            labelProductName.Width = 80;
+            labelProductName.BackColor = Color.Transparent;
 
-            this.Controls.Add(labelProductName1);
+            this.Controls.Add(labelProductName);
 
 
-            labelProductName2 = new Label();
-            labelProductName2.Text = "Version 4.4";
-            labelProductName2.TextAlign = ContentAlignment.MiddleCenter;
-            labelProductName2.Left = 70;
-            labelProductName2.Top = 26;
-            labelProductName2.Height = 15;
-            labelProductName2.Width = 80;
-            labelProductName2.BackColor = Color.Transparent;
+            labelVersion = new Label();
+            labelVersion.Text = "Version 4.4";
+            labelVersion.TextAlign = ContentAlignment.MiddleCenter;
+            labelVersion.Left = 70;
+            labelVersion.Top = 26;
+            labelVersion.Height = 15;
+            labelVersion.Width = 80;
+            labelVersion.BackColor = Color.Transparent;
 
-            this.Controls.Add(labelProductName2);
+            this.Controls.Add(labelVersion);
 
             // The context control fills what is left, so it is added after the right-docked info
             // box and the left-docked launch button, which claim their edges first.
@@ -348,13 +348,13 @@ namespace Dralavex.Pos.Application.Forms
             switch (Application.Instance.ApplicationConfiguration.Skin)
             {
                 case Skin.Green:
-                    labelProductName1.ForeColor = Color.Black;
-                    labelProductName2.ForeColor = Color.Black;
+                    labelProductName.ForeColor = Color.Black;
+                    labelVersion.ForeColor = Color.Black;
                     break;
 
                 case Skin.Grey:
-                    labelProductName1.ForeColor = Color.White;
-                    labelProductName2.ForeColor = Color.White;
+                    labelProductName.ForeColor = Color.White;
+                    labelVersion.ForeColor = Color.White;
                     break;
 
                 default:
