@@ -236,7 +236,7 @@ namespace Dralavex.Tests
                             dialog.Controls.OfType<TextBox>().First().Text = newName;
                         }
                     },
-                    delegate { Invoke(form, "button2_Click", null, EventArgs.Empty); });
+                    delegate { Invoke(form, "editUserButton_Click", null, EventArgs.Empty); });
             }
         }
 

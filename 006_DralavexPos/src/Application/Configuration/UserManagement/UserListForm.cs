@@ -85,7 +85,7 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 		{
 			this.Close();
 		}
-		private void button2_Click(object sender, System.EventArgs e)
+		private void editUserButton_Click(object sender, System.EventArgs e)
 		{
 			EditUserForm editUserForm = new EditUserForm();
 			editUserForm.User = this.usersList.SelectedUser;
@@ -360,7 +360,7 @@ namespace Dralavex.Pos.Application.Configuration.UserManagement
 			this.editUserButton.TabIndex = 1;
 			this.editUserButton.Text = "&Edit User";
 			this.editUserButton.UseVisualStyleBackColor = true;
-			this.editUserButton.Click += new System.EventHandler(this.button2_Click);
+			this.editUserButton.Click += new System.EventHandler(this.editUserButton_Click);
 			//
 			// createUserButton
 			//
