@@ -12,9 +12,9 @@ namespace Dralavex.Pos.Application.Controls
 		#region Variables
 
         private Panel panel1;
-        private TextBox plusTextBox1;
-        private TextBox plusTextBox2;
-        private PictureBox pictureBox1;
+        private TextBox nameTextBox;
+        private TextBox descriptionTextBox;
+        private PictureBox imagePictureBox;
         private System.ComponentModel.IContainer components;
 
         private IAction action;
@@ -26,7 +26,7 @@ namespace Dralavex.Pos.Application.Controls
         public ActionInfoControl()
         {
             InitializeComponent();
-            pictureBox1.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
+            imagePictureBox.MouseDown += new MouseEventHandler(imagePictureBox_MouseDown);
         }
 
 		#endregion
@@ -42,9 +42,9 @@ namespace Dralavex.Pos.Application.Controls
             set
             {
                 action = value;
-                plusTextBox1.Text = action.Name;
-                plusTextBox2.Text = action.Description;
-                pictureBox1.Image = action.Image;
+                nameTextBox.Text = action.Name;
+                descriptionTextBox.Text = action.Description;
+                imagePictureBox.Image = action.Image;
             }
         }
 
@@ -59,11 +59,11 @@ namespace Dralavex.Pos.Application.Controls
 
         #endregion
 
-        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        private void imagePictureBox_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left && cellDragContext != null && action != null)
             {
-                pictureBox1.DoDragDrop(cellDragContext.Register(action), DragDropEffects.Copy);
+                imagePictureBox.DoDragDrop(cellDragContext.Register(action), DragDropEffects.Copy);
             }
         }
 
@@ -91,52 +91,52 @@ namespace Dralavex.Pos.Application.Controls
         private void InitializeComponent()
         {
             this.panel1 = new System.Windows.Forms.Panel();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.plusTextBox2 = new System.Windows.Forms.TextBox();
-            this.plusTextBox1 = new System.Windows.Forms.TextBox();
+            this.imagePictureBox = new System.Windows.Forms.PictureBox();
+            this.descriptionTextBox = new System.Windows.Forms.TextBox();
+            this.nameTextBox = new System.Windows.Forms.TextBox();
             this.panel1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.imagePictureBox)).BeginInit();
             this.SuspendLayout();
             // 
             // panel1
             // 
             this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel1.Controls.Add(this.pictureBox1);
-            this.panel1.Controls.Add(this.plusTextBox2);
-            this.panel1.Controls.Add(this.plusTextBox1);
+            this.panel1.Controls.Add(this.imagePictureBox);
+            this.panel1.Controls.Add(this.descriptionTextBox);
+            this.panel1.Controls.Add(this.nameTextBox);
             this.panel1.Location = new System.Drawing.Point(0, 0);
             this.panel1.Name = "panel1";
             this.panel1.Size = new System.Drawing.Size(360, 96);
             this.panel1.TabIndex = 0;
             // 
-            // pictureBox1
+            // imagePictureBox
             // 
-            this.pictureBox1.BackColor = System.Drawing.Color.White;
-            this.pictureBox1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.pictureBox1.Location = new System.Drawing.Point(8, 32);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(64, 56);
-            this.pictureBox1.TabIndex = 2;
-            this.pictureBox1.TabStop = false;
+            this.imagePictureBox.BackColor = System.Drawing.Color.White;
+            this.imagePictureBox.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.imagePictureBox.Location = new System.Drawing.Point(8, 32);
+            this.imagePictureBox.Name = "imagePictureBox";
+            this.imagePictureBox.Size = new System.Drawing.Size(64, 56);
+            this.imagePictureBox.TabIndex = 2;
+            this.imagePictureBox.TabStop = false;
             // 
-            // plusTextBox2
+            // descriptionTextBox
             // 
-            this.plusTextBox2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.plusTextBox2.Location = new System.Drawing.Point(80, 32);
-            this.plusTextBox2.Multiline = true;
-            this.plusTextBox2.Name = "plusTextBox2";
-            this.plusTextBox2.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.plusTextBox2.Size = new System.Drawing.Size(272, 56);
-            this.plusTextBox2.TabIndex = 1;
-            this.plusTextBox2.Text = "plusTextBox2";
+            this.descriptionTextBox.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.descriptionTextBox.Location = new System.Drawing.Point(80, 32);
+            this.descriptionTextBox.Multiline = true;
+            this.descriptionTextBox.Name = "descriptionTextBox";
+            this.descriptionTextBox.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.descriptionTextBox.Size = new System.Drawing.Size(272, 56);
+            this.descriptionTextBox.TabIndex = 1;
+            this.descriptionTextBox.Text = "plusTextBox2";
             // 
-            // plusTextBox1
+            // nameTextBox
             // 
-            this.plusTextBox1.Location = new System.Drawing.Point(8, 8);
-            this.plusTextBox1.Name = "plusTextBox1";
-            this.plusTextBox1.Size = new System.Drawing.Size(344, 20);
-            this.plusTextBox1.TabIndex = 0;
-            this.plusTextBox1.Text = "plusTextBox1";
+            this.nameTextBox.Location = new System.Drawing.Point(8, 8);
+            this.nameTextBox.Name = "nameTextBox";
+            this.nameTextBox.Size = new System.Drawing.Size(344, 20);
+            this.nameTextBox.TabIndex = 0;
+            this.nameTextBox.Text = "plusTextBox1";
             // 
             // ActionInfoControl
             // 
@@ -145,7 +145,7 @@ namespace Dralavex.Pos.Application.Controls
             this.Size = new System.Drawing.Size(360, 96);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.imagePictureBox)).EndInit();
             this.ResumeLayout(false);
 
         }
