@@ -37,7 +37,7 @@ namespace Dralavex.Pos.Application.UI.Forms.Setup
             this.panel1 = new System.Windows.Forms.Panel();
             this.cancelButton = new System.Windows.Forms.Button();
             this.cb_activateDeactivateDefaultLocation = new System.Windows.Forms.ComboBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lb_activateDeactivateLabel = new System.Windows.Forms.Label();
             this.panel1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -118,14 +118,14 @@ namespace Dralavex.Pos.Application.UI.Forms.Setup
             this.cb_activateDeactivateDefaultLocation.TabIndex = 11;
             this.cb_activateDeactivateDefaultLocation.SelectedIndexChanged += new System.EventHandler(this.cb_activateDeactivateDefaultLocation_SelectedIndexChanged);
             // 
-            // label1
+            // lb_activateDeactivateLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(239, 60);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(101, 13);
-            this.label1.TabIndex = 12;
-            this.label1.Text = "Activate/deactivate";
+            this.lb_activateDeactivateLabel.AutoSize = true;
+            this.lb_activateDeactivateLabel.Location = new System.Drawing.Point(239, 60);
+            this.lb_activateDeactivateLabel.Name = "lb_activateDeactivateLabel";
+            this.lb_activateDeactivateLabel.Size = new System.Drawing.Size(101, 13);
+            this.lb_activateDeactivateLabel.TabIndex = 12;
+            this.lb_activateDeactivateLabel.Text = "Activate/deactivate";
             // 
             // SetupNavigationForm
             // 
@@ -133,7 +133,7 @@ namespace Dralavex.Pos.Application.UI.Forms.Setup
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(562, 298);
             this.ControlBox = false;
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lb_activateDeactivateLabel);
             this.Controls.Add(this.cb_activateDeactivateDefaultLocation);
             this.Controls.Add(this.panel1);
             this.Controls.Add(this.lb_warningLabel);
@@ -159,6 +159,6 @@ namespace Dralavex.Pos.Application.UI.Forms.Setup
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Button cancelButton;
         private System.Windows.Forms.ComboBox cb_activateDeactivateDefaultLocation;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lb_activateDeactivateLabel;
     }
 }
