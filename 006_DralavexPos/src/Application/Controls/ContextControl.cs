@@ -256,22 +256,22 @@ namespace Dralavex.Pos.Application.Controls
         /// Secondary cells get no context menu and no state handlers, so they offer no plug-in
         /// commands.
         /// </summary>
-        private Cell setupSecondaryCell(IDisplayable e)
+        private Cell setupSecondaryCell(IDisplayable displayable)
         {
             Cell cell = new Cell();
             cell.BackColor = Color.White;
             cell.Size = new Size(40, 40);
-            cell.ICell = e;
+            cell.ICell = displayable;
             this.Controls.Add(cell);
             return cell;
         }
 
-        private Cell SetupCell(IPlugIn e)
+        private Cell SetupCell(IPlugIn plugIn)
         {
             Cell cell = new Cell();
             cell.BackColor = Color.White;
             cell.Size = new Size(40, 40);
-            cell.ICell = e;
+            cell.ICell = plugIn;
             this.Controls.Add(cell);
 
             // Every primary cell gets its own menu. The handlers find their target through
@@ -287,7 +287,7 @@ namespace Dralavex.Pos.Application.Controls
             });
             
             // General options stay disabled for plug-ins that report none.
-            if (!e.HasOptions) configureOthers.Enabled = false;
+            if (!plugIn.HasOptions) configureOthers.Enabled = false;
 
             cell.ContextMenu.MenuItems.Add(parent);
             cell.ContextMenu.MenuItems.Add(new MenuItem(Strings.STR_REMOVE, new EventHandler(HandleRemoveCell)));
