@@ -451,9 +451,7 @@ namespace Dralavex.Pos.Application.Controls
                 catch(Exception exc){
                     // Errors from the plug-in's options or its re-activation are reported here
                     // rather than escaping the menu handler.
-                    string str1 = "Error raised in 'ShowOptions()'";
-                    string str2 = "An error has ocurred.";
-                    ErrorForm.Show(exc, str1, str2, true);
+                    ErrorForm.Show(exc, "Error raised in 'ShowOptions()'", "An error has ocurred.", true);
                 }
             }
         }
