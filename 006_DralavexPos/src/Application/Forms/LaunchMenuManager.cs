@@ -165,7 +165,7 @@ namespace Dralavex.Pos.Application.Forms
             configurationEntries.Add(new LaunchItem("Setup navigation", new EventHandler(OnShowSetupNavigation)));
             configurationEntries.Add(new LaunchItem(Strings.STR_SAVE, new EventHandler(OnSaveAllSettings)));
 
-            ArrayList settingsEntries = new ArrayList();
+            ArrayList windowsEntries = new ArrayList();
 
             ArrayList helpEntries = new ArrayList();
 
@@ -193,7 +193,7 @@ namespace Dralavex.Pos.Application.Forms
                         configurationEntries.Add(new LaunchItem(me.Text, me.EventHandler));
                         break;
                     case MenuEntryLocation.WindowsMenu:
-                        settingsEntries.Add(new LaunchItem(me.Text, me.EventHandler));
+                        windowsEntries.Add(new LaunchItem(me.Text, me.EventHandler));
                         break;
                     case MenuEntryLocation.HelpMenu:
                         helpEntries.Add(new LaunchItem(me.Text, me.EventHandler));
@@ -207,13 +207,13 @@ namespace Dralavex.Pos.Application.Forms
             LaunchItem configurationRootEntry = new LaunchItem(Strings.STR_LAUNCH_MENU_CONFIGURATION, (LaunchItem[])configurationEntries.ToArray(typeof(LaunchItem)));
             // The Windows root is added even when no plug-in supplies a WindowsMenu entry, in
             // which case it has no children.
-            LaunchItem settingsRootEntry = new LaunchItem(Strings.STR_LAUNCH_MENU_WINDOWS, (LaunchItem[])settingsEntries.ToArray(typeof(LaunchItem)));
-            LaunchItem helpItemEntries = new LaunchItem(Strings.STR_LAUNCH_MENU_HELP, (LaunchItem[])helpEntries.ToArray(typeof(LaunchItem)));
+            LaunchItem windowsRootEntry = new LaunchItem(Strings.STR_LAUNCH_MENU_WINDOWS, (LaunchItem[])windowsEntries.ToArray(typeof(LaunchItem)));
+            LaunchItem helpRootEntry = new LaunchItem(Strings.STR_LAUNCH_MENU_HELP, (LaunchItem[])helpEntries.ToArray(typeof(LaunchItem)));
 
             this.launchMenu.Add(actionRootEntry);
             this.launchMenu.Add(configurationRootEntry);
-            this.launchMenu.Add(settingsRootEntry);
-            this.launchMenu.Add(helpItemEntries);
+            this.launchMenu.Add(windowsRootEntry);
+            this.launchMenu.Add(helpRootEntry);
             this.launchMenu.Add(new LaunchItem(Strings.STR_LAUNCH_MENU_EXIT, new EventHandler(OnExit)));
         }
         private void OnExit(object sender, EventArgs e)
