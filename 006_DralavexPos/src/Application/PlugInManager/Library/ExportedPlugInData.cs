@@ -75,7 +75,7 @@ namespace Dralavex.Pos.Application.Library
 	    }
 	}
 
-	public static void Save(string file, string name, Image image, string description, PlugInGraph pig)
+	public static void Save(string file, string name, Image image, string description, PlugInGraph plugInGraph)
 	{
 	    Stream stream = null;
 	    
@@ -88,8 +88,8 @@ namespace Dralavex.Pos.Application.Library
 		stream.WriteByte(4);
 		stream.WriteByte(0);
 
-		stream.WriteString(pig.PlugIn.Name);
-		stream.Write32Bit(pig.PlugIn.Version);
+		stream.WriteString(plugInGraph.PlugIn.Name);
+		stream.Write32Bit(plugInGraph.PlugIn.Version);
 		
 		//name
 		stream.WriteString(name);
@@ -111,7 +111,7 @@ namespace Dralavex.Pos.Application.Library
 		}
 
 		//plug-in graph
-		byte[] data = SerializationUtillity.Serialize(pig);
+		byte[] data = SerializationUtillity.Serialize(plugInGraph);
 		stream.WriteBinaryBlock(data);
 	    }
 	    catch (Exception exception)
