@@ -23,7 +23,7 @@ namespace Dralavex.Pos.Tools
             user.XoBarTimer = 3000;
             user.ScreenGuidesTimer = 3000;
             user.NavigationPreference = NavigationPreference.List;
-            user.DefaultActivationDeactiationInput = (Xo4UnitInput)Xo4UnitInputSet.Down;
+            user.DefaultActivationDeactiationInput = Xo4UnitInputSet.Down;
             user.ContextGraph = Specification.GetDefaultUserContextGraph();
             user.SingleInstancePlugInDataCollection = new SingleInstancePlugInDataCollection();
 
