@@ -17,15 +17,15 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
         /// <summary>
         /// Removes all entries from the state TransitionMap that have this action assigned to them. 
         /// </summary>
-        internal static void DeleteTransitionsWithActionId(this Graph.Graph pig, int actionId)
+        internal static void DeleteTransitionsWithActionId(this Graph.Graph graph, int actionId)
         {
             // Keys are gathered first and removed afterwards because removing from a dictionary
             // while enumerating its keys throws.
             List<IUnitInput> listOfStuffToDelete = new List<IUnitInput>();
 
-            foreach (IUnitInput ui in pig.States[0].TransitionMap.Keys)
+            foreach (IUnitInput ui in graph.States[0].TransitionMap.Keys)
             {
-                if (pig.States[0].TransitionMap[ui].HasAction(actionId))
+                if (graph.States[0].TransitionMap[ui].HasAction(actionId))
                 {
                     listOfStuffToDelete.Add(ui);
                 }
@@ -33,22 +33,22 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
 
             foreach (IUnitInput ui in listOfStuffToDelete)
             {
-                pig.States[0].TransitionMap.Remove(ui);
+                graph.States[0].TransitionMap.Remove(ui);
             }
         }
 
         /// <summary>
         /// Finds all inputs (dest) for a specific action in the state TransitionMap. Will not duplicate inputs. 
         /// </summary>
-        internal static Dictionary<string, List<IUnitInput>> GetAllInputsWithAction(this Graph.Graph pig, int actionId)
+        internal static Dictionary<string, List<IUnitInput>> GetAllInputsWithAction(this Graph.Graph graph, int actionId)
         {
             // Groups matching inputs by FriendlyName; inputs sharing a name land in one list, so
             // Count is the number of distinct names, not of inputs.
             Dictionary<string, List<IUnitInput>> dictionary = new Dictionary<string, List<IUnitInput>>();
 
-            foreach (IUnitInput ui in pig.States[0].TransitionMap.Keys)
+            foreach (IUnitInput ui in graph.States[0].TransitionMap.Keys)
             {
-                if (pig.States[0].TransitionMap[ui].HasAction(actionId))
+                if (graph.States[0].TransitionMap[ui].HasAction(actionId))
                 {
                     if (!dictionary.ContainsKey(ui.FriendlyName))
                     {
@@ -87,111 +87,111 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
             return false;
         }
 
-        /// <param name="pig">The graph to modify</param>
+        /// <param name="graph">The graph to modify</param>
         /// <param name="actionId">The action to search for</param>
         /// <param name="onDest">The input to put the action on</param>
-        internal static bool MoveAllTo(this Graph.Graph pig, int actionId, IUnitInput onDest)
+        internal static bool MoveAllTo(this Graph.Graph graph, int actionId, IUnitInput onDest)
         {
             // Already in place: nothing is moved and the call counts as success.
-            if (pig.States[0].TransitionMap[onDest].HasAction(actionId))
+            if (graph.States[0].TransitionMap[onDest].HasAction(actionId))
             {
                 return true;
             }
 
-            Transition movePair = null;
-            Transition moveOffPair = null;
+            Transition onTransition = null;
+            Transition offTransition = null;
 
-            IUnitInput fromInput = null;
-            IUnitInput toInput = null;
+            IUnitInput onInput = null;
+            IUnitInput offInput = null;
 
             // The pairs are tried in this fixed order, and each match removes its pair from the
             // map, so only the last matching pair survives in the outputs while earlier matches
             // are lost.
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.A, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.AReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.B, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.BReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.DownReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.LeftReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.RightReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.North, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.NorthReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.South, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.SouthReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.West, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.WestReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.East, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.EastReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorth, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorthReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouth, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouthReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEast, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEastReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
-            CheckTransition(pig, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWest, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWestReleased, actionId, ref movePair, ref moveOffPair, ref fromInput, ref toInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.A, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.AReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.B, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.BReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.DownReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.LeftReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.RightReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.North, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.NorthReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.South, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.SouthReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.West, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.WestReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.East, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.EastReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorth, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorthReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouth, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouthReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEast, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEastReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
+            CheckTransition(graph, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWest, Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWestReleased, actionId, ref onTransition, ref offTransition, ref onInput, ref offInput);
 
-            if (movePair != null)
+            if (onTransition != null)
             {
                 // Swaps the two: onDest takes the found press transition and the source input
                 // takes onDest's old one. The release transition is not put back.
-                Transition t1 = pig.States[0].TransitionMap[onDest];
+                Transition oldDestTransition = graph.States[0].TransitionMap[onDest];
                 // set the pair
-                pig.States[0].TransitionMap[onDest] = movePair;
-                pig.States[0].TransitionMap[fromInput] = t1;
+                graph.States[0].TransitionMap[onDest] = onTransition;
+                graph.States[0].TransitionMap[onInput] = oldDestTransition;
             }
 
             // True when any pair matched, even when only the release half held the action.
-            return movePair != null || moveOffPair != null;
+            return onTransition != null || offTransition != null;
         }
 
         /// <summary>
         /// The order of the checks sets the priority: A, B, then the N/E/W/S buttons, Left, Right,
         /// Down, then the joystick. Every listed input must exist as a key.
         /// </summary>
-        internal static IUnitInput GetFreeInputByPriority(this Graph.Graph pig, IUnitInput[] exceptSet)
+        internal static IUnitInput GetFreeInputByPriority(this Graph.Graph graph, IUnitInput[] exceptSet)
         {
             List<IUnitInput> listOfFreeInput = new List<IUnitInput>();
 
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.A] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.A] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.A);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.B] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.B] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.B);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.North] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.North] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.North);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.East] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.East] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.East);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.West] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.West] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.West);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.South] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.South] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.South);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Left);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Right);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.Down);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorth] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorth] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickNorth);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWest] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWest] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickWest);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEast] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEast] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickEast);
             }
-            if (pig.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouth] == null)
+            if (graph.States[0].TransitionMap[Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouth] == null)
             {
                 listOfFreeInput.Add(Dralavex.Pos.Unit.Interfaces.Xo4UnitInputSet.JoystickSouth);
             }
@@ -218,32 +218,32 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
 {
     public static class IntermediateGraphHelperMethods
     {
-        private static bool Replace(this IntermediateGraph pig, IUnitInput dest, int actionId, IUnitInput[] exceptSet)
+        private static bool Replace(this IntermediateGraph ig, IUnitInput dest, int actionId, IUnitInput[] exceptSet)
         {
             // An empty dest simply gets a fresh transition carrying the action.
-            if (pig.States[0].TransitionMap[dest] == null)
+            if (ig.States[0].TransitionMap[dest] == null)
             {
-                pig.States[0].TransitionMap[dest] = new IntermediateTransition(pig, pig.States[0]);
-                pig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
+                ig.States[0].TransitionMap[dest] = new IntermediateTransition(ig, ig.States[0]);
+                ig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
             }
             else // move the action to another input
             {
-                IUnitInput freeInput = GraphHelperMethods.GetFreeInputByPriority(pig, exceptSet);
+                IUnitInput freeInput = GraphHelperMethods.GetFreeInputByPriority(ig, exceptSet);
 
                 if (freeInput != null)
                 {
                     // Dest's current transition moves to the free input before dest is
                     // overwritten, so the displaced action survives.
-                    pig.States[0].TransitionMap[freeInput] = pig.States[0].TransitionMap[dest];
-                    pig.States[0].TransitionMap[dest] = new IntermediateTransition(pig, pig.States[0]);
-                    pig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
+                    ig.States[0].TransitionMap[freeInput] = ig.States[0].TransitionMap[dest];
+                    ig.States[0].TransitionMap[dest] = new IntermediateTransition(ig, ig.States[0]);
+                    ig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
 
                 }
                 else // simply overwrite the action currently on dest
                 {
                     // With no free input left, the old action on dest is lost.
-                    pig.States[0].TransitionMap[dest] = new IntermediateTransition(pig, pig.States[0]);
-                    pig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
+                    ig.States[0].TransitionMap[dest] = new IntermediateTransition(ig, ig.States[0]);
+                    ig.States[0].TransitionMap[dest].Action = new IntermediateActionReference(actionId);
                 }
             }
 
