@@ -44,22 +44,22 @@ namespace Dralavex.Pos.Interfaces.Unit.NavigationChange
         {
             // Groups matching inputs by FriendlyName; inputs sharing a name land in one list, so
             // Count is the number of distinct names, not of inputs.
-            Dictionary<string, List<IUnitInput>> dictionary = new Dictionary<string, List<IUnitInput>>();
+            Dictionary<string, List<IUnitInput>> inputsByName = new Dictionary<string, List<IUnitInput>>();
 
             foreach (IUnitInput ui in graph.States[0].TransitionMap.Keys)
             {
                 if (graph.States[0].TransitionMap[ui].HasAction(actionId))
                 {
-                    if (!dictionary.ContainsKey(ui.FriendlyName))
+                    if (!inputsByName.ContainsKey(ui.FriendlyName))
                     {
-                        dictionary.Add(ui.FriendlyName, new List<IUnitInput>());
+                        inputsByName.Add(ui.FriendlyName, new List<IUnitInput>());
                     }
 
-                    dictionary[ui.FriendlyName].Add(ui);
+                    inputsByName[ui.FriendlyName].Add(ui);
                 }
             }
 
-            return dictionary;
+            return inputsByName;
         }
 
         /// <summary>
