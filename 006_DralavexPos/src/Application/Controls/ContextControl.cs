@@ -149,7 +149,7 @@ namespace Dralavex.Pos.Application.Controls
                 int left = (this.Width - (cells.Length * ICON_WIDTH)) / 2;
                 foreach (Cell cell in cells)
                 {
-                    cell.style = true;
+                    cell.barStyle = true;
                     cell.Left = left;
                     cell.Top = ICON_TOP;
                     left += ICON_WIDTH;
@@ -161,7 +161,7 @@ namespace Dralavex.Pos.Application.Controls
                 int left = (this.Width - (cells.Length + secondaryCells.Length) * ICON_WIDTH) / 2;
                 foreach (Cell cell in cells)
                 {
-                    cell.style = true;
+                    cell.barStyle = true;
                     cell.Left = left;
                     cell.Top = ICON_TOP;
                     left += ICON_WIDTH;
@@ -172,7 +172,7 @@ namespace Dralavex.Pos.Application.Controls
                 left += ICON_WIDTH - SEPERATOR_SPACE_RIGHT;
                 foreach (Cell cell in secondaryCells)
                 {
-                    cell.style = true;
+                    cell.barStyle = true;
                     cell.Left = left;
                     cell.Top = ICON_TOP;
                     left += ICON_WIDTH;

@@ -7,7 +7,7 @@ namespace Dralavex.Pos.UserInterface.Common
 {
     /// <summary>
     /// A 40x40 tile that shows an IDisplayable: its image, or its name when it has none. Selected
-    /// and activated cells get a coloured frame (activated wins), and in the bar look (style) also a
+    /// and activated cells get a coloured frame (activated wins), and in the bar look (barStyle) also a
     /// coloured background. After EnableDrag the cell is both a drag source and a drop target within
     /// its CellDragContext.
     /// </summary>
@@ -33,7 +33,7 @@ namespace Dralavex.Pos.UserInterface.Common
         /// <summary>
         /// The bar look: selected and activated cells also get a coloured background.
         /// </summary>
-        public bool style;
+        public bool barStyle;
 
         public event EventHandler IsActivatedChanged;
         public event EventHandler IsSelectedChanged;
@@ -212,7 +212,7 @@ namespace Dralavex.Pos.UserInterface.Common
             {
                 g.FillRectangle(Brushes.White, bounds);
             }
-            if (style && (selected || activated))
+            if (barStyle && (selected || activated))
             {
                 using (Brush fill = new SolidBrush(activated ? ActivatedColor : SelectedFillColor))
                 {
