@@ -49,7 +49,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 		private bool readyToSend = true;
 		private bool retransmitPacket = false;
 		private bool responseExpected = false;
-		private int tempPacketCount = 0;
+		private int invalidSeqNoPacketCount = 0;
 
 		private byte currentSeqNumber = 0;
 		private byte waitingSeqNumber = 0;
@@ -284,7 +284,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 			readyToSend = true;
 			retransmitPacket = false;
 			responseExpected = false;
-			tempPacketCount = 0;
+			invalidSeqNoPacketCount = 0;
 
 			packetAcknowledgedEvent.Reset();
 			packetReceivedEvent.Reset();
@@ -434,7 +434,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
 			// A fresh send resets the count of wrongly numbered replies and the keep-alive skip
 			// counter.
-			tempPacketCount = 0;
+			invalidSeqNoPacketCount = 0;
 			keepAliveIgnoreCount = 0;
 
 			// The reply is expected before the write, since the listener may read it before
@@ -745,7 +745,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 							{
 								// After more than MaxInvalidSeqNoPacketsAllowed valid packets
 								// without the awaited sequence number, the packet is resent.
-								if (++tempPacketCount > settings.MaxInvalidSeqNoPacketsAllowed)
+								if (++invalidSeqNoPacketCount > settings.MaxInvalidSeqNoPacketsAllowed)
 								{
 									retransmitPacket = true;
 									packetTransferFailedEvent.Set();
