@@ -8,9 +8,9 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 	/// without the final XOR, the Simple methods apply it.
 	/// </summary>
 	public class Crc16 {
-		private static readonly ushort polynomial = (ushort) 4129;
-		private static readonly ushort CrcXorOutput = unchecked((ushort) 65535);
-		private static readonly ushort ResetValue = unchecked((ushort) 65535);
+		private static readonly ushort polynomial = 0x1021;
+		private static readonly ushort CrcXorOutput = 0xFFFF;
+		private static readonly ushort ResetValue = 0xFFFF;
 
 		private ushort[] table = new ushort[256];
 
@@ -114,14 +114,14 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 		public ushort CreateTableEntry(int index)
 		{
 			ushort tableEntry;
-			ushort someValue = (ushort)index;
+			ushort indexByte = (ushort)index;
 
 			if (Reflect)
 			{
-				someValue = ReverseBits((byte)someValue);
+				indexByte = ReverseBits((byte)indexByte);
 			}
 
-			tableEntry = (ushort)(someValue << 8);
+			tableEntry = (ushort)(indexByte << 8);
 
 			for (int i = 0; i < 8; i++)
 			{
