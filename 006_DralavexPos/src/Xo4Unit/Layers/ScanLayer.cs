@@ -41,38 +41,38 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
             // Computes (new ^ old) & new, which gives only newly set bits, the presses, so a held
             // button is not pressed again when another bit changes.
-            byte foot = (byte)((newFootStatus ^ oldFootStatus) & newFootStatus);
-            if ((foot & 8) != 0)
+            byte pressedFoot = (byte)((newFootStatus ^ oldFootStatus) & newFootStatus);
+            if ((pressedFoot & 8) != 0)
                 RaiseOnInput(UnitInput.DownRight, false);
-            else if ((foot & 4) != 0)
+            else if ((pressedFoot & 4) != 0)
                 RaiseOnInput(UnitInput.DownLeft, false);
-            else if ((foot & 2) != 0)
+            else if ((pressedFoot & 2) != 0)
                 RaiseOnInput(UnitInput.DownBack, false);
-            else if ((foot & 16) != 0)
+            else if ((pressedFoot & 16) != 0)
                 RaiseOnInput(UnitInput.DownForward, false);
-            else if ((foot & 32) != 0)
+            else if ((pressedFoot & 32) != 0)
                 RaiseOnInput(UnitInput.OnEscape, false);
-            else if ((foot & 64) != 0)
+            else if ((pressedFoot & 64) != 0)
                 RaiseOnInput(UnitInput.Previous, false);
-            else if ((foot & 128) != 0)
+            else if ((pressedFoot & 128) != 0)
                 RaiseOnInput(UnitInput.Next, false);
 
             // Computes (new ^ old) & old, which gives bits that were set and are now clear, the
             // releases. For example, old 0x0C and new 0x04 give 0x08, a DownRight release.
-            int foot2 = (packet.Get8(UnitPacketPosition.FC_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.FC_JOYSTICK_STATUS)) & (previousPackets[index].Get8(UnitPacketPosition.FC_JOYSTICK_STATUS));
-            if ((foot2 & 8) != 0)
+            int releasedFoot = (packet.Get8(UnitPacketPosition.FC_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.FC_JOYSTICK_STATUS)) & (previousPackets[index].Get8(UnitPacketPosition.FC_JOYSTICK_STATUS));
+            if ((releasedFoot & 8) != 0)
                 RaiseOnInput(UnitInput.DownRight, true);
-            else if ((foot2 & 4) != 0)
+            else if ((releasedFoot & 4) != 0)
                 RaiseOnInput(UnitInput.DownLeft, true);
-            else if ((foot2 & 2) != 0)
+            else if ((releasedFoot & 2) != 0)
                 RaiseOnInput(UnitInput.DownBack, true);
-            else if ((foot2 & 16) != 0)
+            else if ((releasedFoot & 16) != 0)
                 RaiseOnInput(UnitInput.DownForward, true);
-            else if ((foot2 & 32) != 0)
+            else if ((releasedFoot & 32) != 0)
                 RaiseOnInput(UnitInput.OnEscape, true);
-            else if ((foot2 & 64) != 0)
+            else if ((releasedFoot & 64) != 0)
                 RaiseOnInput(UnitInput.Previous, true);
-            else if ((foot2 & 128) != 0)
+            else if ((releasedFoot & 128) != 0)
                 RaiseOnInput(UnitInput.Next, true);
 
         }
@@ -86,24 +86,24 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
             // Computes (new ^ old) & new, which gives only newly set bits. For example, old 0x04
             // and new 0x14 give 0x10, RightJoystickBack.
-            int joystick = (packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS)) & packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS);
-            if ((joystick & 4) != 0)
+            int pressedJoystick = (packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS)) & packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS);
+            if ((pressedJoystick & 4) != 0)
                 RaiseOnInput(UnitInput.RightJoystickRight, false);
-            else if ((joystick & 8) != 0)
+            else if ((pressedJoystick & 8) != 0)
                 RaiseOnInput(UnitInput.RightJoystickLeft, false);
-            else if ((joystick & 16) != 0)
+            else if ((pressedJoystick & 16) != 0)
                 RaiseOnInput(UnitInput.RightJoystickBack, false);
-            else if ((joystick & 2) != 0)
+            else if ((pressedJoystick & 2) != 0)
                 RaiseOnInput(UnitInput.RightJoystickForward, false);
 
-            int joystick2 = (packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS)) & (previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS));
-            if ((joystick2 & 4) != 0)
+            int releasedJoystick = (packet.Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS) ^ previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS)) & (previousPackets[index].Get8(UnitPacketPosition.BASE_JOYSTICK_STATUS));
+            if ((releasedJoystick & 4) != 0)
                 RaiseOnInput(UnitInput.RightJoystickRight, true);
-            else if ((joystick2 & 8) != 0)
+            else if ((releasedJoystick & 8) != 0)
                 RaiseOnInput(UnitInput.RightJoystickLeft, true);
-            else if ((joystick2 & 16) != 0)
+            else if ((releasedJoystick & 16) != 0)
                 RaiseOnInput(UnitInput.RightJoystickBack, true);
-            else if ((joystick2 & 2) != 0)
+            else if ((releasedJoystick & 2) != 0)
                 RaiseOnInput(UnitInput.RightJoystickForward, true);
         }
         void ScanSpeeder(Xo4UnitPacket packet, int index)
