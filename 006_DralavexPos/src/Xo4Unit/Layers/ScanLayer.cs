@@ -243,22 +243,22 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
             if (parametersChanged)
             {
-                InstrumentData bp = new InstrumentData();
+                InstrumentData data = new InstrumentData();
                 // Offsets 95 and 99 lie inside the 73 to 102 range scanned above.
-                bp.TorqueLevel = packet.Get16(95);
-                bp.CurrentAirLevel = packet.Get8(UnitPacketPosition.AIR_FLOW);
-                bp.CurrentWaterLevel = packet.Get8(UnitPacketPosition.WATER_FLOW);
-                bp.CurrentMaxSpeedLevel = (int)packet.Get16(UnitPacketPosition.MAX_PRIMARY_PARAM);
-                bp.CurrentMinSpeedLevel = (int)packet.Get16(UnitPacketPosition.MIN_PRIMARY_PARAM);
+                data.TorqueLevel = packet.Get16(95);
+                data.CurrentAirLevel = packet.Get8(UnitPacketPosition.AIR_FLOW);
+                data.CurrentWaterLevel = packet.Get8(UnitPacketPosition.WATER_FLOW);
+                data.CurrentMaxSpeedLevel = packet.Get16(UnitPacketPosition.MAX_PRIMARY_PARAM);
+                data.CurrentMinSpeedLevel = packet.Get16(UnitPacketPosition.MIN_PRIMARY_PARAM);
                 // Values other than 0 to 3 leave ActivationCurve at its default.
                 switch (packet.Get16(99))
                 {
-                    case 0: bp.ActivationCurve = ActivationCurve.NotSet; break;
-                    case 1: bp.ActivationCurve = ActivationCurve.Exponential; break;
-                    case 2: bp.ActivationCurve = ActivationCurve.Linear; break;
-                    case 3: bp.ActivationCurve = ActivationCurve.Square; break;
+                    case 0: data.ActivationCurve = ActivationCurve.NotSet; break;
+                    case 1: data.ActivationCurve = ActivationCurve.Exponential; break;
+                    case 2: data.ActivationCurve = ActivationCurve.Linear; break;
+                    case 3: data.ActivationCurve = ActivationCurve.Square; break;
                 }
-                RaiseOnInstrumentDataChanged(bp);
+                RaiseOnInstrumentDataChanged(data);
             }
         }
 
