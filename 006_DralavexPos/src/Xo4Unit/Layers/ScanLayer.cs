@@ -320,13 +320,13 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
         void ScanOpLamp(Xo4UnitPacket packet, int index)
         {
-            const int UNIT_VALUE = 12;
+            const int OP_LAMP_POSITION = 12;
             // Only the low two bits of byte 12 carry the lamp level, so all four values are
             // covered and the default case cannot be reached.
-            if ((packet.Get8(UNIT_VALUE) & 3) != (previousPackets[index].Get8(UNIT_VALUE) & 3))
+            if ((packet.Get8(OP_LAMP_POSITION) & 3) != (previousPackets[index].Get8(OP_LAMP_POSITION) & 3))
             {
                 OPLampLux wanted;
-                switch (packet.Get8(UNIT_VALUE) & 3)
+                switch (packet.Get8(OP_LAMP_POSITION) & 3)
                 {
                     case 0: wanted = OPLampLux.Off; break;
                     case 1: wanted = OPLampLux.Level1; break;
