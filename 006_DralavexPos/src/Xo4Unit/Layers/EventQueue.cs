@@ -46,7 +46,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
                 }
             }
         }
-        object obj;
+        object lastEnqueued;
         /// <summary>
         /// Takes the oldest queued object; with none queued, the latest enqueued is returned again.
         /// </summary>
@@ -54,7 +54,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             lock (queue.SyncRoot)
             {
-                return queue.Count > 0 ? queue.Dequeue() : obj;
+                return queue.Count > 0 ? queue.Dequeue() : lastEnqueued;
             }
         }
         public void Clear()
@@ -69,7 +69,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
                 if (!eventEnabled)
                     queue.Clear();
                 queue.Enqueue(obj);
-                this.obj = obj;
+                lastEnqueued = obj;
             }
             evt.Set();
         }
