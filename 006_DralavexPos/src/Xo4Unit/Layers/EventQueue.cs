@@ -19,7 +19,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             // The worker copies the creator's cultures so that handlers format text the same way
             // the creator does.
-            t = new Thread(this.thread);
+            t = new Thread(this.WorkerThread);
             t.CurrentCulture = Thread.CurrentThread.CurrentCulture;
             t.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
             // The worker does not keep the process alive.
@@ -28,7 +28,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         }
 
         public event EventHandler ElementInsertedEvent;
-        void thread()
+        void WorkerThread()
         {
             while (true)
             {
