@@ -16,8 +16,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
         public SynchronizedQueue()
         {
-            Queue q = new Queue();
-            queue = Queue.Synchronized(q);
+            queue = Queue.Synchronized(new Queue());
         }
 
         public void Enqueue(Object obj)
