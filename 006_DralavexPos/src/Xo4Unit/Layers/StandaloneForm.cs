@@ -88,7 +88,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         /// Sized 6 so a position indexes directly. Slot 0 stays null and unused, and a position
         /// above 5 throws IndexOutOfRangeException. The forward flags use the same layout.
         /// </summary>
-        private ComboBox[] comboBoxedByPosition = new ComboBox[6];
+        private ComboBox[] comboBoxesByPosition = new ComboBox[6];
         private Button[] buttonsByPosition = new Button[6];
 
         public StandaloneForm()
@@ -96,11 +96,11 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             InitializeComponent();
 
             // Must run after InitializeComponent, which creates the controls these slots hold.
-            comboBoxedByPosition[1] = cb_type1;
-            comboBoxedByPosition[2] = cb_type2;
-            comboBoxedByPosition[3] = cb_type3;
-            comboBoxedByPosition[4] = cb_type4;
-            comboBoxedByPosition[5] = cb_type5;
+            comboBoxesByPosition[1] = cb_type1;
+            comboBoxesByPosition[2] = cb_type2;
+            comboBoxesByPosition[3] = cb_type3;
+            comboBoxesByPosition[4] = cb_type4;
+            comboBoxesByPosition[5] = cb_type5;
 
             buttonsByPosition[1] = bn_Forward1;
             buttonsByPosition[2] = bn_Forward2;
@@ -289,7 +289,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
                 {
                     // The selection is read at press time. Changing the combo box while forwarding
                     // raises only OnInstrumentChanged, not a new forward state.
-                    OnInstrumentForward(GetSelectionAsInstrumentState(comboBoxedByPosition[position]), position);
+                    OnInstrumentForward(GetSelectionAsInstrumentState(comboBoxesByPosition[position]), position);
                 }
                 DisableAllButtons();
                 buttonsByPosition[position].Enabled = true;
