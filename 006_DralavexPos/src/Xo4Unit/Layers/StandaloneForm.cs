@@ -143,44 +143,44 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             // No selection, the syringe and any unknown text all map to EMPTY, so a syringe
             // position forwards as empty.
-            string r = box.SelectedItem as string;
-            if (r == null)
+            string selection = box.SelectedItem as string;
+            if (selection == null)
             {
                 return InstrumentState.EMPTY;
             }
-            if (r == SYRING_NAME)
+            if (selection == SYRING_NAME)
             {
                 return InstrumentState.EMPTY;
             }
-            if (r == MICRO_MOTOR_NAME)
+            if (selection == MICRO_MOTOR_NAME)
             {
                 return InstrumentState.MICROMOTOR;
             }
-            if (r == MICRO_MOTOR_MX_NAME)
+            if (selection == MICRO_MOTOR_MX_NAME)
             {
                 return InstrumentState.MICROMOTOR_MX;
             }
-            if (r == TURBINE_NAME)
+            if (selection == TURBINE_NAME)
             {
                 return InstrumentState.TURBINE_ONLY;
             }
-            if (r == SCALER_NAME)
+            if (selection == SCALER_NAME)
             {
                 return InstrumentState.SCALER;
             }
-            if (r == OSSEO_NAME)
+            if (selection == OSSEO_NAME)
             {
                 return InstrumentState.OSSEO;
             }
-            if (r == SURGE_NAME)
+            if (selection == SURGE_NAME)
             {
                 return InstrumentState.ODONTOSURGE;
             }
-            if (r == LC_LAMP_NAME)
+            if (selection == LC_LAMP_NAME)
             {
                 return InstrumentState.LC_LAMP;
             }
-            if (r == CAMERA_NAME)
+            if (selection == CAMERA_NAME)
             {
                 return InstrumentState.CAMERA;
             }
@@ -196,44 +196,44 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             // Same fallbacks as the state mapping: no selection, the syringe or an unknown text
             // give NONE.
-            string r = box.SelectedItem as string;
-            if (r == null)
+            string selection = box.SelectedItem as string;
+            if (selection == null)
             {
                 return Instrument.NONE;
             }
-            if (r == SYRING_NAME)
+            if (selection == SYRING_NAME)
             {
                 return Instrument.NONE;
             }
-            if (r == MICRO_MOTOR_NAME)
+            if (selection == MICRO_MOTOR_NAME)
             {
                 return Instrument.MICRO_MOTOR;
             }
-            if (r == MICRO_MOTOR_MX_NAME)
+            if (selection == MICRO_MOTOR_MX_NAME)
             {
                 return Instrument.MICRO_MOTOR_MX;
             }
-            if (r == TURBINE_NAME)
+            if (selection == TURBINE_NAME)
             {
                 return Instrument.TURBINE;
             }
-            if (r == SCALER_NAME)
+            if (selection == SCALER_NAME)
             {
                 return Instrument.SCALER;
             }
-            if (r == OSSEO_NAME)
+            if (selection == OSSEO_NAME)
             {
                 return Instrument.OSSEO;
             }
-            if (r == SURGE_NAME)
+            if (selection == SURGE_NAME)
             {
                 return Instrument.ODONTOSURGE;
             }
-            if (r == LC_LAMP_NAME)
+            if (selection == LC_LAMP_NAME)
             {
                 return Instrument.LC_LAMP;
             }
-            if (r == CAMERA_NAME)
+            if (selection == CAMERA_NAME)
             {
                 return Instrument.CAMERA;
             }
