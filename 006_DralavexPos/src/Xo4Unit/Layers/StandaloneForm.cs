@@ -264,8 +264,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
 
         private void bn_Forward1_Click(object sender, EventArgs e)
         {
-            int position = 1;
-            ProcessForward(position);
+            ProcessForward(1);
         }
 
         private void ProcessForward(int position)
