@@ -95,7 +95,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             
         }
 
-        #region implemented abstract members of HardwareLayer
+        #region implemented abstract members of AbstractCommLayer
         public override bool Connect(ConnectionSettings settings, ref Xo4UnitPacket initialPacket)
         {
             // Builds a fixed 200-byte start-up packet, all zeros except bytes 7 to 11, so callers
