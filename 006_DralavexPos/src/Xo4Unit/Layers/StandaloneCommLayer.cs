@@ -5,12 +5,11 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         private static StandaloneCommLayer instance;
         private short mode;
 
-        public static new StandaloneCommLayer Instance
+        public static StandaloneCommLayer Instance
         {
             get
             {
-                // Created on first access; the "new" modifier hides the base Instance, so callers
-                // must go through this type to get this layer.
+                // Created on first access.
                 if (instance == null)
                     instance = new StandaloneCommLayer();
                 return instance;
