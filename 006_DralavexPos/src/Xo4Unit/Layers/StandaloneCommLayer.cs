@@ -100,11 +100,11 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             // Builds a fixed 200-byte start-up packet, all zeros except bytes 7 to 11, so callers
             // get the same initial status on every connect.
             initialPacket = new Xo4UnitPacket(new byte[200]);
-            initialPacket.Bytes[7] = 1;
-            initialPacket.Bytes[8] = 10;
-            initialPacket.Bytes[9] = 9;
-            initialPacket.Bytes[10] = 4;
-            initialPacket.Bytes[11] = 6;
+            initialPacket.Bytes[(int)UnitPacketPosition.INSTRUMENT_1] = 1;
+            initialPacket.Bytes[(int)UnitPacketPosition.INSTRUMENT_2] = 10;
+            initialPacket.Bytes[(int)UnitPacketPosition.INSTRUMENT_3] = 9;
+            initialPacket.Bytes[(int)UnitPacketPosition.INSTRUMENT_4] = 4;
+            initialPacket.Bytes[(int)UnitPacketPosition.INSTRUMENT_5] = 6;
             // Both handlers are set before Show so that instrument actions taken on the form reach
             // the scan layer from the moment it appears.
             StandaloneForm.Instance.OnInstrumentForward = new StandaloneForm.StandaloneOnInstrumentForward(StandaloneScanLayer.Instance.StandaloneOnInstrumentForward);

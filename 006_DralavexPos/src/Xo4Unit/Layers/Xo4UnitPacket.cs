@@ -68,15 +68,15 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             switch (position)
             {
                 case 5:
-                    return packet[11] == 0x07;
+                    return packet[(int)UnitPacketPosition.INSTRUMENT_5] == 0x07;
                 case 4:
-                    return packet[10] == 0x07;
+                    return packet[(int)UnitPacketPosition.INSTRUMENT_4] == 0x07;
                 case 3:
-                    return packet[9] == 0x07;
+                    return packet[(int)UnitPacketPosition.INSTRUMENT_3] == 0x07;
                 case 2:
-                    return packet[8] == 0x07;
+                    return packet[(int)UnitPacketPosition.INSTRUMENT_2] == 0x07;
                 case 1:
-                    return packet[7] == 0x07;
+                    return packet[(int)UnitPacketPosition.INSTRUMENT_1] == 0x07;
             }
 
             return false;
@@ -92,19 +92,19 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             switch (position)
             {
                 case 5:
-                    b = packet[11];
+                    b = packet[(int)UnitPacketPosition.INSTRUMENT_5];
                     break;
                 case 4:
-                    b = packet[10];
+                    b = packet[(int)UnitPacketPosition.INSTRUMENT_4];
                     break;
                 case 3:
-                    b = packet[9];
+                    b = packet[(int)UnitPacketPosition.INSTRUMENT_3];
                     break;
                 case 2:
-                    b = packet[8];
+                    b = packet[(int)UnitPacketPosition.INSTRUMENT_2];
                     break;
                 case 1:
-                    b = packet[7];
+                    b = packet[(int)UnitPacketPosition.INSTRUMENT_1];
                     break;
                 default:
                     b = 0;
