@@ -234,7 +234,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
             // fields above are equal.
             for (int i = 0; i < 30; i++)
             {
-                if (packet.Bytes[73 + i] != previousPackets[index].Bytes[73 + i])
+                if (packet.Bytes[(int)UnitPacketPosition.DATA + i] != previousPackets[index].Bytes[(int)UnitPacketPosition.DATA + i])
                 {
                     parametersChanged = true;
                     break;
