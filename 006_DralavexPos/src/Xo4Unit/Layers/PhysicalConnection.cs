@@ -13,9 +13,9 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         /// </summary>
         public virtual bool ReadByte(out byte b)
         {
-            byte[] temp = new byte[1];
-            bool result = Read(temp, 0, 1);
-            b = temp[0];
+            byte[] buffer = new byte[1];
+            bool result = Read(buffer, 0, 1);
+            b = buffer[0];
             return result;
         }
     }
