@@ -59,7 +59,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         {
             get
             {
-                return outgoingSynchronizedQueue;
+                return outgoingCommandsQueue;
             }
         }
 
@@ -84,7 +84,7 @@ namespace Dralavex.Pos.Xo4Unit.Layers
         /// </summary>
         private EventQueue incommingPacketsQueue = new EventQueue();
 
-        private SynchronizedQueue outgoingSynchronizedQueue = new SynchronizedQueue();
+        private SynchronizedQueue outgoingCommandsQueue = new SynchronizedQueue();
 
         private SynchronizedQueue outgoingProgramQueue = new SynchronizedQueue();
 
