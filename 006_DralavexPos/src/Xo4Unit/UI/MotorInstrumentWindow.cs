@@ -78,12 +78,12 @@ namespace Dralavex.Pos.Xo4Unit.UI
             if (treatment != null)
             {
                 nameControl.TopLabel = treatment.Name;
-                nameControl.BottomLabel = ((InstrumentProgramBase)program).LongName;
+                nameControl.BottomLabel = program.LongName;
                 nameControl.ShowFillLabel = false;
             }
             else
             {
-                nameControl.FillLabel = ((InstrumentProgramBase)program).Name;
+                nameControl.FillLabel = program.Name;
                 nameControl.ShowFillLabel = true;
             }
             #endregion
