@@ -232,8 +232,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
             bottom.WaterSmallBox.Set(data.CurrentWaterLevel.ToString());
 
-            // 65535 is the sentinel for a torque that is not limited.
-            if (data.TorqueLevel == 65535)
+            // MaxTorque is the sentinel for a torque that is not limited.
+            if (data.TorqueLevel == TorqueConstants.MaxTorque)
             {
                 bottom.TorqueSmallBox.SetAsNotSpecified();
             }
