@@ -96,17 +96,17 @@ namespace Dralavex.Pos.Xo4Unit.UI
             int minimumSpeed = program.MinimumSpeed;
             int maximumSpeed;
 
-            // Speed level 0 to 2 selects the programmed maximum; any other level falls back to
+            // Speed level 1 to 3 selects the programmed maximum; any other level falls back to
             // level 1.
-            switch ((int)currentValueSet.CurrentSpeedLevel)
+            switch (currentValueSet.CurrentSpeedLevel)
             {
-                case 0:
+                case SpeedLevel.Level1:
                     maximumSpeed = program.MaximumSpeedLevel1;
                     break;
-                case 1:
+                case SpeedLevel.Level2:
                     maximumSpeed = program.MaximumSpeedLevel2;
                     break;
-                case 2:
+                case SpeedLevel.Level3:
                     maximumSpeed = program.MaximumSpeedLevel3;
                     break;
                 default:
