@@ -84,7 +84,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             this.c_south.BackColor = System.Drawing.Color.Transparent;
             this.c_south.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
-            this.c_south.ICell = (Interfaces.Public.IDisplayable)null;
+            this.c_south.ICell = null;
             this.c_south.IsActivated = false;
             this.c_south.IsDiabled = false;
             this.c_south.IsDisabled = false;
@@ -107,7 +107,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             this.c_north.BackColor = System.Drawing.Color.Transparent;
             this.c_north.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
-            this.c_north.ICell = (Interfaces.Public.IDisplayable)null;
+            this.c_north.ICell = null;
             this.c_north.IsActivated = false;
             this.c_north.IsDiabled = false;
             this.c_north.IsDisabled = false;
@@ -127,7 +127,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             this.c_east.BackColor = System.Drawing.Color.Transparent;
             this.c_east.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
-            this.c_east.ICell = (Interfaces.Public.IDisplayable)null;
+            this.c_east.ICell = null;
             this.c_east.IsActivated = false;
             this.c_east.IsDiabled = false;
             this.c_east.IsDisabled = false;
@@ -146,7 +146,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             this.c_west.BackColor = System.Drawing.Color.Transparent;
             this.c_west.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
-            this.c_west.ICell = (Interfaces.Public.IDisplayable)null;
+            this.c_west.ICell = null;
             this.c_west.IsActivated = false;
             this.c_west.IsDiabled = false;
             this.c_west.IsDisabled = false;
