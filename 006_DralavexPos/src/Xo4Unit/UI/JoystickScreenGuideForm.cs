@@ -80,7 +80,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             c_west = new Cell();
 
             // 
-            // cell1
+            // c_south
             // 
             this.c_south.BackColor = System.Drawing.Color.Transparent;
             this.c_south.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -103,7 +103,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.c_south.MouseUp += new MouseEventHandler(c_south_MouseUp);
             
             // 
-            // cell2
+            // c_north
             // 
             this.c_north.BackColor = System.Drawing.Color.Transparent;
             this.c_north.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -123,7 +123,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.c_north.MouseUp += new MouseEventHandler(c_north_MouseUp);
             
             // 
-            // cell3
+            // c_east
             // 
             this.c_east.BackColor = System.Drawing.Color.Transparent;
             this.c_east.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -142,7 +142,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.c_east.MouseDown += new System.Windows.Forms.MouseEventHandler(this.c_east_MouseDown);
             this.c_east.MouseUp += new MouseEventHandler(c_east_MouseUp);
             // 
-            // cell4
+            // c_west
             // 
             this.c_west.BackColor = System.Drawing.Color.Transparent;
             this.c_west.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
