@@ -51,7 +51,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
 		/// <summary>
 		/// A scaler sets power, not speed, in the value rows; this switches the caption to match.
 		/// </summary>
-		public void UseScalerBackgroundImage()
+		public void UseScalerCaption()
 		{
 			lb_caption.Text = "Power";
 		}

@@ -224,7 +224,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
 			this.nameControl.Top = InstrumentWindowConstants.TopPadding;
 
 			this.top = new InstrumentWindowTop();
-			this.top.UseScalerBackgroundImage();
+			this.top.UseScalerCaption();
 			this.top.Left = InstrumentWindowConstants.HorizontalPadding;
 			this.top.Top = nameControl.Bottom + InstrumentWindowConstants.VerticalPadding;
 
