@@ -282,8 +282,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
 
 				// The computed torque is snapped to the nearest level in the table, so the value
 				// shown is always one of TorqueConstants.LEVELS.
-				int actualTorque = TorqueConstants.LevelPointer( torque );
-				torque = TorqueConstants.LEVELS[actualTorque];
+				int torquePointer = TorqueConstants.LevelPointer( torque );
+				torque = TorqueConstants.LEVELS[torquePointer];
 
 				// Values under 5 keep one decimal (for example "2.5"); larger values are rounded
 				// to whole numbers.
