@@ -95,8 +95,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
             torqueFeatureSmallBox.Top = 0;
 
             torqueSmallBox = new TorqueSmallBoxControl();
-            // Column n starts at n * (box width + spacing). With a width of 40 and spacing of 2,
-            // the third column is at 2*40 + 2*2 = 84.
+            // Column n starts at n * (box width + spacing). With a width of 40 and spacing of 8,
+            // the third column is at 2*40 + 2*8 = 96.
             torqueSmallBox.Location = new Point(2 * InstrumentWindowConstants.SmallBoxSize.Width + 2 * InstrumentWindowConstants.SmallBoxSpacing, 0);
 
             // second row
