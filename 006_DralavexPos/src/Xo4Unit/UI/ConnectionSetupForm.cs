@@ -292,9 +292,9 @@ namespace Dralavex.Pos.Xo4Unit.UI
                 return;
             }
 
-            if (port < 0 || port > 65535)      
+            if (port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort)      
             {
-				string s = string.Format("Ethernet port number out of range (0-{0})", 65535);
+				string s = string.Format("Ethernet port number out of range (0-{0})", IPEndPoint.MaxPort);
                 ethernetPort.Text = connectionSettings.EthernetPort.ToString();
                 MessageBox.Show(s);
                 return;
