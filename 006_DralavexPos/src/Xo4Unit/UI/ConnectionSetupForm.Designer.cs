@@ -35,13 +35,13 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.serialConnectionGroupBox = new System.Windows.Forms.GroupBox();
             this.connectViaSerialPort = new System.Windows.Forms.RadioButton();
             this.refreshPortListButton = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lb_SerialPort = new System.Windows.Forms.Label();
             this.comboBox_serialPorts = new System.Windows.Forms.ComboBox();
             this.statusLabel = new System.Windows.Forms.Label();
             this.ethernetGroupBox = new System.Windows.Forms.GroupBox();
             this.connectViaEthernet = new System.Windows.Forms.RadioButton();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lb_IpAddress = new System.Windows.Forms.Label();
+            this.lb_EthernetPort = new System.Windows.Forms.Label();
             this.ethernetPort = new System.Windows.Forms.TextBox();
             this.ipAddress = new System.Windows.Forms.TextBox();
             this.lb_Status = new System.Windows.Forms.Label();
@@ -52,9 +52,9 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.continueButton = new System.Windows.Forms.Button();
             this.checkBox_dontShowAgain = new System.Windows.Forms.CheckBox();
             this.tab_AdditionalSetup = new System.Windows.Forms.TabPage();
-            this.label5 = new System.Windows.Forms.Label();
+            this.lb_MaxInvalidSeqNoPacketsAllowed = new System.Windows.Forms.Label();
             this.maxInvalidSeqNoPacketsAllowed = new System.Windows.Forms.TextBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lb_PacketReceiveTimeout = new System.Windows.Forms.Label();
             this.timeoutTextBox = new System.Windows.Forms.TextBox();
             this.lb_KeepAliveSkip = new System.Windows.Forms.Label();
             this.keepAliveSkipCount = new System.Windows.Forms.TextBox();
@@ -112,7 +112,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             this.serialConnectionGroupBox.Controls.Add(this.connectViaSerialPort);
             this.serialConnectionGroupBox.Controls.Add(this.refreshPortListButton);
-            this.serialConnectionGroupBox.Controls.Add(this.label3);
+            this.serialConnectionGroupBox.Controls.Add(this.lb_SerialPort);
             this.serialConnectionGroupBox.Controls.Add(this.comboBox_serialPorts);
             this.serialConnectionGroupBox.Location = new System.Drawing.Point(5, 33);
             this.serialConnectionGroupBox.Name = "serialConnectionGroupBox";
@@ -143,14 +143,14 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.refreshPortListButton.UseVisualStyleBackColor = true;
             this.refreshPortListButton.Click += new System.EventHandler(this.refreshPortListButton_Click);
             // 
-            // label3
+            // lb_SerialPort
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(7, 18);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(57, 13);
-            this.label3.TabIndex = 14;
-            this.label3.Text = "Serial port:";
+            this.lb_SerialPort.AutoSize = true;
+            this.lb_SerialPort.Location = new System.Drawing.Point(7, 18);
+            this.lb_SerialPort.Name = "lb_SerialPort";
+            this.lb_SerialPort.Size = new System.Drawing.Size(57, 13);
+            this.lb_SerialPort.TabIndex = 14;
+            this.lb_SerialPort.Text = "Serial port:";
             // 
             // comboBox_serialPorts
             // 
@@ -174,8 +174,8 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // ethernetGroupBox
             // 
             this.ethernetGroupBox.Controls.Add(this.connectViaEthernet);
-            this.ethernetGroupBox.Controls.Add(this.label2);
-            this.ethernetGroupBox.Controls.Add(this.label1);
+            this.ethernetGroupBox.Controls.Add(this.lb_IpAddress);
+            this.ethernetGroupBox.Controls.Add(this.lb_EthernetPort);
             this.ethernetGroupBox.Controls.Add(this.ethernetPort);
             this.ethernetGroupBox.Controls.Add(this.ipAddress);
             this.ethernetGroupBox.Location = new System.Drawing.Point(5, 112);
@@ -197,23 +197,23 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.connectViaEthernet.UseVisualStyleBackColor = false;
             this.connectViaEthernet.CheckedChanged += new System.EventHandler(this.connectViaEthernet_CheckedChanged);
             // 
-            // label2
+            // lb_IpAddress
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(7, 20);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(20, 13);
-            this.label2.TabIndex = 13;
-            this.label2.Text = "IP:";
+            this.lb_IpAddress.AutoSize = true;
+            this.lb_IpAddress.Location = new System.Drawing.Point(7, 20);
+            this.lb_IpAddress.Name = "lb_IpAddress";
+            this.lb_IpAddress.Size = new System.Drawing.Size(20, 13);
+            this.lb_IpAddress.TabIndex = 13;
+            this.lb_IpAddress.Text = "IP:";
             // 
-            // label1
+            // lb_EthernetPort
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(134, 20);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(29, 13);
-            this.label1.TabIndex = 12;
-            this.label1.Text = "Port:";
+            this.lb_EthernetPort.AutoSize = true;
+            this.lb_EthernetPort.Location = new System.Drawing.Point(134, 20);
+            this.lb_EthernetPort.Name = "lb_EthernetPort";
+            this.lb_EthernetPort.Size = new System.Drawing.Size(29, 13);
+            this.lb_EthernetPort.TabIndex = 12;
+            this.lb_EthernetPort.Text = "Port:";
             // 
             // ethernetPort
             // 
@@ -301,9 +301,9 @@ namespace Dralavex.Pos.Xo4Unit.UI
             // 
             // tab_AdditionalSetup
             // 
-            this.tab_AdditionalSetup.Controls.Add(this.label5);
+            this.tab_AdditionalSetup.Controls.Add(this.lb_MaxInvalidSeqNoPacketsAllowed);
             this.tab_AdditionalSetup.Controls.Add(this.maxInvalidSeqNoPacketsAllowed);
-            this.tab_AdditionalSetup.Controls.Add(this.label4);
+            this.tab_AdditionalSetup.Controls.Add(this.lb_PacketReceiveTimeout);
             this.tab_AdditionalSetup.Controls.Add(this.timeoutTextBox);
             this.tab_AdditionalSetup.Controls.Add(this.lb_KeepAliveSkip);
             this.tab_AdditionalSetup.Controls.Add(this.keepAliveSkipCount);
@@ -318,14 +318,14 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.tab_AdditionalSetup.Text = "Additional Setup";
             this.tab_AdditionalSetup.UseVisualStyleBackColor = true;
             // 
-            // label5
+            // lb_MaxInvalidSeqNoPacketsAllowed
             // 
-            this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(6, 129);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(231, 13);
-            this.label5.TabIndex = 8;
-            this.label5.Text = "Max invalid sequence number packets allowed:";
+            this.lb_MaxInvalidSeqNoPacketsAllowed.AutoSize = true;
+            this.lb_MaxInvalidSeqNoPacketsAllowed.Location = new System.Drawing.Point(6, 129);
+            this.lb_MaxInvalidSeqNoPacketsAllowed.Name = "lb_MaxInvalidSeqNoPacketsAllowed";
+            this.lb_MaxInvalidSeqNoPacketsAllowed.Size = new System.Drawing.Size(231, 13);
+            this.lb_MaxInvalidSeqNoPacketsAllowed.TabIndex = 8;
+            this.lb_MaxInvalidSeqNoPacketsAllowed.Text = "Max invalid sequence number packets allowed:";
             // 
             // maxInvalidSeqNoPacketsAllowed
             // 
@@ -334,14 +334,14 @@ namespace Dralavex.Pos.Xo4Unit.UI
             this.maxInvalidSeqNoPacketsAllowed.Size = new System.Drawing.Size(98, 20);
             this.maxInvalidSeqNoPacketsAllowed.TabIndex = 7;
             // 
-            // label4
+            // lb_PacketReceiveTimeout
             // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(6, 9);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(189, 13);
-            this.label4.TabIndex = 6;
-            this.label4.Text = "Packet receive timeout in milliseconds:";
+            this.lb_PacketReceiveTimeout.AutoSize = true;
+            this.lb_PacketReceiveTimeout.Location = new System.Drawing.Point(6, 9);
+            this.lb_PacketReceiveTimeout.Name = "lb_PacketReceiveTimeout";
+            this.lb_PacketReceiveTimeout.Size = new System.Drawing.Size(189, 13);
+            this.lb_PacketReceiveTimeout.TabIndex = 6;
+            this.lb_PacketReceiveTimeout.Text = "Packet receive timeout in milliseconds:";
             // 
             // timeoutTextBox
             // 
@@ -446,14 +446,14 @@ namespace Dralavex.Pos.Xo4Unit.UI
         private System.Windows.Forms.TextBox ipAddress;
         private System.Windows.Forms.GroupBox serialConnectionGroupBox;
         private System.Windows.Forms.Button refreshPortListButton;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lb_SerialPort;
         private System.Windows.Forms.GroupBox ethernetGroupBox;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lb_IpAddress;
+        private System.Windows.Forms.Label lb_EthernetPort;
         private System.Windows.Forms.TextBox ethernetPort;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lb_PacketReceiveTimeout;
         private System.Windows.Forms.TextBox timeoutTextBox;
-        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label lb_MaxInvalidSeqNoPacketsAllowed;
         private System.Windows.Forms.TextBox maxInvalidSeqNoPacketsAllowed;
     }
 }

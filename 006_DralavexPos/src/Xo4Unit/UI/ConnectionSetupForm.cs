@@ -59,7 +59,7 @@ namespace Dralavex.Pos.Xo4Unit.UI
             Text                              = Dralavex.Pos.Application.Localization.Strings.STR_CONNECT;
             tab_Connect.Text                  = Dralavex.Pos.Application.Localization.Strings.STR_CONNECT;
             connectViaSerialPort.Text         = Dralavex.Pos.Application.Localization.Strings.STR_SERIAL_PORT;
-            label3.Text                       = Dralavex.Pos.Application.Localization.Strings.STR_SERIAL_PORT;
+            lb_SerialPort.Text                = Dralavex.Pos.Application.Localization.Strings.STR_SERIAL_PORT;
             connectButton.Text                = Dralavex.Pos.Application.Localization.Strings.STR_CONNECT;
             disconnectButton.Text             = Dralavex.Pos.Application.Localization.Strings.STR_DISCONNECT;
             lb_Status.Text                    = Dralavex.Pos.Application.Localization.Strings.STR_STATUS;
