@@ -7,8 +7,7 @@ using Dralavex.Pos.PlugInManager.Core;
 namespace Dralavex.Pos.PlugInManager
 {
     /// <summary>
-    /// Wraps a loaded plug-in for the host. The wrapped object must also implement IDisplayable, or
-    /// the constructor's casts throw InvalidCastException.
+    /// Wraps a loaded plug-in for the host.
     /// </summary>
     public class PlugIn : IDisplayable, IPlugIn
     {
@@ -131,9 +130,9 @@ namespace Dralavex.Pos.PlugInManager
             this.referenceName = this.plugInBase.ReferenceName;
             this.plugInDescription = plugInDescription;
 
-            ((IDisplayable)this.plugInBase).NameChanged += new EventHandler(plugInBase_NameChanged);
-            ((IDisplayable)this.plugInBase).ImageChanged += new EventHandler(plugInBase_ImageChanged);
-            ((IDisplayable)this.plugInBase).DescriptionChanged += new EventHandler(plugInBase_DescriptionChanged);
+            this.plugInBase.NameChanged += new EventHandler(plugInBase_NameChanged);
+            this.plugInBase.ImageChanged += new EventHandler(plugInBase_ImageChanged);
+            this.plugInBase.DescriptionChanged += new EventHandler(plugInBase_DescriptionChanged);
         }
 
         /// <summary>
@@ -196,14 +195,14 @@ namespace Dralavex.Pos.PlugInManager
 
         public string Description
         {
-            get { return ((IDisplayable)plugInBase).Description; }
+            get { return plugInBase.Description; }
         }
 
         public event EventHandler DescriptionChanged;
 
         public Image Image
         {
-            get { return ((IDisplayable)plugInBase).Image; }
+            get { return plugInBase.Image; }
         }
 
         public WrappedImage ImageBytes
@@ -216,12 +215,12 @@ namespace Dralavex.Pos.PlugInManager
 
         public bool ImageStrikedOut
         {
-            get { return ((IDisplayable)plugInBase).ImageStrikedOut; }
+            get { return plugInBase.ImageStrikedOut; }
         }
 
         public string Name
         {
-            get { return ((IDisplayable)plugInBase).Name; }
+            get { return plugInBase.Name; }
         }
 
         public event EventHandler NameChanged;
