@@ -107,26 +107,26 @@ namespace Dralavex.Pos.PlugInManager.Core
             string currentDirectory = SetWorkingDirectory();
             try
             {
-                PlugIn plugIn2 = (PlugIn)plugIn;
-                if (plugIn2.PlugInDescription.IsSingleInstance) // single instance
+                PlugIn plugInWrapper = (PlugIn)plugIn;
+                if (plugInWrapper.PlugInDescription.IsSingleInstance) // single instance
                 {
                     // Only the first instance of a single-instance plug-in is loaded, with its
                     // saved data. Later instances skip Load entirely.
-                    if (plugIn2.Instances == 1) // first instance loaded
+                    if (plugInWrapper.Instances == 1) // first instance loaded
                     {
                         // try to find this plug-in's data in the single instance data collection
-                        byte[] data2 = null;
+                        byte[] savedData = null;
                         foreach (SingleInstancePlugInData data in singleInstanceDataCollection)
                         {
-                            // Without a match, data2 stays null. With several matches, the last
+                            // Without a match, savedData stays null. With several matches, the last
                             // one found is used.
-                            if (data.PlugInReferenceName == plugIn2.ReferenceName &&
-                                data.PlugInVersion == plugIn2.Version)
+                            if (data.PlugInReferenceName == plugInWrapper.ReferenceName &&
+                                data.PlugInVersion == plugInWrapper.Version)
                             {
-                                data2 = data.Data;
+                                savedData = data.Data;
                             }
                         }
-                        plugIn.Load(GetHashCode(), data2);
+                        plugIn.Load(GetHashCode(), savedData);
                     }
                 }
                 else // multiple instances
@@ -205,7 +205,7 @@ namespace Dralavex.Pos.PlugInManager.Core
 
             // add the default state to the state collection
             graph.States.Add(new PlugInState(graph, "AUTO"));
-            graph.InitialState = (PlugInState)graph.States[0];
+            graph.InitialState = graph.States[0];
 
             // set the default configuration, if none found show error
             if (!DefaultMap.SetDefaultConfiguration(plugIn, graph, unit.Name, unit.UnitInputSet))
@@ -261,16 +261,16 @@ namespace Dralavex.Pos.PlugInManager.Core
 
             List<Dralavex.Pos.Interfaces.Unit.References.ActionReference> temporaryRemovalList = new List<Dralavex.Pos.Interfaces.Unit.References.ActionReference>();
 
-            foreach (Dralavex.Pos.Interfaces.Unit.References.ActionReference actionId in transition.Actions)
+            foreach (Dralavex.Pos.Interfaces.Unit.References.ActionReference actionReference in transition.Actions)
             {
                 // look in base actions
-                if (actionId.Id == -1)
+                if (actionReference.Id == -1)
                 {
                     // Container ends up holding the last resolved action of the transition.
                     transition.Container = deactivateAction;
-                    if (!referenceToActionMap.ContainsKey(actionId.Id))
+                    if (!referenceToActionMap.ContainsKey(actionReference.Id))
                     {
-                        referenceToActionMap.Add(actionId.Id, deactivateAction);
+                        referenceToActionMap.Add(actionReference.Id, deactivateAction);
                     }
                 }
                 // look in plugin actions
@@ -279,9 +279,9 @@ namespace Dralavex.Pos.PlugInManager.Core
                     IAction action = null;
                     foreach (IAction plugInAction in plugIn.Actions.Content)
                     {
-                        if (actionId.UsingId)
+                        if (actionReference.UsingId)
                         {
-                            if (plugInAction.Id == actionId.Id)
+                            if (plugInAction.Id == actionReference.Id)
                             {
                                 action = plugInAction;
                                 break;
@@ -289,11 +289,11 @@ namespace Dralavex.Pos.PlugInManager.Core
                         }
                         else
                         {
-                            if (plugInAction.ReferenceName == actionId.UniqueName)
+                            if (plugInAction.ReferenceName == actionReference.UniqueName)
                             {
                                 action = plugInAction;
-                                actionId.Id = action.Id;
-                                actionId.UsingId = true;
+                                actionReference.Id = action.Id;
+                                actionReference.UsingId = true;
                                 break;
                             }
                         }
@@ -302,25 +302,25 @@ namespace Dralavex.Pos.PlugInManager.Core
                     {
                         // References that cannot be resolved are removed from the graph
                         // permanently, after the user is told.
-                        MessageBox.Show(string.Format("Cannot find action '{0}' in plug-in '{1}'. The action reference will be deleted.", actionId.Id, plugIn.Name));
+                        MessageBox.Show(string.Format("Cannot find action '{0}' in plug-in '{1}'. The action reference will be deleted.", actionReference.Id, plugIn.Name));
                         // Removal is deferred until the loop ends, because the collection being
                         // enumerated cannot be modified.
-                        temporaryRemovalList.Add(actionId);
+                        temporaryRemovalList.Add(actionReference);
                     }
                     else
                     {
                         transition.Container = action;
-                        if (!referenceToActionMap.ContainsKey(actionId.Id))
+                        if (!referenceToActionMap.ContainsKey(actionReference.Id))
                         {
-                            referenceToActionMap.Add(actionId.Id, action);
+                            referenceToActionMap.Add(actionReference.Id, action);
                         }
                     }
                 }
             }
 
-            foreach (Dralavex.Pos.Interfaces.Unit.References.ActionReference actionId in temporaryRemovalList)
+            foreach (Dralavex.Pos.Interfaces.Unit.References.ActionReference actionReference in temporaryRemovalList)
             {
-                transition.Actions.Remove(actionId);
+                transition.Actions.Remove(actionReference);
             }
         }
         #endregion
@@ -583,9 +583,9 @@ namespace Dralavex.Pos.PlugInManager.Core
         /// </summary>
         public string SetWorkingDirectory()
         {
-            PlugIn plugIn2 = (PlugIn)plugIn;
+            PlugIn plugInWrapper = (PlugIn)plugIn;
             string currentDirectory = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(plugIn2.PlugInDescription.Directory);
+            Directory.SetCurrentDirectory(plugInWrapper.PlugInDescription.Directory);
             return currentDirectory;
         }
         #endregion
