@@ -203,15 +203,13 @@ namespace Dralavex.Pos.PlugInManager
         /// otherwise a new instance is created. Load errors are shown to the user and null is
         /// returned.
         /// </summary>
-        public IPlugIn Load( PlugInDescriptor.PlugInDescriptor _pid )
+        public IPlugIn Load( PlugInDescriptor.PlugInDescriptor pid )
         {
             FileInfo fi = new FileInfo( Assembly.GetExecutingAssembly().Location );
 
             string workDir = fi.Directory.ToString();
 
             Directory.SetCurrentDirectory( workDir );
-
-            PlugInDescriptor.PlugInDescriptor pid = _pid;
 
 
             // With separate app domains, a descriptor missing from appDomainMap causes
