@@ -56,7 +56,7 @@ namespace Dralavex.Pos.PlugInManager.Core
             }
         }
 
-        void cc_BeforeContextChangedEvent(object sender, IPlugIn[] plugIns, int index, bool selected)
+        void HandleBeforeContextChangedEvent(object sender, IPlugIn[] plugIns, int index, bool selected)
         {
             if (BeforeContextChangedEvent != null)
             {
@@ -202,7 +202,7 @@ namespace Dralavex.Pos.PlugInManager.Core
                     // Each handler checks the sender against the current state's controller, so all
                     // controllers can stay subscribed and only the active one reaches listeners.
                     contextController.ContextChangedEvent += new HandleContextChanged(HandleContextChangedEvent);
-                    contextController.BeforeContextChangedEvent += new HandleContextChanged(cc_BeforeContextChangedEvent);
+                    contextController.BeforeContextChangedEvent += new HandleContextChanged(HandleBeforeContextChangedEvent);
                     contextController.SelectionChangedEvent += new HandleSelectionChanged(HandleSelectionChangedEvent);
                     contextController.StateChangedEvent += new HandleStateChanged(HandleStateChangedEvent);
                     this.contextStateToControllerMap.Add(state, contextController);
@@ -357,10 +357,10 @@ namespace Dralavex.Pos.PlugInManager.Core
             try
             {
                 // Check to see if the input is handled by another state, if so, navigate to it.
-                ContextTransition toState = this.currentState.TransitionMap[input];
+                ContextTransition transition = this.currentState.TransitionMap[input];
                 // A null transition means the current state keeps the input. A non-null transition
                 // consumes it, and the local controller never sees it.
-                if (toState == null)    // Not handled, so check to the local state.
+                if (transition == null)    // Not handled, so check to the local state.
                 {
                     ContextController localController = (ContextController)this.contextStateToControllerMap[this.currentState];
 
@@ -381,7 +381,7 @@ namespace Dralavex.Pos.PlugInManager.Core
                     // entered after the switch. Because the event handlers filter on the current
                     // state, exit events come from the old controller and enter events from the
                     // new one.
-                    this.currentState = toState.TargetState;
+                    this.currentState = transition.TargetState;
 
                     ((ContextController)this.contextStateToControllerMap[this.currentState]).EnterContext();
                 }
