@@ -130,10 +130,10 @@ namespace Dralavex.Pos.PlugInManager
                     // Splitting on dots, "a.pos.xml" gives ["a","pos","xml"]; at least three parts
                     // are required, so a bare "pos.xml" is not matched. The comparison is
                     // case-sensitive.
-                    string[] fileInfo = potentialDescriptor.Split( new char[] { '.' }, 50 );
+                    string[] nameParts = potentialDescriptor.Split( new char[] { '.' }, 50 );
 
-                    if ( fileInfo.Length > 2 && ( fileInfo[fileInfo.Length - 1] == "xml" &&
-                        fileInfo[fileInfo.Length - 2] == "pos" ) )
+                    if ( nameParts.Length > 2 && ( nameParts[nameParts.Length - 1] == "xml" &&
+                        nameParts[nameParts.Length - 2] == "pos" ) )
                     {
 
                         try
