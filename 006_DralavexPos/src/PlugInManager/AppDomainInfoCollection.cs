@@ -15,9 +15,9 @@ namespace Dralavex.Pos.PlugInManager
         {
         }
 
-        public void Add( AppDomainInfo pii )
+        public void Add( AppDomainInfo adi )
         {
-            content.Add( pii );
+            content.Add( adi );
         }
 
         public void AddRange( AppDomainInfo[] range )
