@@ -123,7 +123,7 @@ namespace Dralavex.Pos.Application.Persistence
                     }
                     catch (Exception f)
                     {
-                        MessageBox.Show(string.Format("Conversion failed for file '{0}'", file), string.Format(Strings.STR_ERROR));
+                        MessageBox.Show(string.Format("Conversion failed for file '{0}'", file), Strings.STR_ERROR);
                         Console.WriteLine("User Conversion Failed: " + f.ToString());
                     }
                 }
